@@ -1,0 +1,8 @@
+namespace FastColoredTextBoxNS
+{
+    internal abstract class Command
+    {
+        internal FastColoredTextBox tb;
+        public abstract void Execute();
+    }
+}

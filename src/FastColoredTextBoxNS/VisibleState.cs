@@ -1,0 +1,9 @@
+namespace FastColoredTextBoxNS
+{
+    /// <summary>
+    /// Visible state of line
+    /// </summary>
+    public enum VisibleState{Visible, StartOfHiddenBlock, Hidden};
+
+
+}
