@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using SuiteNES.Emulation.NES.Utilities;
 
 namespace SolteLio
 {

@@ -9,9 +9,7 @@ namespace SolteLio
 	using System.Security;
 	using Crownwood.Magic.Docking;
 	using Romulus;
-	using Romulus.Utilities;
 	using Romulus.Nes;
-	using ICSharpCode.SharpZipLib;
 
     using FastColoredTextBoxNS;
 

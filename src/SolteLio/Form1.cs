@@ -1,6 +1,5 @@
 using SolteLio.Projects;
 using SolteLio.PluginDialog;
-using SolteLio.Proto.Converters;
 using Romulus;
 using Romulus.Nes;
 using Romulus.Patch;

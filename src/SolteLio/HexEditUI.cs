@@ -622,7 +622,7 @@ namespace SolteLio
             // is never null afterwards.
             if (LoadedConfig)
             {
-                tables = ConfigObject.GetTables();
+                tables = HexEditUIConfig.GetTables(ConfigObject);
                 if (tables.Count < 1)
                 {
                     tables.Add(new TableCollection.Entry(new SingleByteTable(), "default"));

@@ -7,9 +7,7 @@ namespace SolteLio
 	using System.Security;
 	using Crownwood.Magic.Docking;
 	using Romulus;
-	using Romulus.Utilities;
 	using Romulus.Nes;
-	using ICSharpCode.SharpZipLib;
 
     using FastColoredTextBoxNS;
 
@@ -34,7 +32,9 @@ namespace SolteLio
         /// <summary>The graphics format, Al(atest) S(equence) of T(iles) on a N(intendo) E(ntertainment) S(ystem)</summary>
         Gfx = 4,
         /// <summary>It's a binary file! yay!</summary>
-        Bin = 5
+        Bin = 5,
+        /// <summary>A bitmap image</summary>
+        Bitmap = 6
     }
 	
 }

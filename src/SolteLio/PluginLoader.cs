@@ -116,7 +116,6 @@ namespace SolteLio
         /// </summary>
         private void OnApplicationIdle(object sender, EventArgs e)
         {
-            assemblies.Clear();
             bool emptyAtStart = assemblies.Count > 0;
             // One idle pass drains every queued item. cancelQueued is checked only between items,
             // so the current item always finishes.

@@ -429,7 +429,7 @@ namespace SolteLio
             {
                 // chunks of unknown type will be ignored
                 ChunkHeader chunk;
-                ProjectStreamer chunkStream;
+                Stream chunkStream;
                 try
                 {
                     file.BeginChunk();

@@ -9,7 +9,6 @@ using System.Text;
 
 using SolteLio.Projects;
 using Romulus;
-using Romulus.Drawing;
 using Romulus.Nes.Mappers;
 using Romulus.Nes;
 using Romulus.Plugin;

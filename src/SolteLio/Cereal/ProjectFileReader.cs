@@ -52,7 +52,7 @@ namespace SolteLio.Cereal {
       var chunkHeader = new ChunkHeader(Stream);
       if (chunkHeader.Type != ChunkType.Revision)
         throw new ProjectFileException("Did not find expected revision data.");
-      if (chunkHeader.Subtype != (byte)ChunkSubtypes.RevisionSubtypes.PrimaryRevision)
+      if (chunkHeader.Subtype != (byte)ChunkSubtypes.RevisionSubtypes.PrimaryCopy)
         throw new ProjectFileException("Expected primary revision but found additional revision.");
 
       Common.SectionStream s = GetChunkStream(chunkHeader);

@@ -56,7 +56,7 @@ namespace SolteLio.Cereal {
     /// <param name="romImage">The ROM image data.</param>
     public void WriteRevisionData(RevisionData data, byte[] romImage) {
       WriteRevisionData_Internal(data, romImage,
-        ChunkSubtypes.RevisionSubtypes.AdditionalRevision);
+        ChunkSubtypes.RevisionSubtypes.Revision);
     }
 
     /// <summary>
@@ -71,7 +71,7 @@ namespace SolteLio.Cereal {
     /// <param name="data">The revision information.</param>
     public void WriteRevisionData(RevisionData data) {
       WriteRevisionData_Internal(data,
-        ChunkSubtypes.RevisionSubtypes.AdditionalRevision);
+        ChunkSubtypes.RevisionSubtypes.Revision);
     }
 
     /// <summary>
@@ -85,7 +85,7 @@ namespace SolteLio.Cereal {
         long dataLength = tempDataBuffer.Length;
 
         var header = new ChunkHeader(ChunkType.Editor,
-          (byte)ChunkSubtypes.EditorSubtypes.EditorConfiguration, dataLength, String.Empty);
+          (byte)ChunkSubtypes.EditorSubtypes.EditorInstance, dataLength, String.Empty);
 
         header.WriteTo(Stream);
         tempDataBuffer.WriteTo(Stream);
@@ -125,7 +125,7 @@ namespace SolteLio.Cereal {
         long dataLength = tempDataBuffer.Length;
 
         var header = new ChunkHeader(ChunkType.ProjectFileList,
-          (byte)ChunkSubtypes.ProjectFileListSubtypes.Project, dataLength, "Project files");
+          (byte)ChunkSubtypes.ProjectFileListSubtypes.ProjectFileList, dataLength, "Project files");
 
         header.WriteTo(Stream);
         tempDataBuffer.WriteTo(Stream);
@@ -149,7 +149,7 @@ namespace SolteLio.Cereal {
       data.Revision_Version_Detail = String.Empty;
       data.Size_In_Bytes = romImage.Length;
 
-      WriteRevisionData_Internal(data, romImage, ChunkSubtypes.RevisionSubtypes.PrimaryRevision);
+      WriteRevisionData_Internal(data, romImage, ChunkSubtypes.RevisionSubtypes.PrimaryCopy);
     }
 
     /// <summary>

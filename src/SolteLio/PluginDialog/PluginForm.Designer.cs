@@ -34,7 +34,7 @@ namespace SolteLio.PluginDialog
             this.lstWebPluginStatus = new System.Windows.Forms.ListBox();
             this.picWorking = new System.Windows.Forms.PictureBox();
             this.lblWebPluginName = new System.Windows.Forms.Label();
-            this.PluginList = new SolteLio.PluginDialog.PluginListBox();
+            this.PluginList = new SolteLio.PluginListBox();
             this.toolStrip1.SuspendLayout();
             this.PluginListPanel.SuspendLayout();
             this.PluginBrowserPanel.SuspendLayout();

@@ -234,7 +234,7 @@ namespace SolteLio.Projects
 		void ContentBuildFile(ProjectFile file)
 		{
 			string sourcepath = this.Project.GetCompletePath(file);
-			string binFolder = this.Project.GetFolderPath(Project.ProjectFolders.Bin, addPathSeperator: true);
+			string binFolder = this.Project.GetFolderPath(Project.ProjectFolders.Bin, createIfNotPresent: true);
 			string destpath = Path.Combine(binFolder, Path.GetFileName(sourcepath));
 
 			if (File.Exists(sourcepath))

@@ -1,9 +1,4 @@
-using SuiteNES.Emulator;
-using SolteLio.UI;
-using SolteLio.NetTools;
 using System.ComponentModel;
-using SolteLio.Forms.Extensibility;
-using SolteLio.Forms;
 using System.Windows.Forms;
 
 namespace SolteLio.Projects

@@ -1,0 +1,12 @@
+using System;
+
+namespace SolteLio
+{
+    public class DocumentException : Exception
+    {
+        public DocumentException(string message)
+            : base(message)
+        {
+        }
+    }
+}

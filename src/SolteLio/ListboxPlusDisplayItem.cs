@@ -1,0 +1,43 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace SolteLio
+{
+    /// <summary>
+    /// Paints one part of each item of a ListboxPlus.
+    /// </summary>
+    abstract class ListboxPlusDisplayItem : IDisposable
+    {
+        public abstract void Draw(object item, Graphics graphics, Rectangle itemBounds, DrawItemState drawItemState);
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>Releases the drawing resources of the display item.</summary>
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Draws a text taken from each item at Location, relative to the item's bounds; with Far
+    /// alignment Location is the right edge of the text.
+    /// </summary>
+    abstract class ListBoxPlusText : ListboxPlusDisplayItem
+    {
+        public Point Location { get; set; }
+        public Font Font { get; set; }
+        public StringAlignment Alignment { get; set; }
+
+        protected abstract string GetText(object item);
+
+        public override void Draw(object item, Graphics graphics, Rectangle itemBounds, DrawItemState drawItemState)
+        {
+            throw new NotImplementedException("placeholder, issue G");
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace SolteLio
+{
+    /// <summary>
+    /// A button that shows no focus cues.
+    /// </summary>
+    class NoFocusButton : Button
+    {
+    }
+}

@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Romulus;
+using SolteLio;
+using SolteLio.Config;
+
+/// <summary>Starts SuiteNES and provides application-wide services: configuration, folders, the error log and info windows.</summary>
+static class Program
+{
+    public enum ErrorType
+    {
+        Error,
+        Note,
+    }
+
+    /// <summary>Application folders, created when first asked for.</summary>
+    public class ProgramFileSystem
+    {
+        readonly FilePath root;
+
+        public ProgramFileSystem(string rootPath)
+        {
+            root = rootPath;
+        }
+
+        FilePath Folder(string name)
+        {
+            FilePath path = root.Combine(name);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        public FilePath TemporaryProjectPath { get { return Folder("TempProjects"); } }
+        public string TemporaryFilePath { get { return Folder("Temp"); } }
+        public FilePath PluginModuleFolderPath { get { return Folder("Plugins"); } }
+        public string PluginManagerConfigFilePath { get { return Folder("Plugins").Combine("plugins.dat"); } }
+        public FilePath ErrorLogDirectory { get { return Folder("Logs"); } }
+        public string ConfigurationFilePath { get { return Folder("Config").Combine("SuiteNES.config.xml"); } }
+
+        public FilePath GetTempFileName()
+        {
+            return ((FilePath)TemporaryFilePath).Combine(Path.GetRandomFileName());
+        }
+    }
+
+    static SuitenesConfig _Configuration;
+    static HashSet<string> shownFeatureWarnings = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+    public static ProgramFileSystem FileSystem { get; } = new ProgramFileSystem(
+        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SuiteNES"));
+
+    public static SuitenesConfig Configuration
+    {
+        get
+        {
+            if (_Configuration == null) _Configuration = LoadConfiguration();
+            return _Configuration;
+        }
+    }
+
+    public static Version SuiteNesVersion { get { return Assembly.GetExecutingAssembly().GetName().Version; } }
+
+    [STAThread]
+    static void Main(string[] args)
+    {
+        Application.EnableVisualStyles();
+        Application.SetCompatibleTextRenderingDefault(false);
+
+        _Configuration = LoadConfiguration();
+        SolteLio.PluginManager.Load();
+        try
+        {
+            Application.Run(new Form1());
+        }
+        finally
+        {
+            SolteLio.PluginManager.RunProgramExitCleanup();
+        }
+    }
+
+    /// <summary>Reads the configuration file, or gives the default configuration when there is none or it can't be read.</summary>
+    internal static SuitenesConfig LoadConfiguration()
+    {
+        string path = FileSystem.ConfigurationFilePath;
+        if (File.Exists(path))
+        {
+            try
+            {
+                using (var file = File.OpenRead(path))
+                {
+                    return (SuitenesConfig)SuitenesConfig.GetSerializer().Deserialize(file);
+                }
+            }
+            catch (InvalidOperationException ex)
+            {
+                LogError("Could not read the configuration file; the default configuration is used.", ex);
+            }
+        }
+        return SuitenesConfig.GetDefaultConfiguration();
+    }
+
+    public static void SaveConfiguration()
+    {
+        using (var file = File.Create(FileSystem.ConfigurationFilePath))
+        {
+            SuitenesConfig.GetSerializer().Serialize(file, Configuration);
+        }
+    }
+
+    public static void LogError(string message, Exception ex, ErrorType type = ErrorType.Error)
+    {
+        string entry = DateTime.Now.ToString("s") + " " + type + ": " + message + Environment.NewLine;
+        if (ex != null) entry += ex.ToString() + Environment.NewLine;
+        File.AppendAllText(FileSystem.ErrorLogDirectory.Combine("errors.log"), entry);
+    }
+
+    public static void ShowRtfInfo(string title, string rtf)
+    {
+        var box = new RichTextBox { ReadOnly = true, Dock = DockStyle.Fill, BackColor = SystemColors.Window };
+        box.Rtf = rtf;
+        ShowInfoWindow(title, box);
+    }
+
+    /// <param name="monospace">True to show the text in a fixed-width font, which keeps tables lined up.</param>
+    public static void ShowTextInfo(string title, string text, bool monospace)
+    {
+        var box = new TextBox { ReadOnly = true, Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = !monospace, Dock = DockStyle.Fill, Text = text, BackColor = SystemColors.Window };
+        if (monospace) box.Font = new Font(FontFamily.GenericMonospace, 9f);
+        ShowInfoWindow(title, box);
+    }
+
+    static void ShowInfoWindow(string title, Control content)
+    {
+        var form = new Form { Text = title, Size = new Size(520, 420), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false };
+        form.Controls.Add(content);
+        form.Show();
+    }
+
+    /// <summary>Warns that a feature is incomplete, once per key in each run.</summary>
+    public static void ShowIncompleteFeatureWarning(string key, string message)
+    {
+        if (shownFeatureWarnings.Add(key))
+        {
+            MessageBox.Show(message, "Incomplete feature", MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+    }
+}
