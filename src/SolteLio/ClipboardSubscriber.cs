@@ -47,7 +47,7 @@ namespace SolteLio
         {
             WindowsMessage msg = (WindowsMessage)m.Msg;
 
-            if (supports_AddClipboardFormatListener == true)
+            if (supports_AddClipboardFormatListener == true && msg != WindowsMessage.WM_CLIPBOARDUPDATE)
             {
                 return;
             }

@@ -38,6 +38,17 @@ namespace SolteLio.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/suitenes/version.txt")]
+        public string VersionInfoURL
+        {
+            get
+            {
+                return ((string)(this["VersionInfoURL"]));
+            }
+        }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("2012-01-01")]
         public global::System.DateTime RunUntil
         {
