@@ -1040,7 +1040,7 @@ namespace SolteLio
                 // A recognised extension takes precedence over the chosen filter. The filter is
                 // consulted only when the extension is unknown.
                 fileType = Project.GetFileTypeByExtension(filePath);
-                if (fileType == KnownFileTypes.None)
+                if (fileType == KnownFileTypes.Unknown)
                 {
                     // File type did not match image or project extension. Fall back on filter option or reutrn image.
                     if (RomSaver.FilterIndex == 1)
