@@ -9,45 +9,57 @@ namespace Romulus
         /// <summary>Throws an ArgumentNullException naming the parameter if the value is null.</summary>
         public static void ArgNullCheck(object value, string paramName)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            if (value == null) throw new ArgumentNullException(paramName);
         }
 
         /// <summary>Gets the value of a hex digit, or -1 for any other character.</summary>
         public static int GetHexVal(this char c)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            if (c >= '0' && c <= '9') return c - '0';
+            if (c >= 'a' && c <= 'f') return c - 'a' + 10;
+            if (c >= 'A' && c <= 'F') return c - 'A' + 10;
+            return -1;
         }
 
         /// <summary>Reads until count bytes are read or the stream ends; returns the number read.</summary>
         public static int BlockingRead(this Stream s, byte[] buffer, int offset, int count)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            int total = 0;
+            int read;
+            while (total < count && (read = s.Read(buffer, offset + total, count - total)) > 0)
+            {
+                total += read;
+            }
+            return total;
         }
 
         public static int Clamp(this int value, int min, int max)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            return value < min ? min : (value > max ? max : value);
         }
 
         public static int ClampTop(this int value, int max)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            return Math.Min(value, max);
         }
 
         public static string GetExceptionString(this Exception e)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            return e.GetType().Name + ": " + e.Message;
         }
 
         public static void ApplyToBitmap(this Color[] colors, Bitmap bitmap)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            ApplyToBitmap(colors, bitmap, 0);
         }
 
         /// <summary>Writes the colors into the indexed bitmap's palette, starting at the specified entry.</summary>
         public static void ApplyToBitmap(this Color[] colors, Bitmap bitmap, int firstIndex)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            // Palette returns a copy, so the changed copy is assigned back.
+            var palette = bitmap.Palette;
+            colors.CopyTo(palette.Entries, firstIndex);
+            bitmap.Palette = palette;
         }
     }
 }

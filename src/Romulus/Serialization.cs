@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Romulus
 {
@@ -7,13 +10,28 @@ namespace Romulus
     {
         public static byte[] SerializeBinary(object obj)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            using (var stream = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(stream, obj);
+                return stream.ToArray();
+            }
         }
 
         /// <exception cref="System.Runtime.Serialization.SerializationException">The data is not valid.</exception>
         public static object DeserializeBinary(byte[] data)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            try
+            {
+                using (var stream = new MemoryStream(data))
+                {
+                    return new BinaryFormatter().Deserialize(stream);
+                }
+            }
+            catch (Exception ex) when (!(ex is SerializationException))
+            {
+                // Truncated or garbled data can fail in other ways; callers catch only this type.
+                throw new SerializationException("The data is not a valid serialized object.", ex);
+            }
         }
     }
 }

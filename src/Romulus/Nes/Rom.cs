@@ -1,5 +1,3 @@
-using System;
-
 namespace Romulus.Nes
 {
     /// <summary>A whole .nes file image, header included.</summary>
@@ -10,17 +8,17 @@ namespace Romulus.Nes
 
         public Rom(byte[] data)
         {
-            throw new NotImplementedException("placeholder, issue B");
+            this.data = data;
         }
 
         public byte this[int offset]
         {
-            get { throw new NotImplementedException("placeholder, issue B"); }
-            set { throw new NotImplementedException("placeholder, issue B"); }
+            get { return data[offset]; }
+            set { data[offset] = value; }
         }
 
         /// <summary>A view on the iNES header at the start of data.</summary>
-        public NesHeader Header { get { throw new NotImplementedException("placeholder, issue B"); } }
+        public NesHeader Header { get { return new NesHeader(data, 0); } }
     }
 
     /// <summary>A ROM whose bank switching is described by TMapper.</summary>
