@@ -65,7 +65,7 @@ namespace SolteLio
             this.mnuHelpEditorhelp = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator7 = new System.Windows.Forms.ToolStripSeparator();
             this.mnuSuitenesErrorlog = new System.Windows.Forms.ToolStripMenuItem();
-            this.btnCloseEditor = new System.Windows.Forms.ToolStripButton();
+            this.btnCloseEditor = new System.Windows.Forms.ToolStripMenuItem();
             this.RomOpener = new System.Windows.Forms.OpenFileDialog();
             this.Status = new System.Windows.Forms.StatusStrip();
             this.PrimaryStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
@@ -666,7 +666,8 @@ namespace SolteLio
         private System.Windows.Forms.ToolStripLabel btnLink;
         private System.Windows.Forms.ToolStripMenuItem TestingMenu;
         private System.Windows.Forms.ToolStripMenuItem mnuTestingControlbox;
-        private System.Windows.Forms.ToolStripButton btnCloseEditor;
+        // A menu item: Mono's ToolStripManager.RevertMerge fails on a MenuStrip that holds any other kind of item.
+        private System.Windows.Forms.ToolStripMenuItem btnCloseEditor;
         private System.Windows.Forms.ToolStripMenuItem mnuLaunchProject;
         private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem mnuHelpEditorhelp;

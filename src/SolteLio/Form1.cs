@@ -814,6 +814,8 @@ namespace SolteLio
                 //MdiClient sorts it's child forms i.e first form becomes
                 //the last form and second form becomes the first form
                 SendMessage(client.Handle, WM_MDINEXT, w1.Handle, wParam);
+                // Mono's MdiClient ignores WM_MDINEXT; activating the child directly has the same effect.
+                childToActivate.Activate();
             }
         }
 

@@ -331,7 +331,8 @@ namespace SolteLio
 			//for now, just set the status text
 			PluginTabPage page = (PluginTabPage)sender;
 			// The status text of any tab is shown, not only the active one.
-			OwningForm.SetStatusText(page.PluginHost.StatusText);
+			// Status text raised while LoadRom runs comes before Form1 makes this form its MDI child.
+			if (OwningForm != null) OwningForm.SetStatusText(page.PluginHost.StatusText);
 		}
 
 		void onTabMenuSet(object sender, EventArgs e)
@@ -515,13 +516,15 @@ namespace SolteLio
 
 			// Any earlier merge is reverted first, or menus from the editor that was active before
 			// would stay in the main menu next to the new editor's items.
-			System.Windows.Forms.ToolStripManager.RevertMerge(MdiParent.MainMenuStrip);
+			try { System.Windows.Forms.ToolStripManager.RevertMerge(MdiParent.MainMenuStrip); }
+			catch (ArgumentNullException) { } // Mono throws instead of returning false when nothing is merged.
 
 			if (ActiveTab == null || ActiveTab.PluginHost.UI.Menu == null)
 			{
 				//no children or no active editor
 				//don't show a menu unless one belongs to the active editor
-				MainMenuStrip = null;
+				try { MainMenuStrip = null; }
+				catch (NullReferenceException) { } // Mono's setter stores null, then refreshes the null strip.
 			}
 			else
 			{
