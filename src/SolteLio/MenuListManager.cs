@@ -1,15 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace SolteLio
 {
     /// <summary>
-    /// Manages the run of context-menu items between a hidden placeholder and a separator.
+    /// Manages the run of context-menu items between a hidden placeholder and a separator. The
+    /// separator shows only while the run has items.
     /// </summary>
     class MenuListManager
     {
         ToolStripMenuItem placeholder;
         ToolStripSeparator separator;
+        List<ToolStripMenuItem> items = new List<ToolStripMenuItem>();
 
         public MenuListManager(ToolStripMenuItem placeholder, ToolStripSeparator separator)
         {
@@ -21,17 +24,30 @@ namespace SolteLio
 
         public void ClearList()
         {
-            throw new NotImplementedException("placeholder, issue E");
+            foreach (var item in items)
+            {
+                item.Owner.Items.Remove(item);
+                item.Dispose();
+            }
+            items.Clear();
+            separator.Visible = false;
         }
 
         public void AddItem(string text)
         {
-            throw new NotImplementedException("placeholder, issue E");
+            AddItem(text, null);
         }
 
         public void AddItem(string text, object tag)
         {
-            throw new NotImplementedException("placeholder, issue E");
+            var item = new ToolStripMenuItem(text) { Tag = tag };
+            int listIndex = items.Count;
+            item.Click += (sender, e) => Extension_EventHandler.Raise(ItemClicked, this, new MenuListEventArgs(listIndex, item));
+
+            ToolStripItemCollection menu = placeholder.Owner.Items;
+            menu.Insert(menu.IndexOf(placeholder) + 1 + listIndex, item);
+            items.Add(item);
+            separator.Visible = true;
         }
     }
 

@@ -383,15 +383,12 @@ namespace SolteLio
                 {
                     throw new ProjectFileLoadException(error);
                 }
-                // LoadFromStream runs with temporary set to false. The path and directory are set
-                // only afterwards, so during construction ProjectDirectory is still unset.
-                Project result = LoadFromStream(stream, out editors, false);
-                result.ProjectFilePath = absfilePath;
-                result.ProjectDirectory = (FilePath)Path.GetDirectoryName(result.ProjectFilePath);
-                return result;
+                // LoadFromStream runs with temporary set to false and sets the path and directory
+                // before the revisions, which resolve their files against the directory, are read.
+                return LoadFromStream(stream, out editors, false, absfilePath);
             }
         }
-        private static Project LoadFromStream(Stream s, out IList<EditorData> editors, bool temporaryProject)
+        private static Project LoadFromStream(Stream s, out IList<EditorData> editors, bool temporaryProject, string absfilePath)
         {
             Project result = null;
             using (ProjectFileReader reader = new ProjectFileReader(s))
@@ -401,6 +398,8 @@ namespace SolteLio
                 byte[] romData = reader.GetRomImage();
 
                 result = new Project(header, romData, temporaryProject);
+                result.ProjectFilePath = absfilePath;
+                result.ProjectDirectory = (FilePath)Path.GetDirectoryName(absfilePath);
                 LoadProjectChunks(result, reader, out editors);
             }
 

@@ -1149,9 +1149,9 @@ namespace SolteLio
 			}
 			finally
 			{
-				//hook to events
-				builder.ShowOutput += ProjectBuilder_ShowOutput;
-				builder.ShowError += ProjectBuilder_ShowError;
+				//unhook events
+				builder.ShowOutput -= ProjectBuilder_ShowOutput;
+				builder.ShowError -= ProjectBuilder_ShowError;
 			}
 		}
 

@@ -11,7 +11,8 @@ namespace SolteLio.Projects
     {
         public AddressLabels()
         {
-            throw new NotImplementedException("placeholder, issue E");
+            Ram = new BankLabels(-1);
+            Banks = new BankLabelList();
         }
 
         /// <summary>The RAM label set, a BankLabels.</summary>
@@ -32,21 +33,47 @@ namespace SolteLio.Projects
             public string comment;
         }
 
+        SortedDictionary<int, addressData> labels = new SortedDictionary<int, addressData>();
+
+        public BankLabels(int bankIndex)
+        {
+            BankIndex = bankIndex;
+        }
+
         /// <summary>The bank number; negative for the RAM label set.</summary>
         public int BankIndex { get; private set; }
 
-        /// <summary>The labels by address.</summary>
+        /// <summary>Sets the label of an address; a later label for the same address replaces it.</summary>
+        /// <param name="size">The number of bytes the label covers, or 0 when it names one address.</param>
+        public void AddLabel(int address, int size, string label, string comment)
+        {
+            labels[address] = new addressData { size = size, label = label, comment = comment };
+        }
+
+        /// <summary>The labels by address, in address order.</summary>
         public IEnumerable<KeyValuePair<int, addressData>> GetLabels()
         {
-            throw new NotImplementedException("placeholder, issue E");
+            return labels;
         }
     }
 
     class BankLabelList
     {
+        SortedDictionary<int, BankLabels> banks = new SortedDictionary<int, BankLabels>();
+
+        /// <summary>Gets the label set of a bank, creating it when the bank has none yet.</summary>
+        public BankLabels GetBank(int bankIndex)
+        {
+            BankLabels bank;
+            if (!banks.TryGetValue(bankIndex, out bank))
+                banks.Add(bankIndex, bank = new BankLabels(bankIndex));
+            return bank;
+        }
+
+        /// <summary>The label sets, in bank order.</summary>
         public IList<BankLabels> GetBanks()
         {
-            throw new NotImplementedException("placeholder, issue E");
+            return new List<BankLabels>(banks.Values);
         }
     }
 }

@@ -92,8 +92,14 @@ namespace SolteLio.Projects
             if(!RevisionFilePath.IsEmpty)
                 throw new InvalidOperationException("Attempted to create a revision file when one already exists.");
 
-            RevisionFilename = GetNewRevisionFilename();
-            RevisionFilePath = GetRevisionFileFullPath();
+            // The numbering starts anew in each run, so the names of revision files that a
+            // reopened project already has are skipped rather than overwritten.
+            do
+            {
+                RevisionFilename = GetNewRevisionFilename();
+                RevisionFilePath = GetRevisionFileFullPath();
+            }
+            while (File.Exists((string)RevisionFilePath));
 
             using(FileStream fs = new FileStream((string)RevisionFilePath, FileMode.Create, FileAccess.Write))
                 fs.Write(data, dataOffset, dataLength);
@@ -103,7 +109,7 @@ namespace SolteLio.Projects
         {
             FilePath fullPath = (FilePath)owner.ProjectDirectory.Combine(relPath);
             FilePath dir = (FilePath)owner.GetFolderPath(Project.ProjectFolders.Revisions, false);
-            string relPath2 = fullPath.GetRelativePathTo((string)dir);
+            string relPath2 = dir.GetRelativePathTo((string)fullPath);
             RevisionFilename = relPath2;
             RevisionFilePath = GetRevisionFileFullPath();
         }

@@ -17,7 +17,12 @@ namespace SolteLio.Projects
 
         public RevisionDat(Revision r)
         {
-            throw new NotImplementedException("placeholder, issue E");
+            name = r.Name;
+            category = r.Category;
+            version = r.Version;
+            date = r.Date;
+            notes = r.Notes;
+            sizeInBytes = r.SizeInBytes;
         }
     }
 }
