@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Romulus.Nes;
+using Romulus.Plugin;
 using SolteLio;
 using SolteLio.Cereal;
 using SolteLio.Projects;
@@ -12,6 +17,227 @@ namespace SuiteNES.Tests
 {
     public class ProjectTests
     {
+        /// <summary>A project saved as Game/Game.spj in a new folder, holding a 32 KiB PRG, 8 KiB CHR image.</summary>
+        static Project NewProject(out string dir)
+        {
+            dir = Path.Combine(Path.GetTempPath(), "spj-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var image = new byte[16 + 0x8000 + 0x2000];
+            new byte[] { 0x4E, 0x45, 0x53, 0x1A, 2, 1 }.CopyTo(image, 0);
+            var project = Project.FromByteArray("Game", image, true);
+            project.SaveProjectTo(Path.Combine(dir, "Game.spj"));
+            return project;
+        }
+
+        static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        static void Call(object owner, string name, params object[] args)
+        {
+            owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
+        }
+
+        [Fact]
+        public void SavedProjectOpensWithItsFilesAndRevisions()
+        {
+            string dir;
+            Project project = NewProject(out dir);
+            ProjectFile file = project.CreateFile("tiles.gfx", new byte[] { 1, 2, 3 });
+            file.Action = ProjectFileAction.Command_Line;
+            file.Command = "tool -x";
+            file.BuildOutputFile = "out.bin";
+            file.PatchOffset = 0x10;
+            file.EnabledConfigurations.Add("Release");
+            Revision revision = project.CommitRevision();
+            revision.Name = "first";
+            revision.Category = "Milestone";
+            revision.Version.Major = 2;
+            project.SaveProject();
+
+            IList<EditorData> editors;
+            Project loaded = Project.LoadFromFile(Path.Combine(dir, "Game.spj"), out editors);
+            ProjectFile f = Assert.Single(loaded.Files);
+            Assert.Equal(new object[] { "tiles.gfx", ProjectFileAction.Command_Line, "tool -x", "out.bin", 0x10, "Release" },
+                new object[] { f.RelativePath, f.Action, f.Command, f.BuildOutputFile, f.PatchOffset, f.EnabledConfigurations.Single() });
+            Revision r = Assert.Single(loaded.Revisions);
+            Assert.Equal(new object[] { "first", "Milestone", "2.0" }, new object[] { r.Name, r.Category, r.Version.ToString() });
+            Assert.Equal(revision.RevisionFilePath.ToString(), r.RevisionFilePath.ToString());
+            Assert.Equal(project.RootRom.data, r.GetRevisionData());
+
+            // A new run numbers revision files from the start again and comes to the loaded revision's number.
+            long number = Convert.ToInt64(Path.GetFileNameWithoutExtension(r.RevisionFilePath.ToString()).Substring(3), 16);
+            typeof(Revision).GetField("revisionIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, number - 1);
+            Revision next = loaded.CommitRevision();
+            Assert.NotEqual(r.RevisionFilePath.ToString(), next.RevisionFilePath.ToString());
+        }
+
+        [Fact]
+        public void LaunchBuildPatchesEmbeddedAndCommandOutputCopiesContentAndWritesLabels()
+        {
+            string dir;
+            Project project = NewProject(out dir);
+            var files = new[]
+            {
+                project.CreateFile("a.bin", new byte[] { 0xAA, 0xBB }),
+                project.CreateFile("notes.txt", new byte[] { 7 }),
+                project.CreateFile("c.dat", new byte[] { 0xCC }),
+                project.CreateFile("d.tst", new byte[] { 0xDD }),
+            };
+            files[0].Action = ProjectFileAction.Embed;
+            files[0].PatchOffset = 0x20;
+            files[1].Action = ProjectFileAction.Content;
+            files[2].Action = ProjectFileAction.Command_Line;
+            files[2].Command = "/bin/cp %File% %ProjectDir%/c.out";
+            files[2].BuildOutputFile = "c.out";
+            files[2].PatchOffset = 0x30;
+            files[3].Action = ProjectFileAction.Native_Build;
+            foreach (var file in files) file.EnabledConfigurations.Add("Release");
+            FileTypeManager.RegisterBuilder("TST", "test", typeof(LabelingBuilder));
+
+            string bin = project.GetFolderPath(Project.ProjectFolders.Bin, true);
+            var builder = new ProjectBuilder(project) { Configuration = "Release", DebugOutputPath = bin, DebugOutputFilename = "Game.NES" };
+            byte[] image = builder.PerformBuild();
+
+            Assert.Empty(builder.Errors);
+            Assert.Equal(new byte[] { 0xAA, 0xBB, 0xCC, 0xDD }, new[] { image[0x20], image[0x21], image[0x30], image[0x40] });
+            Assert.Equal(new byte[] { 7 }, File.ReadAllBytes(Path.Combine(bin, "notes.txt")));
+            Assert.Equal(new[] { "$0010/2#timer#frames", "$00FF##" }, File.ReadAllLines(Path.Combine(bin, "Game.NES.ram.nl")));
+            Assert.Equal(new[] { "$8000#reset#entry" }, File.ReadAllLines(Path.Combine(bin, "Game.NES.A.nl")));
+        }
+
+        /// <summary>Shows a project browser for the project in a form, as a ROM window does.</summary>
+        static ProjectBrowser Browse(Project project)
+        {
+            var form = new Form();
+            var browser = new ProjectBrowser { Dock = DockStyle.Left, Width = 150 };
+            form.Controls.Add(browser);
+            form.Show();
+            browser.Project = project;
+            return browser;
+        }
+
+        [Fact]
+        public void BrowserAddsAGfxFileAndRenamesIt()
+        {
+            string dir;
+            Project project = NewProject(out dir);
+            ProjectBrowser browser = Browse(project);
+            Field<ToolStripMenuItem>(browser, "mnuNewGfx").PerformClick();
+
+            ProjectFile file = Assert.Single(project.Files);
+            Assert.Equal(new object[] { "gfx0.gfx", ProjectFileAction.Embed, "Release" }, new object[] { file.RelativePath, file.Action, file.EnabledConfigurations.Single() });
+            Assert.Equal(0x1000, new FileInfo(Path.Combine(dir, "gfx0.gfx")).Length);
+
+            var tree = Field<TreeView>(browser, "FileTree");
+            Call(browser, "FileTree_AfterLabelEdit", tree, new NodeLabelEditEventArgs(tree.SelectedNode, "tiles.gfx"));
+            Assert.Equal("tiles.gfx", file.RelativePath);
+            Assert.True(File.Exists(Path.Combine(dir, "tiles.gfx")));
+            browser.FindForm().Dispose();
+        }
+
+        [Fact]
+        public void BrowserOffersThePatternEditorAndTheSystemForAGfxFile()
+        {
+            if (!PluginManager.GetLoadedEditorPlugins().Any())
+                PluginManager.LoadBuiltInPlugins();
+            string dir;
+            Project project = NewProject(out dir);
+            ProjectFile file = project.CreateFile("tiles.gfx", new byte[0x1000]);
+            ProjectBrowser browser = Browse(project);
+            var tree = Field<TreeView>(browser, "FileTree");
+            tree.SelectedNode = tree.Nodes[0];
+            EditFileEventArgs opened = null;
+            browser.OpenFile += (s, e) => opened = e;
+
+            var menu = Field<ContextMenuStrip>(browser, "contextMenuStrip1");
+            Call(browser, "contextMenuStrip1_Opening", menu, new CancelEventArgs());
+            Call(browser, "contextMenuStrip1_Opening", menu, new CancelEventArgs());
+            var texts = menu.Items.Cast<ToolStripItem>().Where(i => i.Available).Select(i => i.Text).ToArray();
+            Assert.Equal(new[] { "Pattern Editor", "", "Open with default program", "Open containing folder", "", "Exclude From Project", "Delete File", "Save As..." }, texts);
+
+            menu.Items[1].PerformClick();
+            Assert.Same(file, opened.File);
+            Assert.Equal(typeof(PatternEditor), opened.Editor.EditorType.GetReferencedType());
+            browser.FindForm().Dispose();
+        }
+
+        [Fact]
+        public void BrowserSortsReordersAndCollapses()
+        {
+            string dir;
+            Project project = NewProject(out dir);
+            project.CreateFile("b.bin");
+            ProjectFile asm = project.CreateFile("a.asm");
+            ProjectBrowser browser = Browse(project);
+            var tree = Field<TreeView>(browser, "FileTree");
+            Func<string[]> shown = () => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+            Assert.Equal(new[] { "a.asm", "b.bin" }, shown());
+
+            Field<ToolStripMenuItem>(browser, "sortByTypeToolStripMenuItem").PerformClick();
+            Assert.Equal(new[] { "Assembly", "Binary" }, shown());
+            Field<ToolStripMenuItem>(browser, "sortByBuildOrderToolStripMenuItem").PerformClick();
+            Assert.Equal(new[] { "b.bin", "a.asm" }, shown());
+            tree.SelectedNode = tree.Nodes[1];
+            Field<ToolStripButton>(browser, "btnMoveFileUp").PerformClick();
+            Assert.Equal(new[] { "a.asm", "b.bin" }, shown());
+            Assert.Same(asm, project.Files[0]);
+
+            var expanded = new List<bool>();
+            browser.ExpandToggled += (s, e) => expanded.Add(e.Expanded);
+            var toggle = Field<Button>(browser, "btnToggleExpand");
+            toggle.PerformClick();
+            Assert.Equal(toggle.Width, browser.Width);
+            toggle.PerformClick();
+            Assert.Equal(150, browser.Width);
+            Assert.Equal(new[] { false, true }, expanded);
+            browser.FindForm().Dispose();
+        }
+
+        [Fact]
+        public void RevisionsDialogCreatesEditsAndSortsRevisions()
+        {
+            string dir;
+            Project project = NewProject(out dir);
+            using (var dialog = new RevisionForm())
+            {
+                dialog.LoadProject(project);
+                dialog.Show();
+                var create = Field<Button>(dialog, "NewRevisionButton");
+                var list = Field<ListView>(dialog, "RevisionList");
+                var proxy = Field<object>(dialog, "propGridObject");
+                foreach (var name in new[] { "v10", "v9" })
+                {
+                    create.PerformClick();
+                    proxy.GetType().GetProperty("Name").SetValue(proxy, name);
+                }
+
+                Assert.Equal(new[] { "v10", "v9" }, project.Revisions.Select(r => r.Name));
+                Call(dialog, "RevisionList_ColumnClick", list, new ColumnClickEventArgs(0));
+                Assert.Equal(new[] { "v9", "v10" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                Assert.Equal(project.RootRom.data, project.Revisions[1].GetRevisionData());
+            }
+        }
+
+        /// <summary>Copies its source to offset 0x40 and names a RAM address twice and a bank address.</summary>
+        public class LabelingBuilder : IBuilder
+        {
+            public string Filename { set { } }
+            public string Arguments { set { } }
+
+            public void PerformBuild(IBuildHost host, Stream source, Stream output, string args, out int defaultOffset)
+            {
+                source.CopyTo(output);
+                defaultOffset = 0x40;
+                var ram = (BankLabels)host.Labels.Ram;
+                ram.AddLabel(0xFF, 0, "", "");
+                ram.AddLabel(0x10, 1, "old", "");
+                ram.AddLabel(0x10, 2, "timer", "frames");
+                ((BankLabelList)host.Labels.Banks).GetBank(10).AddLabel(0x8000, 0, "reset", "entry");
+            }
+        }
+
         [Fact]
         public void ChunkHeaderReadsBackWhatItWrites()
         {
