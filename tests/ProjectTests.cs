@@ -220,6 +220,24 @@ namespace SuiteNES.Tests
             }
         }
 
+        [Fact]
+        public void BuildWaitsInItsDialogForASlowCommandUntilTheCommandEnds()
+        {
+            string dir;
+            Project project = NewProject(out dir);
+            ProjectFile script = project.CreateFile("slow.sh", System.Text.Encoding.ASCII.GetBytes("sleep 6; printf Z > \"$ProjectDir/slow.out\"\n"));
+            script.Action = ProjectFileAction.Command_Line;
+            script.Command = "/bin/sh %File%";
+            script.BuildOutputFile = "slow.out";
+            script.EnabledConfigurations.Add("Release");
+
+            var builder = new ProjectBuilder(project, "Release");
+            byte[] image = builder.PerformBuild();
+            Assert.Empty(builder.Errors);
+            Assert.Equal((byte)'Z', image[0]);
+            Assert.False(Field<Form>(builder, "buildDialogForm").Visible);
+        }
+
         /// <summary>Copies its source to offset 0x40 and names a RAM address twice and a bank address.</summary>
         public class LabelingBuilder : IBuilder
         {
