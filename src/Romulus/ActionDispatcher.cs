@@ -48,7 +48,8 @@ namespace Romulus
 
         void IActionDispatcher.Dispatch(BasicAction action)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            if (action is T)
+                OnActionOccurred(new ActionEventArgs<T>((T)action));
         }
     }
 

@@ -44,28 +44,70 @@ namespace Romulus
         /// <summary>Dispatchers told of every action this queue does, undoes or redoes.</summary>
         public IList<IActionDispatcher> ActionDispatchers { get; } = new List<IActionDispatcher>();
 
-        public bool CanUndo { get { throw new NotImplementedException("placeholder, issue C"); } }
-        public bool CanRedo { get { throw new NotImplementedException("placeholder, issue C"); } }
+        readonly Stack<TAction> undoStack = new Stack<TAction>();
+        readonly Stack<TAction> redoStack = new Stack<TAction>();
 
+        public bool CanUndo { get { return undoStack.Count > 0; } }
+        public bool CanRedo { get { return redoStack.Count > 0; } }
+
+        /// <summary>
+        /// Does the action and clears the redo history. Listeners are told of the action passed here; it
+        /// is then offered the previous action to merge with, and a merged result replaces both without
+        /// being done again.
+        /// </summary>
         public void Do(TAction action)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            action.Rom = rom;
+            action.Do(false);
+            redoStack.Clear();
+            TAction older = undoStack.Count > 0 ? undoStack.Peek() : null;
+            undoStack.Push(action);
+            Dispatch(action);
+            ActionDone.Raise(this, new ActionArgs(action));
+
+            TAction combined = older != null ? action.CombineWith(older) as TAction : null;
+            if (combined != null)
+            {
+                undoStack.Pop();
+                undoStack.Pop();
+                combined.Rom = rom;
+                combined.State = ActionQueue.ActionState.Done;
+                combined.Initialized = true;
+                undoStack.Push(combined);
+            }
         }
 
         public void Undo()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            TAction action = undoStack.Pop();
+            action.Undo();
+            redoStack.Push(action);
+            Dispatch(action);
+            ActionUndone.Raise(this, new ActionArgs(action));
         }
 
         public void Redo()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            TAction action = redoStack.Pop();
+            action.Do(true);
+            undoStack.Push(action);
+            Dispatch(action);
+            ActionDone.Raise(this, new ActionArgs(action));
         }
 
         /// <summary>Drops the undo and redo history.</summary>
         public void Clear()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            undoStack.Clear();
+            redoStack.Clear();
+        }
+
+        void Dispatch(TAction action)
+        {
+            foreach (IActionDispatcher dispatcher in ActionDispatchers)
+                dispatcher.Dispatch(action);
+            foreach (IActionDispatcher dispatcher in ActionListener.Recipients)
+                dispatcher.Dispatch(action);
         }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace Romulus.Plugin
 {
@@ -11,10 +12,17 @@ namespace Romulus.Plugin
 
         public byte[] Data { get; private set; }
 
-        /// <summary>Turns the config bytes back into an object.</summary>
+        /// <summary>Turns the config bytes back into an object, or null when they cannot be read.</summary>
         public object DeserializeBinary()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            try
+            {
+                return Serialization.DeserializeBinary(Data);
+            }
+            catch (SerializationException)
+            {
+                return null;
+            }
         }
     }
 
@@ -26,7 +34,7 @@ namespace Romulus.Plugin
         /// <summary>Sets Data to the serialized config object.</summary>
         public void SerializeBinary(object config)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            Data = Serialization.SerializeBinary(config);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using Romulus.Nes;
 
 namespace Romulus.Plugin
@@ -6,50 +7,57 @@ namespace Romulus.Plugin
     /// <summary>The system clipboard, with private formats for binary data and patterns.</summary>
     public class PluginClipboard : IPluginClipboard
     {
+        const string BinaryFormat = "Romulus.Binary";
+        const string PatternFormat = "Romulus.PatternData";
+
+        /// <summary>The formats gathered since BeginWrite, put on the clipboard together by EndWrite.</summary>
+        DataObject pending;
+
         public void BeginWrite()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            pending = new DataObject();
         }
 
         public void EndWrite()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            Clipboard.SetDataObject(pending, true);
+            pending = null;
         }
 
         public void SetText(string text)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            pending.SetText(text);
         }
 
         public string GetText()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            return Clipboard.GetText();
         }
 
-        public bool HasText { get { throw new NotImplementedException("placeholder, issue C"); } }
+        public bool HasText { get { return Clipboard.ContainsText(); } }
 
         public void SetBinary(byte[] data)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            pending.SetData(BinaryFormat, data);
         }
 
         public byte[] GetBinary()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            return Clipboard.GetData(BinaryFormat) as byte[];
         }
 
-        public bool HasBinary { get { throw new NotImplementedException("placeholder, issue C"); } }
+        public bool HasBinary { get { return Clipboard.ContainsData(BinaryFormat); } }
 
         public void SetPatterns(PatternData patterns)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            pending.SetData(PatternFormat, patterns);
         }
 
         public PatternData GetPatterns()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            return Clipboard.GetData(PatternFormat) as PatternData;
         }
 
-        public bool HasPatterns { get { throw new NotImplementedException("placeholder, issue C"); } }
+        public bool HasPatterns { get { return Clipboard.ContainsData(PatternFormat); } }
     }
 }

@@ -10,90 +10,92 @@ namespace Romulus.Plugin
         public IEditorHost Host { get; private set; }
         public Rom Rom { get; private set; }
 
+        RomDocument document;
+
         /// <summary>Creates the editor's working copy.</summary>
         protected virtual Rom OnCreateRom()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            return document.GetNewWorkingCopy();
         }
 
+        /// <summary>Called when another editor's changes have been copied into Rom.</summary>
         protected virtual void OnRomChanged()
         {
-            throw new NotImplementedException("placeholder, issue C");
         }
 
         protected virtual void OnInitialize()
         {
-            throw new NotImplementedException("placeholder, issue C");
         }
 
+        /// <summary>Returns this control for a proxy interface it implements, else null.</summary>
         protected virtual object OnGetProxy(Type proxyType)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            return proxyType.IsInstanceOfType(this) ? this : null;
         }
 
         protected virtual void OnCreateConfig()
         {
-            throw new NotImplementedException("placeholder, issue C");
         }
 
         protected virtual void OnLoadConfig(LoadConfigEventArgs e)
         {
-            throw new NotImplementedException("placeholder, issue C");
         }
 
         protected virtual void OnSaveConfig(SaveConfigEventArgs e)
         {
-            throw new NotImplementedException("placeholder, issue C");
         }
 
         void IEditorComponent.SetHost(IEditorHost host)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            Host = host;
         }
 
         void IEditorComponent.Initialize()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            OnInitialize();
         }
 
         object IEditorComponent.GetProxy(Type proxyType)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            return OnGetProxy(proxyType);
         }
 
         void IRomEditorComponent.LoadRomFrom(RomDocument romDoc)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            document = romDoc;
+            Rom = OnCreateRom();
         }
 
         void IRomEditorComponent.CommitChanges()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            // Edits go straight into Rom.data; the host commits the working copy to the document.
         }
 
         void IRomEditorComponent.BeforeExternalUpdate()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            // The working copy's array is updated in place, so there is nothing to release.
         }
 
         void IRomEditorComponent.NotifyExternalChanges()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            OnRomChanged();
         }
 
         void IPluginConfig.CreateConfig()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            OnCreateConfig();
         }
 
         void IPluginConfig.LoadConfig(byte[] config)
         {
-            throw new NotImplementedException("placeholder, issue C");
+            OnLoadConfig(new LoadConfigEventArgs(config));
         }
 
         byte[] IPluginConfig.SaveConfig()
         {
-            throw new NotImplementedException("placeholder, issue C");
+            SaveConfigEventArgs e = new SaveConfigEventArgs();
+            OnSaveConfig(e);
+            return e.Data;
         }
     }
 }
