@@ -1,4 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using Romulus;
+using Romulus.Nes;
 using Romulus.Plugin;
 using Romulus.Reflect;
 using SolteLio;
@@ -8,6 +13,73 @@ namespace SuiteNES.Tests
 {
     public class RomulusPluginTests
     {
+        static List<string> Record(BasicActionQueue queue)
+        {
+            var seen = new List<string>();
+            var dispatcher = new ActionDispatcher<HexEditAction>();
+            dispatcher.ActionOccurred += (s, e) => seen.Add(e.Action.GetType().Name + " " + e.Action.Offset + " " + e.Action.State + (e.Action.Redone ? " redone" : ""));
+            queue.ActionDispatchers.Add(dispatcher);
+            return seen;
+        }
+
+        [Fact]
+        public void NibblePairIsOneUndoStepAndRedoDoesNotReinitialize()
+        {
+            var rom = new Rom(new byte[0x20]);
+            rom.data[0x10] = 0xAB;
+            var queue = new BasicActionQueue(rom);
+            var seen = Record(queue);
+
+            queue.Do(SingleByteEdit.SetHighNibble(0x10, 5));
+            queue.Do(SingleByteEdit.SetLowNibble(0x10, 6));
+            Assert.Equal(0x56, rom.data[0x10]);
+            queue.Undo();
+            Assert.Equal(0xAB, rom.data[0x10]);
+            Assert.False(queue.CanUndo);
+
+            queue.Redo();
+            Assert.Equal(0x56, rom.data[0x10]);
+            Assert.Equal(new[] { "SingleByteEdit 16 Done", "SingleByteEdit 16 Done", "SingleByteEdit 16 Undone", "SingleByteEdit 16 Done redone" }, seen);
+
+            // A lone high nibble redone must keep the byte PerformInit built the first time.
+            queue.Do(SingleByteEdit.SetHighNibble(0x11, 7));
+            queue.Undo();
+            queue.Redo();
+            Assert.Equal(0x70, rom.data[0x11]);
+        }
+
+        [Fact]
+        public void AdjacentBytesMergeButListenersSeeTheActionPassedToDo()
+        {
+            var rom = new Rom(new byte[0x20]);
+            var queue = new BasicActionQueue(rom);
+            var seen = Record(queue);
+            var global = new ActionDispatcher<SingleByteEdit>();
+            int globalCount = 0;
+            global.ActionOccurred += (s, e) => globalCount++;
+            ActionListener.Recipients.Add(global);
+            try
+            {
+                queue.Do(new SingleByteEdit(0x10, 1));
+                queue.Do(new SingleByteEdit(0x11, 2));
+                queue.Do(new SingleByteEdit(0x12, 3));
+                Assert.Equal("SingleByteEdit 18 Done", seen[2]);
+
+                queue.Undo();
+                Assert.Equal(new byte[3], rom.data.Skip(0x10).Take(3));
+                Assert.False(queue.CanUndo);
+                Assert.Equal("MultiByteEdit 16 Undone", seen[3]);
+                Assert.Equal(3, globalCount);
+
+                queue.Do(new SingleByteEdit(0x15, 9));
+                Assert.False(queue.CanRedo);
+            }
+            finally
+            {
+                ActionListener.Recipients.Remove(global);
+            }
+        }
+
         /// <summary>Implements its proxy interface explicitly, as HexEditUI does.</summary>
         class ProxyEditor : IHexEditor
         {
@@ -35,7 +107,7 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
-        public void ClipboardWriteCarriesTextAndBinaryTogether()
+        public void ClipboardWritesReadBackInEachFormat()
         {
             var clipboard = new PluginClipboard();
             clipboard.BeginWrite();
@@ -49,11 +121,18 @@ namespace SuiteNES.Tests
             Assert.Equal(new byte[] { 0x00, 0xA9, 0xFF }, clipboard.GetBinary());
             Assert.False(clipboard.HasPatterns);
 
+            var rom = Enumerable.Range(0, 0x200).Select(i => (byte)i).ToArray();
+            var tiles = PatternData.FromRom(rom, 0x20, 2, 4);
+            tiles.Palette = new[] { Color.Black, Color.Red, Color.Green, Color.Blue };
             clipboard.BeginWrite();
-            clipboard.SetText("only text");
+            clipboard.SetPatterns(tiles);
             clipboard.EndWrite();
             Assert.False(clipboard.HasBinary);
-            Assert.Equal("only text", clipboard.GetText());
+            Assert.True(clipboard.HasPatterns);
+            var back = clipboard.GetPatterns();
+            Assert.Equal(tiles.Data, back.Data);
+            Assert.Equal(2, back.GroupWidth);
+            Assert.Equal(Color.Red.ToArgb(), back.Palette[1].ToArgb());
         }
     }
 }
