@@ -40,7 +40,7 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
-        public void SavedProjectOpensWithItsFilesAndRevisions()
+        public void SavedProjectOpensWithItsFilesEditorsAndRevisions()
         {
             string dir;
             Project project = NewProject(out dir);
@@ -54,6 +54,9 @@ namespace SuiteNES.Tests
             revision.Name = "first";
             revision.Category = "Milestone";
             revision.Version.Major = 2;
+            var host = new EditorHost { File = file };
+            host.SetPlugin(new ConfiguredEditor());
+            project.Editors.Add(host);
             project.SaveProject();
 
             IList<EditorData> editors;
@@ -61,6 +64,9 @@ namespace SuiteNES.Tests
             ProjectFile f = Assert.Single(loaded.Files);
             Assert.Equal(new object[] { "tiles.gfx", ProjectFileAction.Command_Line, "tool -x", "out.bin", 0x10, "Release" },
                 new object[] { f.RelativePath, f.Action, f.Command, f.BuildOutputFile, f.PatchOffset, f.EnabledConfigurations.Single() });
+            EditorData editor = Assert.Single(editors);
+            Assert.Equal(new object[] { typeof(ConfiguredEditor).FullName, "SuiteNES.Tests", "tiles.gfx", new byte[] { 4, 5 } },
+                new object[] { editor.Type_Name, editor.Assembly_Simple_Name, editor.Filename, editor.ConfigData });
             Revision r = Assert.Single(loaded.Revisions);
             Assert.Equal(new object[] { "first", "Milestone", "2.0" }, new object[] { r.Name, r.Category, r.Version.ToString() });
             Assert.Equal(revision.RevisionFilePath.ToString(), r.RevisionFilePath.ToString());
@@ -71,6 +77,20 @@ namespace SuiteNES.Tests
             typeof(Revision).GetField("revisionIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, number - 1);
             Revision next = loaded.CommitRevision();
             Assert.NotEqual(r.RevisionFilePath.ToString(), next.RevisionFilePath.ToString());
+        }
+
+        /// <summary>A plug-in file editor whose configuration is two bytes.</summary>
+        public class ConfiguredEditor : IEditorComponent, IPluginConfig, IFileEditorComponent
+        {
+            public void SetHost(IEditorHost host) { }
+            public void Initialize() { }
+            public object GetProxy(Type proxyType) { return null; }
+            public void CreateConfig() { }
+            public void LoadConfig(byte[] config) { }
+            public byte[] SaveConfig() { return new byte[] { 4, 5 }; }
+            public void LoadFile(string filename_absolute) { }
+            public void FilenameChanged(string newFilename_absolute) { }
+            public void Save() { }
         }
 
         [Fact]
