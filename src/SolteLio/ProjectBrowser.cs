@@ -827,9 +827,13 @@ namespace SolteLio
                 // init becomes initialized.
                 //
                 // New file selected...
+                bool shown = ((ProjectFile)PropGrid.SelectedObject).EnabledForConfiguration;
                 ((ProjectFile)PropGrid.SelectedObject).EnabledForConfiguration
                     = GetProjectFileConfiguration(
                         ((ProjectFile)PropGrid.SelectedObject));
+                // The grid has read the values already; a changed one is shown by refreshing it.
+                if (shown != ((ProjectFile)PropGrid.SelectedObject).EnabledForConfiguration)
+                    PropGrid.Refresh();
             }
         }
         #endregion

@@ -703,6 +703,7 @@ namespace SolteLio
 				if (!String.IsNullOrEmpty(host.Filename_Absolute) && host.File != null)
 				{
 					host.Filename_Absolute = Project.GetCompletePath(host.File);
+					((IFileEditorComponent)host.Plugin).FilenameChanged(host.Filename_Absolute);
 				}
 			}
 		}
@@ -1301,8 +1302,9 @@ namespace SolteLio
 				if (projectFile != null)
 				{
 					// A rename updates every tab that has a project file; the absolute path is
-					// recomputed from that file's current relative path.
+					// recomputed from that file's current relative path and given to the editor.
 					host.Filename_Absolute = Project.GetCompletePath(projectFile);
+					((IFileEditorComponent)host.Plugin).FilenameChanged(host.Filename_Absolute);
 				}
 			}
 		}
