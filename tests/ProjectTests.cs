@@ -241,7 +241,7 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
-        public void BuildWaitsInItsDialogForASlowCommandUntilTheCommandEnds()
+        public void BuildDialogWaitsForASlowCommandAndStopsItWhenClosed()
         {
             string dir;
             Project project = NewProject(out dir);
@@ -256,6 +256,21 @@ namespace SuiteNES.Tests
             Assert.Empty(builder.Errors);
             Assert.Equal((byte)'Z', image[0]);
             Assert.False(Field<Form>(builder, "buildDialogForm").Visible);
+
+            script.EnabledConfigurations.Clear();
+            ProjectFile hang = project.CreateFile("hang.sh", System.Text.Encoding.ASCII.GetBytes("exec sleep 120\n"));
+            hang.Action = ProjectFileAction.Command_Line;
+            hang.Command = "/bin/sh %File%";
+            hang.BuildOutputFile = "never.out";
+            hang.EnabledConfigurations.Add("Release");
+            var user = new Timer { Interval = 200 };
+            user.Tick += (s, e) => { foreach (var dialog in Application.OpenForms.OfType<ExternalBuildDialog>().Where(f => f.Visible).ToList()) dialog.Close(); };
+            user.Start();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            builder = new ProjectBuilder(project, "Release");
+            Assert.Null(builder.PerformBuild());
+            user.Dispose();
+            Assert.InRange(clock.Elapsed.TotalSeconds, 5, 60);
         }
 
         /// <summary>Copies its source to offset 0x40 and names a RAM address twice and a bank address.</summary>
