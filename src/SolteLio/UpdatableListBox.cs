@@ -8,9 +8,10 @@ namespace SolteLio
     /// </summary>
     class UpdatableListBox : ListBox
     {
+        /// <summary>Shows the item's current text again.</summary>
         public void UpdateItem(int index)
         {
-            throw new NotImplementedException("placeholder, issue F");
+            RefreshItem(index);
         }
     }
 }

@@ -46,5 +46,17 @@ namespace SolteLio.Properties
                 return ((global::System.DateTime)(this["RunUntil"]));
             }
         }
+
+        /// <summary>The mapper page address of the NesDev wiki, before the three-digit mapper number.</summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/w/index.php/INES_Mapper_")]
+        public string NesDevWikiMapperUrl
+        {
+            get
+            {
+                return ((string)(this["NesDevWikiMapperUrl"]));
+            }
+        }
     }
 }
