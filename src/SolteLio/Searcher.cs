@@ -853,7 +853,10 @@ namespace SolteLio
                     if (firstMatchOffset == -1)
                         firstMatchOffset = nextMatchOffset;
                     else if (nextMatchOffset == firstMatchOffset)
+                    {
+                        CurrentMatchOffset = nextMatchOffset;
                         return searchResult.FoundFirstMatch;
+                    }
 
                     if (nextMatchOffset == CurrentMatchOffset)
                         return searchResult.FoundSameMatch;
