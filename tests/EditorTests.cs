@@ -47,6 +47,26 @@ namespace SuiteNES.Tests
             return editor;
         }
 
+        /// <summary>Loads a file editor the way PluginTabPage.LoadEditor does for a project file.</summary>
+        T OpenFile<T>(T editor, string path) where T : Control, IEditorComponent
+        {
+            var host = new EditorHost();
+            host.SetPlugin(editor);
+            editor.SetHost(host);
+            (editor as IPluginConfig)?.CreateConfig();
+            editor.Dock = DockStyle.Fill;
+            ((IFileEditorComponent)editor).LoadFile(path);
+            editor.Initialize();
+            window.Controls.Add(editor);
+            window.Show();
+            return editor;
+        }
+
+        static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
         static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true)[0];
@@ -83,7 +103,10 @@ namespace SuiteNES.Tests
                 all.Add(item);
                 if (item is ToolStripDropDownItem drop) foreach (ToolStripItem sub in drop.DropDownItems) pending.Push(sub);
             }
-            all.Single(i => i.Text == text).PerformClick();
+            // What Mono does on a mouse click: the strip's ItemClicked, then the item's own click.
+            ToolStripItem clicked = all.Single(i => i.Text == text);
+            if (clicked.Owner != null) Call(clicked.Owner, "OnItemClicked", new ToolStripItemClickedEventArgs(clicked));
+            Call(clicked, "HandleClick", 1, EventArgs.Empty);
         }
 
         static void ClickMenu(Control editor, string text)
@@ -95,6 +118,21 @@ namespace SuiteNES.Tests
         static void ClickTool(Control form, string text)
         {
             Click(form.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()), text);
+        }
+
+        static void ClickTool(ToolStrip toolbar, string text)
+        {
+            Click(toolbar.Items.Cast<ToolStripItem>(), text);
+        }
+
+        static void Mouse(Control control, string what, MouseButtons button, int x, int y)
+        {
+            Call(control, "OnMouse" + what, new MouseEventArgs(button, 1, x, y, 0));
+        }
+
+        static void Key(Control control, Keys keys)
+        {
+            Call(control, "OnKeyDown", new KeyEventArgs(keys));
         }
 
         static string StatusText(Control editor)
@@ -305,6 +343,210 @@ namespace SuiteNES.Tests
             {
                 File.Delete(tbl);
                 File.Delete(exported);
+            }
+        }
+
+        [Fact]
+        public void TypedNibblesAndCharsEditTheRomMoveTheCursorAndUndo()
+        {
+            var hex = Open(new HexEditUI(), NewRom());
+            hex.PlaceCursor(0x10);
+            Type(hex, "4");
+            Assert.Equal(new[] { 0x40, 0x10 }, new[] { hex.Rom.data[0x10], hex.CursorPosition });
+            Type(hex, "2");
+            Assert.Equal(new[] { 0x42, 0x11 }, new[] { hex.Rom.data[0x10], hex.CursorPosition });
+            Press(hex, Keys.Tab);
+            Type(hex, "AB");
+            Assert.Equal(new byte[] { 0x42, 0x41, 0x42 }, hex.Rom.data.Skip(0x10).Take(3));
+            Assert.Equal(0x13, hex.CursorPosition);
+
+            // The edits of neighbouring bytes make one undo step, which puts the cursor back at its start.
+            hex.Host.Undo();
+            Assert.Equal(new byte[3], hex.Rom.data.Skip(0x10).Take(3));
+            Assert.Equal(0x10, hex.CursorPosition);
+            hex.Host.Redo();
+            Assert.Equal(new byte[] { 0x42, 0x41, 0x42 }, hex.Rom.data.Skip(0x10).Take(3));
+            Assert.Equal(0x13, hex.CursorPosition);
+
+            // Shift extends the selection; moves stop at the ends of the data.
+            Key(hex, Keys.Down | Keys.Shift);
+            Assert.Equal(new[] { 0x13, 0x23, 17 }, new[] { hex.SelectionTop, hex.SelectionBottom, hex.SelectionLength });
+            Key(hex, Keys.End | Keys.Control);
+            Key(hex, Keys.Right);
+            Assert.Equal(new[] { hex.Rom.data.Length - 1, 1 }, new[] { hex.CursorPosition, hex.SelectionLength });
+        }
+
+        // ---- Palette editor ----
+
+        [Fact]
+        public void TypedPaletteBytesReachTheRomAndUndo()
+        {
+            var pal = Open(new PaletteEditor(), NewRom());
+            var display = Find<PaletteDisplay>(pal, "display");
+            display.SelectOffset(0x20, true);
+            Type(display, "16");
+            Assert.Equal(0x16, pal.Rom.data[0x20]);
+            Assert.Equal(0x21, display.SelectedOffset);
+            Type(display, "-");
+            Assert.Equal(0x3F, pal.Rom.data[0x21]);
+
+            pal.Host.Undo();
+            pal.Host.Undo();
+            Assert.Equal(new byte[2], pal.Rom.data.Skip(0x20).Take(2));
+            pal.Host.Redo();
+            Assert.Equal(0x16, pal.Rom.data[0x20]);
+        }
+
+        [Fact]
+        public void BookmarksAreAddedRenamedGoneToAndRemoved()
+        {
+            var pal = Open(new PaletteEditor(), NewRom());
+            var display = Find<PaletteDisplay>(pal, "display");
+            var favorites = Find<SolteLio.PalEdit.PaletteFavoriteListBox>(pal, "favorites");
+            display.ViewOffset = 0x1000;
+            // Right-click the last cell of the second row.
+            Mouse(display, "Up", MouseButtons.Right, display.Width - SystemInformation.VerticalScrollBarWidth - 10, 20);
+            var menu = Field<ContextMenuStrip>(pal, "DisplayContextMenu");
+            menu.Close();
+            WithDialogs(() => Click(menu.Items.Cast<ToolStripItem>(), "Add Bookmark"), Answer("title screen"));
+            Assert.Equal(0x1007, favorites.Items[0].offset);
+            Assert.Equal("title screen", favorites.Items[0].name);
+
+            display.ViewOffset = 0;
+            favorites.SelectedIndex = 0;
+            Assert.Equal(new[] { 0x1007, 0x1007 }, new[] { display.SelectedOffset, display.ViewOffset });
+
+            var bookmarkMenu = Field<ContextMenuStrip>(pal, "BookmarkContextMenu");
+            WithDialogs(() => Click(bookmarkMenu.Items.Cast<ToolStripItem>(), "Rename"), Answer("title"));
+            Assert.Equal("title", favorites.Items[0].name);
+            Click(bookmarkMenu.Items.Cast<ToolStripItem>(), "Remove");
+            Assert.Equal(0, favorites.Items.Count);
+        }
+
+        // ---- Pattern editor ----
+
+        [Fact]
+        public void PatternBrowsingByteAdjustZoomAndGrid()
+        {
+            var pat = Open(new PatternEditor(), NewRom());
+            var toolbar = Field<ToolStrip>(pat, "toolbar");
+            pat.Offset = 0x4000;
+            ClickTool(toolbar, "Increment Offset");
+            ClickTool(toolbar, "Increment Offset");
+            ClickTool(toolbar, "Decrement Offset");
+            Assert.Equal(0x4001, pat.NetOffset);
+
+            ClickTool(toolbar, "1600%");
+            ClickTool(toolbar, "300%");
+            Assert.Equal(new[] { 16, 3 }, new[] { pat.TileScale, pat.RomScale });
+
+            var black = (ToolStripMenuItem)Field<MenuStrip>(pat, "PluginMenu").Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).Single(m => m.Text == "Black");
+            Press(pat, Keys.Control | Keys.G);
+            Press(pat, Keys.Control | Keys.G);
+            Assert.True(black.Checked);
+        }
+
+        [Fact]
+        public void PixelsAndFlipsLandInTheTileBytesAndBoxesCloseAndCorral()
+        {
+            var pat = Open(new PatternEditor(), NewRom());
+            var toolbar = Field<ToolStrip>(pat, "toolbar");
+            pat.OpenPatternForEdit(0x4010);
+            var box = pat.Controls.OfType<PatternBox>().Single();
+            int scale = pat.TileScale;
+
+            // Left button paints the primary colour, right button the secondary one.
+            pat.SelectedColorIndex = 3;
+            pat.SelectedAltColorIndex = 1;
+            Mouse(box, "Down", MouseButtons.Left, 1 * scale + 1, 0);
+            Mouse(box, "Down", MouseButtons.Right, 0, 2 * scale + 1);
+            Assert.Equal(new byte[] { 0x40, 0, 0x80 }, pat.Data.Skip(0x4010).Take(3));
+            Assert.Equal(0x40, pat.Data[0x4018]);
+
+            box.Focus();
+            ClickTool(toolbar, "Flip Horizontal");
+            Assert.Equal(new byte[] { 0x02, 0, 0x01 }, pat.Data.Skip(0x4010).Take(3));
+            ClickTool(toolbar, "Flip Vertical");
+            Assert.Equal(new byte[] { 0x01, 0, 0x02 }, pat.Data.Skip(0x4015).Take(3));
+            Assert.Equal(0x02, pat.Data[0x4018 + 7]);
+
+            // A box dragged out of the edit area is brought back by Corral Stragglers.
+            box.Location = new System.Drawing.Point(-500, -500);
+            Click(Field<MenuStrip>(pat, "PluginMenu").Items.Cast<ToolStripItem>(), "Corral Stragglers");
+            Assert.True(box.Left > 0 && box.Top >= 0);
+
+            box.Focus();
+            ClickTool(toolbar, "Close Pattern (Alt + Click)");
+            Assert.Empty(pat.Controls.OfType<PatternBox>());
+        }
+
+        [Fact]
+        public void ColourButtonsTakeDialogColoursAndPalettesFromTheRomWithHistory()
+        {
+            byte[] rom = NewRom();
+            rom[0x20] = 0x0F; rom[0x21] = 0x16; rom[0x22] = 0x27; rom[0x23] = 0x30;
+            var pat = Open(new PatternEditor(), rom);
+            var first = Field<ToolStripButton>(pat, "btnPal1");
+            WithDialogs(() => Call(pat, "palDoubleClick", first, EventArgs.Empty), PressButton("2A"));
+            Assert.Equal(NesPalette.NesColors[0x2A], first.BackColor);
+            var before = pat.GetCurrentPal();
+
+            pat.LoadPaletteFrom((pHRom)0x20);
+            Assert.Equal(new[] { 0x0F, 0x16, 0x27, 0x30 }.Select(i => NesPalette.NesColors[i]), pat.GetCurrentPal());
+            // The palette it replaced is kept in the Palettes menu, newest first.
+            var history = Field<ToolStripDropDownButton>(pat, "PalList");
+            history.DropDownItems[0].PerformClick();
+            Assert.Equal(before, pat.GetCurrentPal());
+        }
+
+        [Fact]
+        public void SelectedTilesAreCopiedAndPastedWhereTheFloatingTilesAreDropped()
+        {
+            byte[] rom = NewRom();
+            for (int i = 0; i < 32; i++) rom[0x4010 + i] = (byte)(i + 1);
+            var pat = Open(new PatternEditor(), rom);
+            pat.Offset = 0x4000;
+            var display = Field<Control>(pat, "display");
+            int tile = display.Width / 16;
+
+            // Right-drag over tiles 0 and 1 of the first row selects them.
+            Mouse(display, "Down", MouseButtons.Right, 0, 1);
+            Mouse(display, "Move", MouseButtons.Right, tile + 1, 1);
+            Mouse(display, "Up", MouseButtons.Right, tile + 1, 1);
+            ((IPluginClipboardEvents)pat).OnCopy();
+            ((IPluginClipboardEvents)pat).OnPaste();
+            // Pasted tiles float at tile (3,3); the right arrow moves them one tile on and Enter drops them.
+            Call(display, "ProcessCmdKey", new Message(), Keys.Right);
+            Key(display, Keys.Enter);
+            Assert.Equal(rom.Skip(0x4000).Take(32), pat.Data.Skip(0x4000 + 4 * 16 + 3 * 256).Take(32));
+        }
+
+        [Fact]
+        public void ResizedGfxFileKeepsItsLeadingBytesAndIsSavedAtTheNewLength()
+        {
+            string gfx = Path.GetTempFileName();
+            File.WriteAllBytes(gfx, Enumerable.Range(1, 0x100).Select(i => (byte)i).ToArray());
+            try
+            {
+                var pat = OpenFile(new PatternEditor(), gfx);
+                var toolbar = Field<ToolStrip>(pat, "toolbar");
+                WithDialogs(() => ClickTool(toolbar, "Resize File"), f =>
+                {
+                    f.Controls.OfType<NumericUpDown>().Single().Value = 0x180;
+                    ((Button)f.AcceptButton).PerformClick();
+                });
+                Assert.Equal(0x180, pat.Data.Length);
+                WithDialogs(() => Click(Field<MenuStrip>(pat, "PluginMenu").Items.Cast<ToolStripItem>(), "Resize File..."), f =>
+                {
+                    f.Controls.OfType<NumericUpDown>().Single().Value = 0x20;
+                    ((Button)f.AcceptButton).PerformClick();
+                });
+                pat.Save();
+                Assert.Equal(Enumerable.Range(1, 0x20).Select(i => (byte)i), File.ReadAllBytes(gfx));
+            }
+            finally
+            {
+                File.Delete(gfx);
             }
         }
 
