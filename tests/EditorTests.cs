@@ -320,6 +320,8 @@ namespace SuiteNES.Tests
                         table.Controls.OfType<ToolStrip>().Single().Items.OfType<ToolStripTextBox>().Single().Text = "2A";
                         Assert.Equal(" 31 = *", entries.Items[0x31].ToString());
 
+                        // Mono's file dialogs otherwise open in the folder last used by any program.
+                        Field<FileDialog>(table, "tableOpener").InitialDirectory = Field<FileDialog>(table, "tableSaver").InitialDirectory = Path.GetTempPath();
                         ClickTool(table, "Import Table File");
                         Assert.Equal(3, tables.Items.Count);
                         Assert.Equal(" 41 = X", entries.Items[0x41].ToString());

@@ -15,6 +15,8 @@ namespace SolteLio
         {
             Text = title;
             input.Text = defaultText;
+            // The caret goes after the default text, which callers use as a prefix to type on from.
+            input.Select(defaultText.Length, 0);
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(132, 42) };
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(213, 42) };
             Controls.AddRange(new Control[] { input, ok, cancel });

@@ -23,7 +23,7 @@ namespace SolteLio
                 {
                     Bounds = new Rectangle(4 + i % 16 * SwatchSize, 4 + i / 16 * SwatchSize, SwatchSize, SwatchSize),
                     BackColor = colors[i],
-                    ForeColor = colors[i].GetBrightness() > 0.5f ? Color.Black : Color.White,
+                    ForeColor = TextColorOn(colors[i]),
                     FlatStyle = FlatStyle.Flat,
                     Text = i.ToString("X2"),
                     Font = new Font(FontFamily.GenericSansSerif, 6.75f),
@@ -43,6 +43,12 @@ namespace SolteLio
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
+        }
+
+        /// <summary>Black or white, whichever reads better on the colour.</summary>
+        internal static Color TextColorOn(Color back)
+        {
+            return back.R * 299 + back.G * 587 + back.B * 114 > 128000 ? Color.Black : Color.White;
         }
 
         /// <summary>Shows the colours; on OK, color is the one clicked.</summary>

@@ -221,8 +221,7 @@ namespace SolteLio
                     Color color = Romulus.Nes.NesPalette.NesColors[data[i] & 0x3F];
                     using (var brush = new SolidBrush(color))
                         g.FillRectangle(brush, cell);
-                    // The value is written in black or white, whichever shows on the colour.
-                    Color textColor = color.GetBrightness() > 0.5f ? Color.Black : Color.White;
+                    Color textColor = PaletteDialog.TextColorOn(color);
                     string value = i == selectedOffset && pendingDigit >= 0 ? pendingDigit.ToString("X") + "_" : data[i].ToString("X2");
                     TextRenderer.DrawText(g, value, Font, cell, textColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
                     g.DrawRectangle(i == selectedOffset ? (Focused ? Pens.Red : Pens.DarkRed) : Pens.Black, cell.X, cell.Y, cell.Width - 1, cell.Height - 1);
