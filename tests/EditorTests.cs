@@ -425,6 +425,36 @@ namespace SuiteNES.Tests
             Assert.Equal(0, favorites.Items.Count);
         }
 
+        [Fact]
+        public void EditorsJumpToEachOthersOffsets()
+        {
+            byte[] rom = NewRom();
+            rom[0x30] = 0x0F; rom[0x31] = 0x16; rom[0x32] = 0x27; rom[0x33] = 0x30;
+            var hex = Open(new HexEditUI(), rom);
+            var pal = Open(new PaletteEditor(), rom);
+            var pat = Open(new PatternEditor(), rom);
+            // The host finds the open editor behind a proxy interface, as RomEditForm.GetEditorProxy does.
+            var editors = new Dictionary<string, object> { { "IHexEditor", hex }, { "IPaletteEditor", pal }, { "IPatternEditor", pat } };
+            foreach (Control editor in new Control[] { hex, pal, pat })
+                ((EditorHost)editor.GetType().GetProperty("Host").GetValue(editor)).NeedProxy += (s, e) => e.ReturnValue = new Romulus.Reflect.PluginProxy(editors[e.InterfaceName], e.InterfaceName);
+
+            hex.PlaceCursor(0x30);
+            Click(Field<ContextMenuStrip>(hex, "HexAreaMenu").Items.Cast<ToolStripItem>(), "Edit Palette Data ->");
+            var display = Find<PaletteDisplay>(pal, "display");
+            Assert.Equal(0x30, display.SelectedOffset);
+
+            // Right-click the first cell of the top row, then send that offset on.
+            display.ViewOffset = 0x30;
+            Mouse(display, "Up", MouseButtons.Right, display.Width - 80 - SystemInformation.VerticalScrollBarWidth, 2);
+            var menu = Field<ContextMenuStrip>(pal, "DisplayContextMenu");
+            menu.Close();
+            Click(menu.Items.Cast<ToolStripItem>(), "Use In Pattern Editor ->");
+            Assert.Equal(new[] { 0x0F, 0x16, 0x27, 0x30 }.Select(i => NesPalette.NesColors[i]), pat.GetCurrentPal());
+            hex.PlaceCursor(0);
+            Click(menu.Items.Cast<ToolStripItem>(), "Edit Hex ->");
+            Assert.Equal(0x30, hex.CursorPosition);
+        }
+
         // ---- Pattern editor ----
 
         [Fact]
