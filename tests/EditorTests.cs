@@ -30,35 +30,23 @@ namespace SuiteNES.Tests
             return rom;
         }
 
-        /// <summary>Loads an editor the way PluginTabPage.LoadEditor does and shows it in a window.</summary>
-        T Open<T>(T editor, byte[] rom) where T : Control, IEditorComponent
+        /// <summary>Loads an editor the way PluginTabPage.LoadEditor does (a ROM, or a project file) and shows it in a window.</summary>
+        T Open<T>(T editor, byte[] rom, string file = null) where T : Control, IEditorComponent
         {
             var host = new EditorHost();
             host.SetPlugin(editor);
             editor.SetHost(host);
             (editor as IPluginConfig)?.CreateConfig();
             editor.Dock = DockStyle.Fill;
-            ((IRomEditorComponent)editor).LoadRomFrom(new RomDocument(rom));
+            if (file != null)
+                ((IFileEditorComponent)editor).LoadFile(file);
+            else
+                ((IRomEditorComponent)editor).LoadRomFrom(new RomDocument(rom));
             editor.Initialize();
             window.Size = new System.Drawing.Size(900, 600);
             window.Controls.Add(editor);
             window.Show();
             Application.DoEvents();
-            return editor;
-        }
-
-        /// <summary>Loads a file editor the way PluginTabPage.LoadEditor does for a project file.</summary>
-        T OpenFile<T>(T editor, string path) where T : Control, IEditorComponent
-        {
-            var host = new EditorHost();
-            host.SetPlugin(editor);
-            editor.SetHost(host);
-            (editor as IPluginConfig)?.CreateConfig();
-            editor.Dock = DockStyle.Fill;
-            ((IFileEditorComponent)editor).LoadFile(path);
-            editor.Initialize();
-            window.Controls.Add(editor);
-            window.Show();
             return editor;
         }
 
@@ -93,10 +81,10 @@ namespace SuiteNES.Tests
         }
 
         /// <summary>Clicks the menu or toolbar item with this text, searched through the items' drop-downs.</summary>
-        static void Click(IEnumerable<ToolStripItem> items, string text)
+        static void Click(ToolStrip strip, string text)
         {
             var all = new List<ToolStripItem>();
-            var pending = new Stack<ToolStripItem>(items);
+            var pending = new Stack<ToolStripItem>(strip.Items.Cast<ToolStripItem>());
             while (pending.Count > 0)
             {
                 var item = pending.Pop();
@@ -112,17 +100,7 @@ namespace SuiteNES.Tests
         static void ClickMenu(Control editor, string text)
         {
             var host = (EditorHost)editor.GetType().GetProperty("Host").GetValue(editor);
-            Click(host.UI.Menu.Items.Cast<ToolStripItem>(), text);
-        }
-
-        static void ClickTool(Control form, string text)
-        {
-            Click(form.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()), text);
-        }
-
-        static void ClickTool(ToolStrip toolbar, string text)
-        {
-            Click(toolbar.Items.Cast<ToolStripItem>(), text);
+            Click(host.UI.Menu, text);
         }
 
         static void Mouse(Control control, string what, MouseButtons button, int x, int y)
@@ -307,7 +285,8 @@ namespace SuiteNES.Tests
                 WithDialogs(() => ClickMenu(hex, "Table Editor"),
                     table =>
                     {
-                        ClickTool(table, "New Table");
+                        var tools = table.Controls.OfType<ToolStrip>().Single();
+                        Click(tools, "New Table");
                         var tables = Find<ListBox>(table, "TableList");
                         Assert.Equal(new[] { "default", "jp" }, tables.Items.Cast<string>());
 
@@ -317,17 +296,17 @@ namespace SuiteNES.Tests
                         Call(table, "TableEntryList_KeyPress", entries, new KeyPressEventArgs('@'));
                         Assert.Equal(0x31, entries.SelectedIndex);
                         Assert.Equal(" 30 = @", entries.Items[0x30].ToString());
-                        table.Controls.OfType<ToolStrip>().Single().Items.OfType<ToolStripTextBox>().Single().Text = "2A";
+                        tools.Items.OfType<ToolStripTextBox>().Single().Text = "2A";
                         Assert.Equal(" 31 = *", entries.Items[0x31].ToString());
 
                         // Mono's file dialogs otherwise open in the folder last used by any program.
                         Field<FileDialog>(table, "tableOpener").InitialDirectory = Field<FileDialog>(table, "tableSaver").InitialDirectory = Path.GetTempPath();
-                        ClickTool(table, "Import Table File");
+                        Click(tools, "Import Table File");
                         Assert.Equal(3, tables.Items.Count);
                         Assert.Equal(" 41 = X", entries.Items[0x41].ToString());
-                        ClickTool(table, "Export Table File");
+                        Click(tools, "Export Table File");
 
-                        ClickTool(table, "Delete Table");
+                        Click(tools, "Delete Table");
                         Assert.Equal(2, tables.Items.Count);
                         tables.SelectedIndex = 1;
                         table.Close();
@@ -410,7 +389,7 @@ namespace SuiteNES.Tests
             Mouse(display, "Up", MouseButtons.Right, display.Width - SystemInformation.VerticalScrollBarWidth - 10, 20);
             var menu = Field<ContextMenuStrip>(pal, "DisplayContextMenu");
             menu.Close();
-            WithDialogs(() => Click(menu.Items.Cast<ToolStripItem>(), "Add Bookmark"), Answer("title screen"));
+            WithDialogs(() => Click(menu, "Add Bookmark"), Answer("title screen"));
             Assert.Equal(0x1007, favorites.Items[0].offset);
             Assert.Equal("title screen", favorites.Items[0].name);
 
@@ -419,9 +398,9 @@ namespace SuiteNES.Tests
             Assert.Equal(new[] { 0x1007, 0x1007 }, new[] { display.SelectedOffset, display.ViewOffset });
 
             var bookmarkMenu = Field<ContextMenuStrip>(pal, "BookmarkContextMenu");
-            WithDialogs(() => Click(bookmarkMenu.Items.Cast<ToolStripItem>(), "Rename"), Answer("title"));
+            WithDialogs(() => Click(bookmarkMenu, "Rename"), Answer("title"));
             Assert.Equal("title", favorites.Items[0].name);
-            Click(bookmarkMenu.Items.Cast<ToolStripItem>(), "Remove");
+            Click(bookmarkMenu, "Remove");
             Assert.Equal(0, favorites.Items.Count);
         }
 
@@ -439,7 +418,7 @@ namespace SuiteNES.Tests
                 ((EditorHost)editor.GetType().GetProperty("Host").GetValue(editor)).NeedProxy += (s, e) => e.ReturnValue = new Romulus.Reflect.PluginProxy(editors[e.InterfaceName], e.InterfaceName);
 
             hex.PlaceCursor(0x30);
-            Click(Field<ContextMenuStrip>(hex, "HexAreaMenu").Items.Cast<ToolStripItem>(), "Edit Palette Data ->");
+            Click(Field<ContextMenuStrip>(hex, "HexAreaMenu"), "Edit Palette Data ->");
             var display = Find<PaletteDisplay>(pal, "display");
             Assert.Equal(0x30, display.SelectedOffset);
 
@@ -448,10 +427,10 @@ namespace SuiteNES.Tests
             Mouse(display, "Up", MouseButtons.Right, display.Width - 80 - SystemInformation.VerticalScrollBarWidth, 2);
             var menu = Field<ContextMenuStrip>(pal, "DisplayContextMenu");
             menu.Close();
-            Click(menu.Items.Cast<ToolStripItem>(), "Use In Pattern Editor ->");
+            Click(menu, "Use In Pattern Editor ->");
             Assert.Equal(new[] { 0x0F, 0x16, 0x27, 0x30 }.Select(i => NesPalette.NesColors[i]), pat.GetCurrentPal());
             hex.PlaceCursor(0);
-            Click(menu.Items.Cast<ToolStripItem>(), "Edit Hex ->");
+            Click(menu, "Edit Hex ->");
             Assert.Equal(0x30, hex.CursorPosition);
         }
 
@@ -463,13 +442,13 @@ namespace SuiteNES.Tests
             var pat = Open(new PatternEditor(), NewRom());
             var toolbar = Field<ToolStrip>(pat, "toolbar");
             pat.Offset = 0x4000;
-            ClickTool(toolbar, "Increment Offset");
-            ClickTool(toolbar, "Increment Offset");
-            ClickTool(toolbar, "Decrement Offset");
+            Click(toolbar, "Increment Offset");
+            Click(toolbar, "Increment Offset");
+            Click(toolbar, "Decrement Offset");
             Assert.Equal(0x4001, pat.NetOffset);
 
-            ClickTool(toolbar, "1600%");
-            ClickTool(toolbar, "300%");
+            Click(toolbar, "1600%");
+            Click(toolbar, "300%");
             Assert.Equal(new[] { 16, 3 }, new[] { pat.TileScale, pat.RomScale });
 
             var black = (ToolStripMenuItem)Field<MenuStrip>(pat, "PluginMenu").Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).Single(m => m.Text == "Black");
@@ -496,19 +475,19 @@ namespace SuiteNES.Tests
             Assert.Equal(0x40, pat.Data[0x4018]);
 
             box.Focus();
-            ClickTool(toolbar, "Flip Horizontal");
+            Click(toolbar, "Flip Horizontal");
             Assert.Equal(new byte[] { 0x02, 0, 0x01 }, pat.Data.Skip(0x4010).Take(3));
-            ClickTool(toolbar, "Flip Vertical");
+            Click(toolbar, "Flip Vertical");
             Assert.Equal(new byte[] { 0x01, 0, 0x02 }, pat.Data.Skip(0x4015).Take(3));
             Assert.Equal(0x02, pat.Data[0x4018 + 7]);
 
             // A box dragged out of the edit area is brought back by Corral Stragglers.
             box.Location = new System.Drawing.Point(-500, -500);
-            Click(Field<MenuStrip>(pat, "PluginMenu").Items.Cast<ToolStripItem>(), "Corral Stragglers");
+            Click(Field<MenuStrip>(pat, "PluginMenu"), "Corral Stragglers");
             Assert.True(box.Left > 0 && box.Top >= 0);
 
             box.Focus();
-            ClickTool(toolbar, "Close Pattern (Alt + Click)");
+            Click(toolbar, "Close Pattern (Alt + Click)");
             Assert.Empty(pat.Controls.OfType<PatternBox>());
         }
 
@@ -560,15 +539,15 @@ namespace SuiteNES.Tests
             File.WriteAllBytes(gfx, Enumerable.Range(1, 0x100).Select(i => (byte)i).ToArray());
             try
             {
-                var pat = OpenFile(new PatternEditor(), gfx);
+                var pat = Open(new PatternEditor(), null, gfx);
                 var toolbar = Field<ToolStrip>(pat, "toolbar");
-                WithDialogs(() => ClickTool(toolbar, "Resize File"), f =>
+                WithDialogs(() => Click(toolbar, "Resize File"), f =>
                 {
                     f.Controls.OfType<NumericUpDown>().Single().Value = 0x180;
                     ((Button)f.AcceptButton).PerformClick();
                 });
                 Assert.Equal(0x180, pat.Data.Length);
-                WithDialogs(() => Click(Field<MenuStrip>(pat, "PluginMenu").Items.Cast<ToolStripItem>(), "Resize File..."), f =>
+                WithDialogs(() => Click(Field<MenuStrip>(pat, "PluginMenu"), "Resize File..."), f =>
                 {
                     f.Controls.OfType<NumericUpDown>().Single().Value = 0x20;
                     ((Button)f.AcceptButton).PerformClick();
