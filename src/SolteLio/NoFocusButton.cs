@@ -7,5 +7,9 @@ namespace SolteLio
     /// </summary>
     class NoFocusButton : Button
     {
+        protected override bool ShowFocusCues
+        {
+            get { return false; }
+        }
     }
 }
