@@ -332,6 +332,12 @@ namespace SolteLio
             }
         }
 
+        /// <summary>Typed chars are data, so they never go to menu or button mnemonics.</summary>
+        protected override bool IsInputChar(char charCode)
+        {
+            return !char.IsControl(charCode) || base.IsInputChar(charCode);
+        }
+
         protected override bool IsInputKey(Keys keyData)
         {
             switch (keyData & Keys.KeyCode)

@@ -147,6 +147,11 @@ namespace SolteLio
                 OffsetRightClicked(this, new EventArgs<int>(offset));
         }
 
+        protected override bool IsInputChar(char charCode)
+        {
+            return Uri.IsHexDigit(charCode) || charCode == '+' || charCode == '-' || base.IsInputChar(charCode);
+        }
+
         protected override bool IsInputKey(Keys keyData)
         {
             Keys key = keyData & Keys.KeyCode;
