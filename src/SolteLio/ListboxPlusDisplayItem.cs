@@ -37,7 +37,24 @@ namespace SolteLio
 
         public override void Draw(object item, Graphics graphics, Rectangle itemBounds, DrawItemState drawItemState)
         {
-            throw new NotImplementedException("placeholder, issue G");
+            string text = GetText(item);
+            if (text == null)
+                return;
+
+            float x = itemBounds.X + Location.X;
+            if (Alignment != StringAlignment.Near)
+            {
+                float width = graphics.MeasureString(text, Font).Width;
+                x -= Alignment == StringAlignment.Far ? width : width / 2;
+            }
+            graphics.DrawString(text, Font, SystemBrushes.ControlText, x, itemBounds.Y + Location.Y);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            if (disposing && Font != null)
+                Font.Dispose();
         }
     }
 }

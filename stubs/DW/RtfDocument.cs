@@ -2,6 +2,8 @@
 // here; only the members SuiteNES's PluginRtfGenerator and the vendored rtf_writer.cs use.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
 
 namespace DW.RtfWriter
 {
@@ -67,7 +69,71 @@ namespace DW.RtfWriter
 
         internal override string render()
         {
-            throw new NotImplementedException("placeholder, issue G");
+            // Paper sizes in twips (1/20 point), portrait.
+            int width = 12240, height = 15840;
+            if (paper == PaperSize.A4)
+            {
+                width = 11906;
+                height = 16838;
+            }
+            else if (paper == PaperSize.A3)
+            {
+                width = 16838;
+                height = 23811;
+            }
+            var rtf = new StringBuilder();
+            rtf.Append(@"{\rtf1\ansi\ansicpg1252\uc1\deff0\deflang").Append((int)lcid).Append(@"{\fonttbl");
+            for (int i = 0; i < fonts.Count; i++)
+                rtf.Append(@"{\f").Append(i).Append(@"\fnil ").Append(RtfText.Escape(fonts[i])).Append(";}");
+            rtf.Append("}\r\n");
+            if (orientation == PaperOrientation.Landscape)
+                rtf.Append(@"\landscape\paperw").Append(height).Append(@"\paperh").Append(width);
+            else
+                rtf.Append(@"\paperw").Append(width).Append(@"\paperh").Append(height);
+            rtf.Append(RtfText.Format(DefaultCharFormat)).Append("\r\n");
+            foreach (var paragraph in paragraphs)
+                rtf.Append(paragraph.render()).Append("\r\n");
+            return rtf.Append("}").ToString();
+        }
+    }
+
+    static class RtfText
+    {
+        /// <summary>Points to twips.</summary>
+        internal static int Twips(float points)
+        {
+            return (int)Math.Round(points * 20);
+        }
+
+        internal static string Format(RtfCharFormat format)
+        {
+            var rtf = new StringBuilder();
+            if (format.Font != null)
+                rtf.Append(@"\f").Append(format.Font.Index);
+            if (format.FontSize > 0)
+                rtf.Append(@"\fs").Append((int)Math.Round(format.FontSize * 2));
+            return rtf.ToString();
+        }
+
+        /// <summary>Escapes RTF's special characters; tabs and line breaks become control words
+        /// and non-ASCII characters Unicode escapes.</summary>
+        internal static string Escape(string text)
+        {
+            var rtf = new StringBuilder();
+            foreach (char c in text ?? String.Empty)
+            {
+                if (c == '\\' || c == '{' || c == '}')
+                    rtf.Append('\\').Append(c);
+                else if (c == '\t')
+                    rtf.Append(@"\tab ");
+                else if (c == '\n')
+                    rtf.Append(@"\line ");
+                else if (c > 127)
+                    rtf.Append(@"\u").Append(((short)c).ToString(CultureInfo.InvariantCulture)).Append('?');
+                else if (c != '\r')
+                    rtf.Append(c);
+            }
+            return rtf.ToString();
         }
     }
 
@@ -96,7 +162,19 @@ namespace DW.RtfWriter
 
         internal override string render()
         {
-            throw new NotImplementedException("placeholder, issue G");
+            var rtf = new StringBuilder(@"{\pard");
+            if (LineIndent != 0)
+                rtf.Append(@"\li").Append(RtfText.Twips(LineIndent));
+            if (FirstLineIndent != 0)
+                rtf.Append(@"\fi").Append(RtfText.Twips(FirstLineIndent));
+            foreach (float stop in TabStops)
+                rtf.Append(@"\tx").Append(RtfText.Twips(stop));
+            if (charFormat != null)
+                rtf.Append(RtfText.Format(charFormat));
+            rtf.Append(' ');
+            if (Bullet)
+                rtf.Append(@"\bullet\tab ");
+            return rtf.Append(RtfText.Escape(Text)).Append(@"\par}").ToString();
         }
     }
 }
