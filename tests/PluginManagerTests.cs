@@ -100,7 +100,7 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
                 list.SelectedIndex = titles.IndexOf(name);
                 string info = Find<RichTextBox>(form, "PluginInfoBox").Text;
                 Assert.Contains("© 2024 Tester", info);
-                Assert.Contains(name + " editor", info);
+                Assert.Contains("•\t" + name + " editor", info);
             }
         }
 
@@ -188,7 +188,8 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
             Assert.Equal(PluginWebInstaller.Errors.None, installer.ErrorStatus);
             var plugin = installer.InstalledPlugins.Single();
             Assert.Equal(Path.Combine(Program.FileSystem.PluginModuleFolderPath, name, name + ".dll"), plugin.AssemblyPath);
-            Assert.Contains(plugin, PluginManager.PluginAssemblies);
+            PluginManager.Load();
+            Assert.Contains(PluginManager.PluginAssemblies, p => p.AssemblyPath == plugin.AssemblyPath);
         }
 
         [Theory]

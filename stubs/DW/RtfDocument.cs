@@ -173,7 +173,7 @@ namespace DW.RtfWriter
                 rtf.Append(RtfText.Format(charFormat));
             rtf.Append(' ');
             if (Bullet)
-                rtf.Append(@"\bullet\tab ");
+                rtf.Append(@"\u8226?\tab ");
             return rtf.Append(RtfText.Escape(Text)).Append(@"\par}").ToString();
         }
     }

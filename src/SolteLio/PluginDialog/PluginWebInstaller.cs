@@ -327,6 +327,7 @@ namespace SolteLio.PluginDialog
 					_installedAssemblies.Add(result.Plugin);
 				}
 			}
+			PluginManager.Save();
 
 			this.setProgress(false, 100);
 
