@@ -12,6 +12,11 @@ namespace SolteLio
     {
         static readonly Dictionary<string, List<BuilderInfo>> builders = new Dictionary<string, List<BuilderInfo>>(StringComparer.OrdinalIgnoreCase);
 
+        static FileTypeManager()
+        {
+            RegisterBuilder("ASM", "asm6", typeof(Asm6.Asm6Builder));
+        }
+
         /// <summary>
         /// Gets the loaded editor plug-ins whose FileEditorPlugin attributes name the extension.
         /// </summary>

@@ -44,6 +44,11 @@ namespace Romulus.Plugin
             return new BuildError(new Field(StandardFields.File, file), new Field(StandardFields.Description, description));
         }
 
+        public static BuildError MakeFileError(string file, int line, string description)
+        {
+            return new BuildError(new Field(StandardFields.File, file), new Field(StandardFields.Line, line), new Field(StandardFields.Description, description));
+        }
+
         public static BuildError MakeFileError(string file, string errorCode, string description)
         {
             return new BuildError(new Field(StandardFields.File, file), new Field(StandardFields.ErrorCode, errorCode), new Field(StandardFields.Description, description));
