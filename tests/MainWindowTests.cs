@@ -1,4 +1,7 @@
 using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -6,15 +9,61 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using TabPage = Crownwood.Magic.Controls.TabPage;
+using Romulus.Plugin;
 using SolteLio;
 using Xunit;
+using TabPage = Crownwood.Magic.Controls.TabPage;
+using Timer = System.Windows.Forms.Timer;
 
 namespace SuiteNES.Tests
 {
-    public class MainWindowTests
+    public class MainWindowTests : IDisposable
     {
-        static T Find<T>(Control root) where T : Control
+        static MainWindowTests()
+        {
+            // Mono's file dialogs fall back on the desktop folder when their last folder is gone.
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.GetTempPath());
+            // As Program.Main does: the configuration is loaded before the window opens.
+            GC.KeepAlive(Program.Configuration);
+            PluginManager.Load();
+        }
+
+        readonly string folder = Path.Combine(Path.GetTempPath(), "suitenes-" + Guid.NewGuid().ToString("N"));
+        readonly Form1 main = new Form1();
+
+        public MainWindowTests()
+        {
+            Directory.CreateDirectory(folder);
+            // The beta has expired, so the update check's completion closes the window: the jobs are
+            // reached behind it, with that handler unhooked (UpdateCheckExpiryComesFirst runs it).
+            Get<BackgroundWorker>(main, "UpdateCheckThread").RunWorkerCompleted -= (RunWorkerCompletedEventHandler)
+                Delegate.CreateDelegate(typeof(RunWorkerCompletedEventHandler), main, "UpdateCheckThread_RunWorkerCompleted");
+            // Plug-ins load once per process (StartTests); each further load would register the built-in editors again.
+            Get<PluginLoader>(main, "pluginLoader").CancelLoadOperation();
+            main.Show();
+        }
+
+        public void Dispose()
+        {
+            if (!main.IsDisposed) main.Close();
+            main.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        static T Get<T>(object target, string name)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+                var field = type.GetField(name, flags);
+                if (field != null) return (T)field.GetValue(target);
+                var property = type.GetProperty(name, flags);
+                if (property != null) return (T)property.GetValue(target);
+            }
+            throw new MissingMemberException(name);
+        }
+
+        internal static T Find<T>(Control root) where T : Control
         {
             foreach (Control child in root.Controls)
             {
@@ -22,6 +71,321 @@ namespace SuiteNES.Tests
                 if (found != null) return found;
             }
             return null;
+        }
+
+        static void Pump(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.ElapsedMilliseconds < 10000)
+            {
+                Application.DoEvents();
+                Application.RaiseIdle(EventArgs.Empty);
+                Thread.Sleep(10);
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>Acts on the next dialog of the given type when it shows (inside its modal loop).</summary>
+        static void WhenShown<T>(Action<T> act, Func<Form, bool> match = null) where T : Form
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
+                if (form == null) return;
+                timer.Dispose();
+                act(form);
+            };
+            timer.Start();
+        }
+
+        /// <summary>Answers the next file dialog with the given title with the path, and optionally picks a file type.</summary>
+        static void FileDialog(string title, string path, int filterIndex = -1)
+        {
+            WhenShown<Form>(dialog =>
+            {
+                var boxes = dialog.Controls.OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ToList();
+                if (filterIndex >= 0) boxes.Single(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = filterIndex;
+                boxes.Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                ((Button)dialog.AcceptButton).PerformClick();
+            }, f => f.Text == title);
+        }
+
+        void Click(string item)
+        {
+            Get<ToolStripItem>(main, item).PerformClick();
+            Application.DoEvents();
+        }
+
+        RomEditForm Editor
+        {
+            get { return (RomEditForm)main.ActiveMdiChild; }
+        }
+
+        /// <summary>Writes an iNES image with one PRG and one CHR bank; byte 0x20 of the PRG is the given value.</summary>
+        string WriteRom(string name, byte mark = 0)
+        {
+            var data = new byte[16 + 0x4000 + 0x2000];
+            Encoding.ASCII.GetBytes("NES\x1A").CopyTo(data, 0);
+            data[4] = data[5] = 1;
+            data[16 + 0x20] = mark;
+            string path = Path.Combine(folder, name);
+            File.WriteAllBytes(path, data);
+            return path;
+        }
+
+        RomEditForm Open(string path)
+        {
+            FileDialog("Open ROM", path);
+            Click("mnuOpen");
+            return Editor;
+        }
+
+        [Fact]
+        public void OpenRomThenOpeningItAgainActivatesIt()
+        {
+            string path = WriteRom("game.nes");
+            var editor = Open(path);
+            Assert.Equal("game", editor.Title);
+            Assert.Equal(new[] { "Header", "Hex Editor", "Palette Editor", "Pattern Editor" },
+                Get<Crownwood.Magic.Controls.TabControl>(editor, "EditorTabs").TabPages.Cast<TabPage>().Select(p => p.Title));
+            Assert.True(Get<ToolStripItem>(main, "mnuSaveProject").Enabled);
+
+            Open(WriteRom("other.nes"));
+            Assert.Same(editor, Open(path));
+            Assert.Equal(2, main.MdiChildren.Length);
+        }
+
+        [Fact]
+        public void SaveProjectAsksForFolderThenOpenProject()
+        {
+            Open(WriteRom("game.nes"));
+            WhenShown<SaveProjectDialog>(dialog =>
+            {
+                dialog.Controls.OfType<TextBox>().ElementAt(1).Text = folder;
+                dialog.AcceptButton.PerformClick();
+            });
+            Click("mnuSaveProject");
+            string project = Path.Combine(folder, "game", "game.spj");
+            Assert.True(File.Exists(project));
+            Assert.Equal("game.spj", Editor.Title);
+
+            Editor.Close();
+            Pump(() => main.MdiChildren.Length == 0);
+            Assert.Equal(project, Open(project).Project.ProjectFilePath);
+            Assert.Equal("game.spj", Editor.Title);
+        }
+
+        [Fact]
+        public void NewProjectHasHeaderAndBanks()
+        {
+            WhenShown<frmNewProject>(dialog =>
+            {
+                var counts = dialog.Controls.OfType<NumericUpDown>().ToList();
+                counts[0].Value = 2;
+                counts[1].Value = 0;
+                dialog.AcceptButton.PerformClick();
+            });
+            Click("mnuNewProject");
+            var data = Editor.Project.RootRom.data;
+            Assert.Equal(16 + 2 * 0x4000, data.Length);
+            Assert.Equal(new byte[] { (byte)'N', (byte)'E', (byte)'S', 0x1A, 2, 0 }, data.Take(6));
+        }
+
+        [Fact]
+        public void SaveAsUsesChosenTypeForUnknownExtension()
+        {
+            Open(WriteRom("game.nes", 0x42));
+            string copy = Path.Combine(folder, "copy.bin");
+            FileDialog("Save As", copy, 1);
+            Click("mnuSaveAs");
+            Assert.Equal(0x42, File.ReadAllBytes(copy)[16 + 0x20]);
+            Assert.Equal(copy, Editor.Project.NesFilePath);
+        }
+
+        [Fact]
+        public void SaveRomWritesEditorChanges()
+        {
+            string path = WriteRom("game.nes");
+            ((IRomEditorComponent)Open(path).ActiveEditor).Rom.data[16 + 0x20] = 0x99;
+            Click("mnuSaveRom");
+            Assert.Equal(0x99, File.ReadAllBytes(path)[16 + 0x20]);
+        }
+
+        [Fact]
+        public void CreateIpsFromOriginal()
+        {
+            string original = WriteRom("original.nes", 1);
+            Open(WriteRom("game.nes", 2));
+            string patch = Path.Combine(folder, "game.ips");
+            FileDialog("Original ROM", original);
+            FileDialog("Save IPS", patch);
+            Click("toolStripMenuItem2");
+            var ips = File.ReadAllBytes(patch);
+            Assert.Equal("PATCH", Encoding.ASCII.GetString(ips, 0, 5));
+            Assert.Equal("EOF", Encoding.ASCII.GetString(ips, ips.Length - 3, 3));
+        }
+
+        [Fact]
+        public void CreateBackupAddsRevision()
+        {
+            Open(WriteRom("game.nes"));
+            Click("btnBackup");
+            Assert.Equal("auto-backup", Editor.Project.Revisions.Single().Name);
+        }
+
+        [Fact]
+        public void PasteEnabledWhenClipboardChanges()
+        {
+            Open(WriteRom("game.nes"));
+            Clipboard.SetText("not hex");
+            Pump(() => !main.PasteEnabled);
+            Clipboard.SetText("12 34");
+            Pump(() => main.PasteEnabled);
+        }
+
+        [Fact]
+        public void UndoRedoHexEdit()
+        {
+            var editor = Open(WriteRom("game.nes"));
+            var rom = ((IRomEditorComponent)editor.ActiveEditor).Rom;
+            editor.ActiveEditorHost.Actions.Do(new SingleByteEdit(0x30, 0x77));
+            Click("btnUndo");
+            Assert.Equal(0, rom.data[0x30]);
+            Click("btnRedo");
+            Assert.Equal(0x77, rom.data[0x30]);
+        }
+
+        [Fact]
+        public void ShowOutputThenCloseButtonHidesIt()
+        {
+            var editor = Open(WriteRom("game.nes"));
+            Click("mnuViewShowoutput");
+            Assert.True(editor.OutputVisible);
+            Find<Button>(Get<OutputBox>(editor, "OutputWindow")).PerformClick();
+            Assert.False(editor.OutputVisible);
+        }
+
+        [Fact]
+        public void EditorsMenuOpensAnotherTab()
+        {
+            var tabs = Get<Crownwood.Magic.Controls.TabControl>(Open(WriteRom("game.nes")), "EditorTabs");
+            var menu = Get<ToolStripMenuItem>(main, "EditorList");
+            menu.ShowDropDown();
+            menu.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Hex Editor").PerformClick();
+            menu.HideDropDown();
+            Assert.Equal(5, tabs.TabPages.Count);
+            Assert.Equal("Hex Editor", tabs.TabPages[4].Title);
+        }
+
+        [Fact]
+        public void EditorTabsSwitchAndClose()
+        {
+            var editor = Open(WriteRom("game.nes"));
+            var tabs = Get<Crownwood.Magic.Controls.TabControl>(editor, "EditorTabs");
+            var mouseUp = typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic);
+            Action<MouseButtons, int> release = (button, x) => mouseUp.Invoke(tabs, new object[] { new MouseEventArgs(button, 1, x, 5, 0) });
+
+            tabs.SelectedIndex = 2;
+            var palette = (PluginTabPage)tabs.SelectedTab;
+            Assert.Same(palette.PluginHost, editor.DocumentHost.ActiveEditor);
+            release(MouseButtons.Left, tabs.Width - 5);
+            palette.Dispose(); // CloseTab leaves the removed editor undisposed.
+            Assert.Equal(3, tabs.TabPages.Count);
+            Assert.Equal("Pattern Editor", tabs.SelectedTab.Title);
+            Assert.Same(editor.ActiveEditorHost, editor.DocumentHost.ActiveEditor);
+
+            release(MouseButtons.Middle, 3);
+            release(MouseButtons.Middle, TextRenderer.MeasureText("Header", tabs.Font).Width + 20);
+            tabs.SelectedIndex = 0;
+            Assert.False(tabs.ShowClose);
+            Assert.Equal(new[] { "Header", "Pattern Editor" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Title));
+        }
+
+        [Fact]
+        public void DocumentStripSwitchesDocuments()
+        {
+            var first = Open(WriteRom("one.nes"));
+            Open(WriteRom("two.nes"));
+            var strip = Get<ToolStrip>(main, "DocumentList");
+            Assert.Equal(new[] { "one", "two" }, strip.Items.Cast<ToolStripItem>().Select(i => i.Text));
+            strip.Items[0].PerformClick();
+            Pump(() => main.ActiveMdiChild == first);
+            Assert.True(((ToolStripButton)strip.Items[0]).Checked);
+        }
+
+        [Fact]
+        public void SettingsShowConfiguration()
+        {
+            object shown = null;
+            WhenShown<ConfigForm>(dialog =>
+            {
+                shown = Find<PropertyGrid>(dialog).SelectedObject;
+                dialog.Close();
+            });
+            Click("mnuSettings");
+            Assert.Same(Program.Configuration, shown);
+        }
+
+        [Fact]
+        public void EditorHelpOfferedForEditorsWithHelp()
+        {
+            var tabs = Get<Crownwood.Magic.Controls.TabControl>(Open(WriteRom("game.nes")), "EditorTabs");
+            var help = Get<ToolStripItem>(main, "mnuHelpEditorhelp");
+            Assert.True(help.Enabled);
+            tabs.SelectedIndex = 2;
+            Assert.False(help.Enabled);
+        }
+
+        [Fact]
+        public void UpdateCheckExpiryComesFirst()
+        {
+            string message = null;
+            WhenShown<Form>(box =>
+            {
+                message = Get<string>(box, "msgbox_text");
+                box.Close();
+            }, f => f.GetType().Name == "MessageBoxForm");
+            typeof(Form1).GetField("newVersionInfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, new VersionUpdateResult());
+            typeof(Form1).GetMethod("UpdateCheckThread_RunWorkerCompleted", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(main, new object[] { null, new RunWorkerCompletedEventArgs(null, null, false) });
+            Pump(() => main.IsDisposed || !main.Visible);
+            Assert.StartsWith("This version of SuiteNES has expired.", message);
+        }
+    }
+
+    public class MainWindowRuleTests
+    {
+        [Fact]
+        public void OpenFileFoundByProjectOrRomPathAndActiveEditorPassedOn()
+        {
+            var project = Project.FromByteArray("find", new byte[16 + 0x4000], true);
+            string folder = Path.GetDirectoryName(project.ProjectFilePath);
+            project.SetNesFilename(Path.Combine(folder, "find.nes"));
+            var host = new ApplicationHost();
+            var document = new DocumentHost(host, project);
+            int changes = 0;
+            host.ActiveEditorChanged += (s, e) => changes++;
+            try
+            {
+                host.AddDocument(document, false);
+                Assert.Same(document, host.TryGetOpenFile(project.ProjectFilePath));
+                Assert.Same(document, host.TryGetOpenFile(Path.Combine(folder, ".", "find.nes")));
+                Assert.Null(host.TryGetOpenFile(Path.Combine(folder, "other.nes")));
+
+                document.SetActiveEditor(null);
+                Assert.Equal(0, changes);
+                host.SetActiveDocument(document);
+                document.SetActiveEditor(null);
+                Assert.Equal(2, changes);
+
+                host.RemoveDocument(document);
+                Assert.Null(host.TryGetOpenFile(project.ProjectFilePath));
+            }
+            finally
+            {
+                project.CleanupTemporaryFiles();
+            }
         }
 
         [Fact]
@@ -64,7 +428,7 @@ namespace SuiteNES.Tests
             box.AddText("one");
             box.AddText("two\r\nthree");
             box.AddText("four");
-            Assert.Equal(new[] { "two", "three", "four" }, Find<TextBox>(box).Lines);
+            Assert.Equal(new[] { "two", "three", "four" }, MainWindowTests.Find<TextBox>(box).Lines);
         }
 
         [Fact]
