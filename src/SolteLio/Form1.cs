@@ -814,6 +814,8 @@ namespace SolteLio
                 //MdiClient sorts it's child forms i.e first form becomes
                 //the last form and second form becomes the first form
                 SendMessage(client.Handle, WM_MDINEXT, w1.Handle, wParam);
+                // Mono's MdiClient ignores WM_MDINEXT; activating the child directly has the same effect.
+                childToActivate.Activate();
             }
         }
 
@@ -1040,7 +1042,7 @@ namespace SolteLio
                 // A recognised extension takes precedence over the chosen filter. The filter is
                 // consulted only when the extension is unknown.
                 fileType = Project.GetFileTypeByExtension(filePath);
-                if (fileType == KnownFileTypes.None)
+                if (fileType == KnownFileTypes.Unknown)
                 {
                     // File type did not match image or project extension. Fall back on filter option or reutrn image.
                     if (RomSaver.FilterIndex == 1)
