@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Romulus.Nes;
 using Romulus.Plugin;
+using Timer = System.Windows.Forms.Timer;
 using SolteLio;
 using SolteLio.Cereal;
 using SolteLio.Projects;
@@ -138,8 +139,22 @@ namespace SuiteNES.Tests
             return browser;
         }
 
+        /// <summary>Acts once on the next shown dialog with the title, inside its modal loop.</summary>
+        static void WhenShown(string title, Action<Form> act)
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == title);
+                if (dialog == null) return;
+                timer.Dispose();
+                act(dialog);
+            };
+            timer.Start();
+        }
+
         [Fact]
-        public void BrowserAddsAGfxFileAndRenamesIt()
+        public void BrowserAddsAGfxFileAndIncludesACopyOfAnOutsideFile()
         {
             string dir;
             Project project = NewProject(out dir);
@@ -150,37 +165,79 @@ namespace SuiteNES.Tests
             Assert.Equal(new object[] { "gfx0.gfx", ProjectFileAction.Embed, "Release" }, new object[] { file.RelativePath, file.Action, file.EnabledConfigurations.Single() });
             Assert.Equal(0x1000, new FileInfo(Path.Combine(dir, "gfx0.gfx")).Length);
 
-            var tree = Field<TreeView>(browser, "FileTree");
-            Call(browser, "FileTree_AfterLabelEdit", tree, new NodeLabelEditEventArgs(tree.SelectedNode, "tiles.gfx"));
-            Assert.Equal("tiles.gfx", file.RelativePath);
-            Assert.True(File.Exists(Path.Combine(dir, "tiles.gfx")));
+            // A folder of its own keeps the file dialog from listing a crowded temporary folder.
+            string outside = Directory.CreateDirectory(dir + "-outside").FullName;
+            Field<OpenFileDialog>(browser, "FileOpener").InitialDirectory = outside;
+            File.WriteAllText(outside = Path.Combine(outside, "a.asm"), "nop");
+            WhenShown("Include file", dialog =>
+            {
+                dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = outside;
+                WhenShown("Copy File", box => ((Button)box.AcceptButton).PerformClick());
+                ((Button)dialog.AcceptButton).PerformClick();
+            });
+            Field<ToolStripMenuItem>(browser, "includeToolStripMenuItem").PerformClick();
+
+            ProjectFile included = project.Files[1];
+            Assert.Equal(new object[] { Path.GetFileName(outside), ProjectFileAction.Native_Build }, new object[] { included.RelativePath, included.Action });
+            Assert.Equal("nop", File.ReadAllText(Path.Combine(dir, included.RelativePath)));
             browser.FindForm().Dispose();
         }
 
         [Fact]
-        public void BrowserOffersThePatternEditorAndTheSystemForAGfxFile()
+        public void PatternEditorKeepsAGfxFileThroughRenameUntilTheFileIsExcludedOrDeleted()
         {
+            // As Program.Main does before the window opens
+            GC.KeepAlive(Program.Configuration);
+            if (PluginManager.PluginAssemblies == null)
+                PluginManager.Load();
             if (!PluginManager.GetLoadedEditorPlugins().Any())
                 PluginManager.LoadBuiltInPlugins();
             string dir;
             Project project = NewProject(out dir);
-            ProjectFile file = project.CreateFile("tiles.gfx", new byte[0x1000]);
-            ProjectBrowser browser = Browse(project);
-            var tree = Field<TreeView>(browser, "FileTree");
-            tree.SelectedNode = tree.Nodes[0];
-            EditFileEventArgs opened = null;
-            browser.OpenFile += (s, e) => opened = e;
+            project.CreateFile("tiles.gfx", new byte[0x1000]);
+            project.CreateFile("map.bin", new byte[4]);
+            project.SaveProject();
+            using (var main = new Form1())
+            {
+                // Behind the expiry check: its handler is not run, nor are the plug-ins loaded again.
+                Field<BackgroundWorker>(main, "UpdateCheckThread").RunWorkerCompleted -= (RunWorkerCompletedEventHandler)
+                    Delegate.CreateDelegate(typeof(RunWorkerCompletedEventHandler), main, "UpdateCheckThread_RunWorkerCompleted");
+                Field<PluginLoader>(main, "pluginLoader").CancelLoadOperation();
+                main.Show();
+                Call(main, "OpenFile", Path.Combine(dir, "Game.spj"));
+                var editor = (RomEditForm)main.ActiveMdiChild;
+                var browser = Field<ProjectBrowser>(editor, "FileView");
+                var tree = Field<TreeView>(browser, "FileTree");
+                var menu = Field<ContextMenuStrip>(browser, "contextMenuStrip1");
+                var tabs = Field<Crownwood.Magic.Controls.TabControl>(editor, "EditorTabs");
 
-            var menu = Field<ContextMenuStrip>(browser, "contextMenuStrip1");
-            Call(browser, "contextMenuStrip1_Opening", menu, new CancelEventArgs());
-            Call(browser, "contextMenuStrip1_Opening", menu, new CancelEventArgs());
-            var texts = menu.Items.Cast<ToolStripItem>().Where(i => i.Available).Select(i => i.Text).ToArray();
-            Assert.Equal(new[] { "Pattern Editor", "", "Open with default program", "Open containing folder", "", "Exclude From Project", "Delete File", "Save As..." }, texts);
+                tree.SelectedNode = tree.Nodes[1];
+                Call(browser, "contextMenuStrip1_Opening", menu, new CancelEventArgs());
+                Call(browser, "contextMenuStrip1_Opening", menu, new CancelEventArgs());
+                Assert.Equal(new[] { "Pattern Editor", "", "Open with default program", "Open containing folder", "", "Exclude From Project", "Delete File", "Save As..." },
+                    menu.Items.Cast<ToolStripItem>().Where(i => i.Available).Select(i => i.Text));
+                menu.Items[1].PerformClick();
+                var pattern = (PatternEditor)((PluginTabPage)tabs.SelectedTab).Plugin;
+                Assert.Equal(Path.Combine(dir, "tiles.gfx"), pattern.Filename);
 
-            menu.Items[1].PerformClick();
-            Assert.Same(file, opened.File);
-            Assert.Equal(typeof(PatternEditor), opened.Editor.EditorType.GetReferencedType());
-            browser.FindForm().Dispose();
+                Call(browser, "FileTree_AfterLabelEdit", tree, new NodeLabelEditEventArgs(tree.SelectedNode, "art.gfx"));
+                Assert.Equal(Path.Combine(dir, "art.gfx"), pattern.Filename);
+
+                Field<ToolStripMenuItem>(browser, "mnuExcludeFile").PerformClick();
+                Assert.Equal("map.bin", editor.Project.Files.Single().RelativePath);
+                Assert.DoesNotContain(tabs.TabPages.Cast<PluginTabPage>(), t => t.Plugin == pattern);
+                Assert.True(File.Exists(Path.Combine(dir, "art.gfx")));
+
+                tree.SelectedNode = tree.Nodes[0];
+                var confirm = new Timer { Interval = 50 };
+                confirm.Tick += (s, e) => { foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Text == "Delete File").ToList()) ((Button)box.AcceptButton).PerformClick(); };
+                confirm.Start();
+                Field<ToolStripMenuItem>(browser, "mnuDeleteFile").PerformClick();
+                confirm.Dispose();
+                Assert.Empty(editor.Project.Files);
+                Assert.False(File.Exists(Path.Combine(dir, "map.bin")));
+                main.Close();
+            }
         }
 
         [Fact]
@@ -340,18 +397,6 @@ namespace SuiteNES.Tests
             Assert.Equal(0x10, offset.ConvertFromString("0x10"));
             Assert.Equal(0x7FF0, offset.ConvertFromString("$7ff0"));
             Assert.Equal(0x1F, offset.ConvertFromString("1F"));
-        }
-
-        [Fact]
-        public void GfxFilesOpenInThePatternEditor()
-        {
-            if (!PluginManager.GetLoadedEditorPlugins().Any())
-                PluginManager.LoadBuiltInPlugins();
-
-            var editors = FileTypeManager.GetFileEditors("GFX");
-            Assert.NotEmpty(editors);
-            Assert.All(editors, e => Assert.Equal(new object[] { "Pattern Editor", typeof(PatternEditor) }, new object[] { e.EditorName, e.EditorType.GetReferencedType() }));
-            Assert.Empty(FileTypeManager.GetFileEditors(null));
         }
     }
 }
