@@ -14,6 +14,7 @@ namespace Asm6
 
         /// <summary>The file's project-relative path; INCLUDE and INCBIN are found beside it.</summary>
         public string Filename { set { filename = value; } }
+        /// <summary>Not used: no asm6 option is taken from the file's Command.</summary>
         public string Arguments { set { } }
 
         public void PerformBuild(IBuildHost host, Stream source, Stream output, string args, out int defaultOffset)

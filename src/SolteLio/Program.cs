@@ -105,9 +105,11 @@ static class Program
 
     public static void SaveConfiguration()
     {
+        // The configuration is read before the file is opened for writing, since a first read loads it from that file.
+        SuitenesConfig configuration = Configuration;
         using (var file = File.Create(FileSystem.ConfigurationFilePath))
         {
-            SuitenesConfig.GetSerializer().Serialize(file, Configuration);
+            SuitenesConfig.GetSerializer().Serialize(file, configuration);
         }
     }
 

@@ -1,3 +1,5 @@
+// Stand-in for the Jcl.Util type converters (outside code that can't be had here): EnumDescConverter and
+// HexTypeConverter<T>, with only what the project file property grid uses.
 using System;
 using System.ComponentModel;
 using System.Globalization;
