@@ -190,7 +190,7 @@ namespace SuiteNES.Tests
             GC.KeepAlive(Program.Configuration);
             if (PluginManager.PluginAssemblies == null)
                 PluginManager.Load();
-            if (!PluginManager.GetLoadedEditorPlugins().Any())
+            if (!PluginManager.GetLoadedEditorPlugins().Any(p => p.Type.GetReferencedType() == typeof(PatternEditor)))
                 PluginManager.LoadBuiltInPlugins();
             string dir;
             Project project = NewProject(out dir);
