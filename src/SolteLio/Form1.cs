@@ -60,6 +60,11 @@ namespace SolteLio
             documentManager.ActiveDocumentChanged += OnActiveDocumentChanged;
             SetupToolStripPanels();
 
+            // Under Mono a joined strip keeps the place the form gave it (by its Dock, or again through
+            // a late move message), below the panel's only row and out of sight: it joins undocked, at
+            // the panel's origin.
+            MainToolbar.Dock = DocumentList.Dock = DockStyle.None;
+            MainToolbar.Location = DocumentList.Location = Point.Empty;
             toolstripBottom.Join(DocumentList);
             toolstripTop.Join(MainToolbar);
 
@@ -1404,6 +1409,7 @@ namespace SolteLio
                 if (dlgOpen.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     byte[] target = File.ReadAllBytes(dlgOpen.FileName);
+                    ActiveRomEditor.CommitPendingChanges();
                     // The original ROM chosen here is the first argument, and the open project's
                     // current root ROM data is the second.
                     byte[] patch = IPS.CreateIPS(target, ActiveRomEditor.Project.RootRom.data);

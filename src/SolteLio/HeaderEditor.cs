@@ -265,7 +265,7 @@ namespace SolteLio
 
         private void lnkNesdev_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            string url = Properties.Settings.Default.NesDevWikiMapperUrl + nudMapper.Value.ToString().PadLeft(3, '0');
+            string url = "http://wiki.nesdev.com/w/index.php/INES_Mapper_" + nudMapper.Value.ToString().PadLeft(3, '0');
             System.Diagnostics.Process.Start(url);
         }
 

@@ -408,6 +408,16 @@ namespace SolteLio
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
+            // Under Mono the Edit items merged into the main menu still name this editor's own menu
+            // as their owner, so the main menu never fires their shortcuts; they are taken here.
+            foreach (ToolStripMenuItem item in new[] { btnGoto, btnFind, btnFindRelative })
+            {
+                if (keyData == item.ShortcutKeys)
+                {
+                    item.PerformClick();
+                    return true;
+                }
+            }
             // Modifier keys are removed so that a navigation key still cancels entry mode while
             // Shift or Ctrl is held.
             Keys testKey = keyData & ~Control.ModifierKeys;

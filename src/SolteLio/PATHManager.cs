@@ -50,7 +50,7 @@ namespace SolteLio
 
                     if (paths.Length != 0)
                     {
-                        paths.Append(';');
+                        paths.Append(System.IO.Path.PathSeparator);
                     }
 
                     paths.Append(includes[i]);

@@ -72,6 +72,7 @@ static class Program
 
         _Configuration = LoadConfiguration();
         SolteLio.PluginManager.Load();
+        Application.ThreadException += OnThreadException;
         try
         {
             Application.Run(new Form1());
@@ -80,6 +81,13 @@ static class Program
         {
             SolteLio.PluginManager.RunProgramExitCleanup();
         }
+    }
+
+    /// <summary>Logs an exception that escaped an event handler and shows its message, so the program goes on.</summary>
+    internal static void OnThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
+    {
+        LogError("Unhandled exception.", e.Exception);
+        MessageBox.Show(e.Exception.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
     }
 
     /// <summary>Reads the configuration file, or gives the default configuration when there is none or it can't be read.</summary>

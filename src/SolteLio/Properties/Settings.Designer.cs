@@ -16,7 +16,7 @@ namespace SolteLio.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://talrafen.com/suitenes/")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/suitenes/")]
         public string UpdateWebsite
         {
             get
@@ -27,7 +27,7 @@ namespace SolteLio.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://talrafen.com/")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/")]
         public string WebsiteURL
         {
             get
@@ -55,18 +55,6 @@ namespace SolteLio.Properties
             get
             {
                 return ((global::System.DateTime)(this["RunUntil"]));
-            }
-        }
-
-        /// <summary>The mapper page address of the NesDev wiki, before the three-digit mapper number.</summary>
-        [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/w/index.php/INES_Mapper_")]
-        public string NesDevWikiMapperUrl
-        {
-            get
-            {
-                return ((string)(this["NesDevWikiMapperUrl"]));
             }
         }
     }
