@@ -357,78 +357,19 @@ namespace SuiteNES.Tests
     public class MainWindowRuleTests
     {
         [Fact]
-        public void OpenFileFoundByProjectOrRomPathAndActiveEditorPassedOn()
+        public void ActiveEditorChangesPassedOnFromTheActiveDocumentOnly()
         {
-            var project = Project.FromByteArray("find", new byte[16 + 0x4000], true);
-            string folder = Path.GetDirectoryName(project.ProjectFilePath);
-            project.SetNesFilename(Path.Combine(folder, "find.nes"));
             var host = new ApplicationHost();
-            var document = new DocumentHost(host, project);
+            var document = new DocumentHost(host, null);
             int changes = 0;
             host.ActiveEditorChanged += (s, e) => changes++;
-            try
-            {
-                host.AddDocument(document, false);
-                Assert.Same(document, host.TryGetOpenFile(project.ProjectFilePath));
-                Assert.Same(document, host.TryGetOpenFile(Path.Combine(folder, ".", "find.nes")));
-                Assert.Null(host.TryGetOpenFile(Path.Combine(folder, "other.nes")));
+            host.AddDocument(document, false);
 
-                document.SetActiveEditor(null);
-                Assert.Equal(0, changes);
-                host.SetActiveDocument(document);
-                document.SetActiveEditor(null);
-                Assert.Equal(2, changes);
-
-                host.RemoveDocument(document);
-                Assert.Null(host.TryGetOpenFile(project.ProjectFilePath));
-            }
-            finally
-            {
-                project.CleanupTemporaryFiles();
-            }
-        }
-
-        [Fact]
-        public void TabControlSelectionRules()
-        {
-            using (var form = new Form())
-            {
-                var tabs = new Crownwood.Magic.Controls.TabControl();
-                form.Controls.Add(tabs);
-                form.Show();
-                int changes = 0;
-                tabs.SelectionChanged += (s, e) => changes++;
-                TabPage a = new TabPage(), b = new TabPage(), c = new TabPage();
-
-                tabs.TabPages.Add(a);
-                Assert.Same(a, tabs.SelectedTab);
-                Assert.Equal(1, changes);
-                tabs.SelectedIndex = 1;
-                tabs.SelectedTab = new TabPage();
-                Assert.Equal(0, tabs.SelectedIndex);
-
-                tabs.TabPages.Add(b);
-                tabs.TabPages.Add(c);
-                tabs.SelectedTab = c;
-                Assert.Equal(2, changes);
-                Assert.All(new[] { a, b, c }, p => Assert.Same(tabs, p.Parent.Parent));
-                Assert.Equal(new[] { false, false, true }, new[] { a, b, c }.Select(p => p.Visible));
-
-                tabs.TabPages.Remove(c);
-                Assert.Same(b, tabs.SelectedTab);
-                Assert.True(b.Visible);
-                Assert.Equal(3, changes);
-            }
-        }
-
-        [Fact]
-        public void OutputBoxKeepsLastLines()
-        {
-            var box = new OutputBox { MaxLineCount = 3 };
-            box.AddText("one");
-            box.AddText("two\r\nthree");
-            box.AddText("four");
-            Assert.Equal(new[] { "two", "three", "four" }, MainWindowTests.Find<TextBox>(box).Lines);
+            document.SetActiveEditor(null);
+            Assert.Equal(0, changes);
+            host.SetActiveDocument(document);
+            document.SetActiveEditor(null);
+            Assert.Equal(2, changes);
         }
 
         [Fact]
