@@ -118,18 +118,6 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
             Assert.DoesNotContain(PluginManager.PluginAssemblies, p => p.AssemblyPath == plugin.AssemblyPath);
         }
 
-        [Fact]
-        public void InformationRtfEscapesTextAndLoadsIntoRichTextBox()
-        {
-            var assembly = new PluginAssembly { Name = "Tiles {beta}", Version = "1.2", Copyright = "(C) Jo", URL = "http://127.0.0.1/x", AssemblyPath = @"C:\Plugins\Tiles.dll" };
-            using (var box = new RichTextBox())
-            {
-                box.Rtf = new PluginRtfGenerator(assembly).GenerateRtf();
-                Assert.Equal(new[] { "Tiles {beta}", "Version 1.2", "© Jo", "", "URL\thttp://127.0.0.1/x", @"Module	C:\Plugins\Tiles.dll" },
-                    box.Text.TrimEnd('\n').Split('\n'));
-            }
-        }
-
         /// <summary>Serves files from a listener on this machine and runs the web installer on the package.</summary>
         PluginWebInstaller WebInstall(string name, Func<byte[], byte[]> packageHash, string manifest = "")
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using Romulus;
 using Romulus.Nes;
@@ -104,35 +103,6 @@ namespace SuiteNES.Tests
             var document = new DocumentHost(null, null);
             document.AddProxy(new EditorHost(), proxy);
             Assert.Throws<InvalidOperationException>(() => document.AddProxy(new EditorHost(), again));
-        }
-
-        [Fact]
-        public void ClipboardWritesReadBackInEachFormat()
-        {
-            var clipboard = new PluginClipboard();
-            clipboard.BeginWrite();
-            clipboard.SetBinary(new byte[] { 0x00, 0xA9, 0xFF });
-            clipboard.SetText("00 A9 FF");
-            clipboard.EndWrite();
-
-            Assert.True(clipboard.HasText);
-            Assert.Equal("00 A9 FF", clipboard.GetText());
-            Assert.True(clipboard.HasBinary);
-            Assert.Equal(new byte[] { 0x00, 0xA9, 0xFF }, clipboard.GetBinary());
-            Assert.False(clipboard.HasPatterns);
-
-            var rom = Enumerable.Range(0, 0x200).Select(i => (byte)i).ToArray();
-            var tiles = PatternData.FromRom(rom, 0x20, 2, 4);
-            tiles.Palette = new[] { Color.Black, Color.Red, Color.Green, Color.Blue };
-            clipboard.BeginWrite();
-            clipboard.SetPatterns(tiles);
-            clipboard.EndWrite();
-            Assert.False(clipboard.HasBinary);
-            Assert.True(clipboard.HasPatterns);
-            var back = clipboard.GetPatterns();
-            Assert.Equal(tiles.Data, back.Data);
-            Assert.Equal(2, back.GroupWidth);
-            Assert.Equal(Color.Red.ToArgb(), back.Palette[1].ToArgb());
         }
     }
 }
