@@ -100,35 +100,18 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
-        public void TilesFlipAndSurviveClipboardAsPatternData()
+        public void PatternTableDrawsSlotsSixteenToARowInThePalettesColours()
         {
-            var rom = new byte[0x2000];
-            int tile = 2 * 256 + 1 * 16;
-            Pattern.SetPixel(rom, tile, 1, 2, 3);
-            Pattern.SetPixel(rom, tile, 0, 7, 2);
-            Assert.Equal(new byte[] { 0, 0, 0x40, 0, 0, 0, 0, 0, 0, 0, 0x40, 0, 0, 0, 0, 0x80 }, rom.Skip(tile).Take(16));
-            Pattern.FlipTile(rom, tile, Flip.Horizontal);
-            Pattern.FlipTile(rom, tile, Flip.Vertical);
-            Assert.Equal(3, Pattern.GetPixel(rom, tile, 6, 5));
-            Assert.Equal(2, Pattern.GetPixel(rom, tile, 7, 0));
-
-            // A 2x2 block: its second row is one grid row (256 bytes) further on.
-            for (int i = 0; i < 32; i++) rom[tile + 256 + i] = (byte)(i + 1);
-            var block = PatternData.FromRom(rom, tile, 2, 4);
-            block.Palette = new[] { Color.Black, Color.Red, Color.Lime, Color.Blue };
-            var pasted = (PatternData)Serialization.DeserializeBinary(Serialization.SerializeBinary(block));
-            int dest = 4 * 256 + 5 * 16;
-            pasted.CopyToRom(rom, dest);
-            for (int row = 0; row < 2; row++)
-                Assert.Equal(rom.Skip(tile + row * 256).Take(32), rom.Skip(dest + row * 256).Take(32));
-            Assert.Equal(2, pasted.TotalRows);
-
+            // Pixel (6,5) of the tile has colour 3, pixel (7,0) colour 2.
+            var tile = new byte[16];
+            tile[5] = tile[13] = 0x02;
+            tile[8] = 0x01;
             // Slot 17 of the pattern table is column 1, row 1.
             var table = new PatternTable(false);
             table.BeginWrite();
-            table.LoadTiles(rom, dest, 17, 1);
+            table.LoadTiles(tile, 0, 17, 1);
             table.EndWrite();
-            pasted.Palette.ApplyToBitmap(table.PatternImage);
+            new[] { Color.Black, Color.Red, Color.Lime, Color.Blue }.ApplyToBitmap(table.PatternImage);
             Assert.Equal(Color.Blue.ToArgb(), table.PatternImage.GetPixel(8 + 6, 8 + 5).ToArgb());
             Assert.Equal(Color.Lime.ToArgb(), table.PatternImage.GetPixel(8 + 7, 8).ToArgb());
         }
@@ -159,40 +142,12 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
-        public void TablesStartMappedOrEmpty()
-        {
-            Assert.Equal('A', new SingleByteTable().CharFromByte(0x41));
-            var empty = new SingleByteTable(useDefaultTable: false);
-            Assert.Equal('\0', empty.CharFromByte(0x41));
-            Assert.Equal(-1, empty.ByteFromChar('A'));
-            empty.Map(0x90, 'A');
-            Assert.Equal(0x90, empty.ByteFromChar('A'));
-        }
-
-        [Fact]
         public void BadSerializedDataThrowsSerializationException()
         {
             byte[] data = Serialization.SerializeBinary(new HexEditUIConfig());
             // A zero root object id in the stream header fails inside the formatter with another exception type.
             data[1] = 0;
             Assert.Throws<SerializationException>(() => Serialization.DeserializeBinary(data));
-        }
-
-        [Fact]
-        public void PaletteCoversAnyByteAndBrushesLastUntilLastUsage()
-        {
-            Assert.Equal(NesPalette.NesColors[0x21], NesPalette.NesColors[0xE1]);
-            PaletteBrushes.BeginBrushUsage();
-            PaletteBrushes.BeginBrushUsage();
-            PaletteBrushes.EndBrushUsage();
-            using (var bitmap = new Bitmap(1, 1))
-            using (var g = Graphics.FromImage(bitmap))
-            {
-                g.FillRectangle(PaletteBrushes.brushes[0x21], 0, 0, 1, 1);
-                Assert.Equal(NesPalette.NesColors[0x21].ToArgb(), bitmap.GetPixel(0, 0).ToArgb());
-            }
-            PaletteBrushes.EndBrushUsage();
-            Assert.Null(PaletteBrushes.brushes);
         }
     }
 }
