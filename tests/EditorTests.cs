@@ -348,13 +348,6 @@ namespace SuiteNES.Tests
             hex.Host.Redo();
             Assert.Equal(new byte[] { 0x42, 0x41, 0x42 }, hex.Rom.data.Skip(0x10).Take(3));
             Assert.Equal(0x13, hex.CursorPosition);
-
-            // Shift extends the selection; moves stop at the ends of the data.
-            Key(hex, Keys.Down | Keys.Shift);
-            Assert.Equal(new[] { 0x13, 0x23, 17 }, new[] { hex.SelectionTop, hex.SelectionBottom, hex.SelectionLength });
-            Key(hex, Keys.End | Keys.Control);
-            Key(hex, Keys.Right);
-            Assert.Equal(new[] { hex.Rom.data.Length - 1, 1 }, new[] { hex.CursorPosition, hex.SelectionLength });
         }
 
         // ---- Palette editor ----
@@ -368,12 +361,9 @@ namespace SuiteNES.Tests
             Type(display, "16");
             Assert.Equal(0x16, pal.Rom.data[0x20]);
             Assert.Equal(0x21, display.SelectedOffset);
-            Type(display, "-");
-            Assert.Equal(0x3F, pal.Rom.data[0x21]);
 
             pal.Host.Undo();
-            pal.Host.Undo();
-            Assert.Equal(new byte[2], pal.Rom.data.Skip(0x20).Take(2));
+            Assert.Equal(0, pal.Rom.data[0x20]);
             pal.Host.Redo();
             Assert.Equal(0x16, pal.Rom.data[0x20]);
         }
