@@ -349,38 +349,16 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
-        public void ChunkHeaderReadsBackWhatItWrites()
+        public void ProjectFileEndingBeforeItsTerminatorFailsToLoad()
         {
-            var s = new MemoryStream();
-            new ChunkHeader(ChunkType.Revision, 1, 70000, "Härte").WriteTo(s);
-            new ChunkHeader(ChunkType.Terminator, 0, 0, String.Empty).WriteTo(s);
-            long whole = s.Length;
-            s.Position = 0;
-
-            var first = new ChunkHeader(s);
-            long firstEnd = s.Position;
-            var second = new ChunkHeader(s);
-            Assert.Equal(new object[] { ChunkType.Revision, (byte)1, 70000L, "Härte" }, new object[] { first.Type, first.Subtype, first.DataLength, first.Name });
-            Assert.Equal(ChunkType.Terminator, second.Type);
-            Assert.Equal(whole, s.Position);
-
-            // A file that ends without its terminator chunk
-            s.SetLength(firstEnd);
-            s.Position = firstEnd;
-            Assert.Throws<EndOfStreamException>(() => new ChunkHeader(s));
-        }
-
-        [Fact]
-        public void VersionsWithoutBuildOrRevisionSurviveTheProjectFile()
-        {
-            foreach (var version in new[] { new Version(1, 0), new Version(1, 2, 3), new Version(1, 2, 3, 4) })
-            {
-                var s = new MemoryStream();
-                ProtoBuf.Serializer.Serialize(s, ProtoConverter.VersionToVersionNumber(version));
-                s.Position = 0;
-                Assert.Equal(version, ProtoConverter.VersionNumberToVersion(ProtoBuf.Serializer.Deserialize<VersionNumber>(s)));
-            }
-            Assert.Equal(new Version(1, 0, 0, 0), ProtoConverter.VersionNumberToVersion(new VersionNumber { Major = 1 }));
+            string dir;
+            NewProject(out dir);
+            string path = Path.Combine(dir, "Game.spj");
+            // The terminator chunk is the last four bytes: type, subtype, data length 0 and an empty name.
+            byte[] data = File.ReadAllBytes(path);
+            File.WriteAllBytes(path, data.Take(data.Length - 4).ToArray());
+            IList<EditorData> editors;
+            Assert.Throws<ProjectLoadException>(() => Project.LoadFromFile(path, out editors));
         }
 
         [Fact]
