@@ -361,20 +361,35 @@ namespace SuiteNES.Tests
             Assert.Throws<ProjectLoadException>(() => Project.LoadFromFile(path, out editors));
         }
 
-        [Fact]
-        public void PropertyGridShowsActionTextsAndHexPatchOffset()
+        /// <summary>Enters the text in the property grid's row with the label through the row's SetValue, as Mono's grid does with typed text.</summary>
+        static void Enter(PropertyGrid grid, string label, string text)
         {
-            PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(typeof(ProjectFile));
-            TypeConverter action = properties["Action"].Converter;
-            Assert.Equal("Command line", action.ConvertToString(ProjectFileAction.Command_Line));
-            Assert.Equal(ProjectFileAction.Native_Build, action.ConvertFromString("Native build"));
-            Assert.Equal(ProjectFileAction.Content, action.ConvertFromString("Content"));
+            GridItem row = grid.SelectedGridItem;
+            while (row.Parent != null) row = row.Parent;
+            row = row.GridItems[label];
+            var args = new object[] { text, null };
+            Assert.True((bool)row.GetType().GetMethod("SetValue").Invoke(row, args), (string)args[1]);
+        }
 
-            TypeConverter offset = properties["PatchOffset"].Converter;
-            Assert.Equal("0x8010", offset.ConvertToString(0x8010));
-            Assert.Equal(0x10, offset.ConvertFromString("0x10"));
-            Assert.Equal(0x7FF0, offset.ConvertFromString("$7ff0"));
-            Assert.Equal(0x1F, offset.ConvertFromString("1F"));
+        [Fact]
+        public void BrowserGridSetsTheBuildOptionsOfTheSelectedFile()
+        {
+            string dir;
+            Project project = NewProject(out dir);
+            project.CreateFile("a.bin", new byte[] { 0xAA, 0xBB });
+            ProjectBrowser browser = Browse(project);
+            var tree = Field<TreeView>(browser, "FileTree");
+            var grid = Field<PropertyGrid>(browser, "PropGrid");
+            tree.SelectedNode = tree.Nodes[0];
+            Enter(grid, "Action", "Embed");
+            Enter(grid, "Patch offset", "0x20");
+            Enter(grid, "Enabled (current config)", "True");
+
+            var builder = new ProjectBuilder(project, "Release");
+            byte[] image = builder.PerformBuild();
+            Assert.Empty(builder.Errors);
+            Assert.Equal(new byte[] { 0xAA, 0xBB }, image.Skip(0x20).Take(2));
+            browser.FindForm().Dispose();
         }
     }
 }
