@@ -116,12 +116,39 @@ namespace SuiteNES.Tests
             files[3].Action = ProjectFileAction.Native_Build;
             foreach (var file in files) file.EnabledConfigurations.Add("Release");
             FileTypeManager.RegisterBuilder("TST", "test", typeof(LabelingBuilder));
+            project.SaveProject();
+            // As Program.Main does before the window opens
+            GC.KeepAlive(Program.Configuration);
+            if (PluginManager.PluginAssemblies == null)
+                PluginManager.Load();
+            using (var main = new Form1())
+            {
+                // Behind the expiry check: its handler is not run, nor are the plug-ins loaded again.
+                Field<BackgroundWorker>(main, "UpdateCheckThread").RunWorkerCompleted -= (RunWorkerCompletedEventHandler)
+                    Delegate.CreateDelegate(typeof(RunWorkerCompletedEventHandler), main, "UpdateCheckThread_RunWorkerCompleted");
+                Field<PluginLoader>(main, "pluginLoader").CancelLoadOperation();
+                main.Show();
+                Call(main, "OpenFile", Path.Combine(dir, "Game.spj"));
+                // Launch then opens the ROM with the system's program for it; a message box says when there is none.
+                var messages = new List<string>();
+                var dismiss = new Timer { Interval = 50 };
+                dismiss.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
+                    {
+                        messages.Add(Field<string>(box, "msgbox_text"));
+                        box.Close();
+                    }
+                };
+                dismiss.Start();
+                Field<ToolStripMenuItem>(main, "mnuLaunchProject").PerformClick();
+                dismiss.Dispose();
+                Assert.DoesNotContain("Failed to build ROM.", messages);
+                main.Close();
+            }
 
-            string bin = project.GetFolderPath(Project.ProjectFolders.Bin, true);
-            var builder = new ProjectBuilder(project) { Configuration = "Release", DebugOutputPath = bin, DebugOutputFilename = "Game.NES" };
-            byte[] image = builder.PerformBuild();
-
-            Assert.Empty(builder.Errors);
+            string bin = project.GetFolderPath(Project.ProjectFolders.Bin, false);
+            byte[] image = File.ReadAllBytes(Path.Combine(bin, "Game.NES"));
             Assert.Equal(new byte[] { 0xAA, 0xBB, 0xCC, 0xDD }, new[] { image[0x20], image[0x21], image[0x30], image[0x40] });
             Assert.Equal(new byte[] { 7 }, File.ReadAllBytes(Path.Combine(bin, "notes.txt")));
             Assert.Equal(new[] { "$0010/2#timer#frames", "$00FF##" }, File.ReadAllLines(Path.Combine(bin, "Game.NES.ram.nl")));
