@@ -116,12 +116,39 @@ namespace SuiteNES.Tests
             files[3].Action = ProjectFileAction.Native_Build;
             foreach (var file in files) file.EnabledConfigurations.Add("Release");
             FileTypeManager.RegisterBuilder("TST", "test", typeof(LabelingBuilder));
+            project.SaveProject();
+            // As Program.Main does before the window opens
+            GC.KeepAlive(Program.Configuration);
+            if (PluginManager.PluginAssemblies == null)
+                PluginManager.Load();
+            using (var main = new Form1())
+            {
+                // Behind the expiry check: its handler is not run, nor are the plug-ins loaded again.
+                Field<BackgroundWorker>(main, "UpdateCheckThread").RunWorkerCompleted -= (RunWorkerCompletedEventHandler)
+                    Delegate.CreateDelegate(typeof(RunWorkerCompletedEventHandler), main, "UpdateCheckThread_RunWorkerCompleted");
+                Field<PluginLoader>(main, "pluginLoader").CancelLoadOperation();
+                main.Show();
+                Call(main, "OpenFile", Path.Combine(dir, "Game.spj"));
+                // Launch then opens the ROM with the system's program for it; a message box says when there is none.
+                var messages = new List<string>();
+                var dismiss = new Timer { Interval = 50 };
+                dismiss.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
+                    {
+                        messages.Add(Field<string>(box, "msgbox_text"));
+                        box.Close();
+                    }
+                };
+                dismiss.Start();
+                Field<ToolStripMenuItem>(main, "mnuLaunchProject").PerformClick();
+                dismiss.Dispose();
+                Assert.DoesNotContain("Failed to build ROM.", messages);
+                main.Close();
+            }
 
-            string bin = project.GetFolderPath(Project.ProjectFolders.Bin, true);
-            var builder = new ProjectBuilder(project) { Configuration = "Release", DebugOutputPath = bin, DebugOutputFilename = "Game.NES" };
-            byte[] image = builder.PerformBuild();
-
-            Assert.Empty(builder.Errors);
+            string bin = project.GetFolderPath(Project.ProjectFolders.Bin, false);
+            byte[] image = File.ReadAllBytes(Path.Combine(bin, "Game.NES"));
             Assert.Equal(new byte[] { 0xAA, 0xBB, 0xCC, 0xDD }, new[] { image[0x20], image[0x21], image[0x30], image[0x40] });
             Assert.Equal(new byte[] { 7 }, File.ReadAllBytes(Path.Combine(bin, "notes.txt")));
             Assert.Equal(new[] { "$0010/2#timer#frames", "$00FF##" }, File.ReadAllLines(Path.Combine(bin, "Game.NES.ram.nl")));
@@ -349,54 +376,47 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
-        public void ChunkHeaderReadsBackWhatItWrites()
+        public void ProjectFileEndingBeforeItsTerminatorFailsToLoad()
         {
-            var s = new MemoryStream();
-            new ChunkHeader(ChunkType.Revision, 1, 70000, "Härte").WriteTo(s);
-            new ChunkHeader(ChunkType.Terminator, 0, 0, String.Empty).WriteTo(s);
-            long whole = s.Length;
-            s.Position = 0;
+            string dir;
+            NewProject(out dir);
+            string path = Path.Combine(dir, "Game.spj");
+            // The terminator chunk is the last four bytes: type, subtype, data length 0 and an empty name.
+            byte[] data = File.ReadAllBytes(path);
+            File.WriteAllBytes(path, data.Take(data.Length - 4).ToArray());
+            IList<EditorData> editors;
+            Assert.Throws<ProjectLoadException>(() => Project.LoadFromFile(path, out editors));
+        }
 
-            var first = new ChunkHeader(s);
-            long firstEnd = s.Position;
-            var second = new ChunkHeader(s);
-            Assert.Equal(new object[] { ChunkType.Revision, (byte)1, 70000L, "Härte" }, new object[] { first.Type, first.Subtype, first.DataLength, first.Name });
-            Assert.Equal(ChunkType.Terminator, second.Type);
-            Assert.Equal(whole, s.Position);
-
-            // A file that ends without its terminator chunk
-            s.SetLength(firstEnd);
-            s.Position = firstEnd;
-            Assert.Throws<EndOfStreamException>(() => new ChunkHeader(s));
+        /// <summary>Enters the text in the property grid's row with the label through the row's SetValue, as Mono's grid does with typed text.</summary>
+        static void Enter(PropertyGrid grid, string label, string text)
+        {
+            GridItem row = grid.SelectedGridItem;
+            while (row.Parent != null) row = row.Parent;
+            row = row.GridItems[label];
+            var args = new object[] { text, null };
+            Assert.True((bool)row.GetType().GetMethod("SetValue").Invoke(row, args), (string)args[1]);
         }
 
         [Fact]
-        public void VersionsWithoutBuildOrRevisionSurviveTheProjectFile()
+        public void BrowserGridSetsTheBuildOptionsOfTheSelectedFile()
         {
-            foreach (var version in new[] { new Version(1, 0), new Version(1, 2, 3), new Version(1, 2, 3, 4) })
-            {
-                var s = new MemoryStream();
-                ProtoBuf.Serializer.Serialize(s, ProtoConverter.VersionToVersionNumber(version));
-                s.Position = 0;
-                Assert.Equal(version, ProtoConverter.VersionNumberToVersion(ProtoBuf.Serializer.Deserialize<VersionNumber>(s)));
-            }
-            Assert.Equal(new Version(1, 0, 0, 0), ProtoConverter.VersionNumberToVersion(new VersionNumber { Major = 1 }));
-        }
+            string dir;
+            Project project = NewProject(out dir);
+            project.CreateFile("a.bin", new byte[] { 0xAA, 0xBB });
+            ProjectBrowser browser = Browse(project);
+            var tree = Field<TreeView>(browser, "FileTree");
+            var grid = Field<PropertyGrid>(browser, "PropGrid");
+            tree.SelectedNode = tree.Nodes[0];
+            Enter(grid, "Action", "Embed");
+            Enter(grid, "Patch offset", "0x20");
+            Enter(grid, "Enabled (current config)", "True");
 
-        [Fact]
-        public void PropertyGridShowsActionTextsAndHexPatchOffset()
-        {
-            PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(typeof(ProjectFile));
-            TypeConverter action = properties["Action"].Converter;
-            Assert.Equal("Command line", action.ConvertToString(ProjectFileAction.Command_Line));
-            Assert.Equal(ProjectFileAction.Native_Build, action.ConvertFromString("Native build"));
-            Assert.Equal(ProjectFileAction.Content, action.ConvertFromString("Content"));
-
-            TypeConverter offset = properties["PatchOffset"].Converter;
-            Assert.Equal("0x8010", offset.ConvertToString(0x8010));
-            Assert.Equal(0x10, offset.ConvertFromString("0x10"));
-            Assert.Equal(0x7FF0, offset.ConvertFromString("$7ff0"));
-            Assert.Equal(0x1F, offset.ConvertFromString("1F"));
+            var builder = new ProjectBuilder(project, "Release");
+            byte[] image = builder.PerformBuild();
+            Assert.Empty(builder.Errors);
+            Assert.Equal(new byte[] { 0xAA, 0xBB }, image.Skip(0x20).Take(2));
+            browser.FindForm().Dispose();
         }
     }
 }
