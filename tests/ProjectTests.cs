@@ -180,6 +180,19 @@ namespace SuiteNES.Tests
             ProjectFile included = project.Files[1];
             Assert.Equal(new object[] { Path.GetFileName(outside), ProjectFileAction.Native_Build }, new object[] { included.RelativePath, included.Action });
             Assert.Equal("nop", File.ReadAllText(Path.Combine(dir, included.RelativePath)));
+
+            // Save As copies the selected file over the chosen one.
+            var tree = Field<TreeView>(browser, "FileTree");
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Tag == included);
+            File.WriteAllText(outside, "old");
+            WhenShown("Save As", dialog =>
+            {
+                dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = outside;
+                WhenShown("Save", box => ((Button)box.AcceptButton).PerformClick());
+                ((Button)dialog.AcceptButton).PerformClick();
+            });
+            Field<ToolStripMenuItem>(browser, "mnuSaveFileCopy").PerformClick();
+            Assert.Equal("nop", File.ReadAllText(outside));
             browser.FindForm().Dispose();
         }
 

@@ -923,6 +923,21 @@ namespace SolteLio
             }
         }
 
+        private void mnuSaveFileCopy_Click(object sender, EventArgs e)
+        {
+            if (SelectedFile != null)
+            {
+                using (var dlgSave = new SaveFileDialog())
+                {
+                    dlgSave.FileName = Path.GetFileName(SelectedFile.RelativePath);
+                    if (dlgSave.ShowDialog() == DialogResult.OK)
+                    {
+                        File.Copy(Project.GetCompletePath(SelectedFile), dlgSave.FileName, true);
+                    }
+                }
+            }
+        }
+
         private void mnuImportFile_Click(object sender, EventArgs e)
         {
             FileOpener.Title = "Import file";
@@ -1264,6 +1279,7 @@ namespace SolteLio
             this.mnuSaveFileCopy.Name = "mnuSaveFileCopy";
             this.mnuSaveFileCopy.Size = new System.Drawing.Size(203, 22);
             this.mnuSaveFileCopy.Text = "Save As...";
+            this.mnuSaveFileCopy.Click += new System.EventHandler(this.mnuSaveFileCopy_Click);
             // 
             // imageList1
             // 
