@@ -385,10 +385,13 @@ namespace SuiteNES.Tests
             var display = Find<PaletteDisplay>(pal, "display");
             var favorites = Find<SolteLio.PalEdit.PaletteFavoriteListBox>(pal, "favorites");
             display.ViewOffset = 0x1000;
-            // Right-click the last cell of the second row.
-            Mouse(display, "Up", MouseButtons.Right, display.Width - SystemInformation.VerticalScrollBarWidth - 10, 20);
             var menu = Field<ContextMenuStrip>(pal, "DisplayContextMenu");
+            int shown = 0;
+            menu.Opened += (s, e) => shown++;
+            // Right-click the last cell of the second row: the menu opens once.
+            Mouse(display, "Up", MouseButtons.Right, display.Width - SystemInformation.VerticalScrollBarWidth - 10, 20);
             menu.Close();
+            Assert.Equal(1, shown);
             WithDialogs(() => Click(menu, "Add Bookmark"), Answer("title screen"));
             Assert.Equal(0x1007, favorites.Items[0].offset);
             Assert.Equal("title screen", favorites.Items[0].name);
@@ -396,6 +399,11 @@ namespace SuiteNES.Tests
             display.ViewOffset = 0;
             favorites.SelectedIndex = 0;
             Assert.Equal(new[] { 0x1007, 0x1007 }, new[] { display.SelectedOffset, display.ViewOffset });
+            // A byte typed in the display repaints the bookmark that shows it.
+            var repainted = new List<System.Drawing.Rectangle>();
+            favorites.Invalidated += (s, e) => repainted.Add(e.InvalidRect);
+            Type(display, "2a");
+            Assert.Contains(favorites.GetItemRectangle(0), repainted);
 
             var bookmarkMenu = Field<ContextMenuStrip>(pal, "BookmarkContextMenu");
             WithDialogs(() => Click(bookmarkMenu, "Rename"), Answer("title"));

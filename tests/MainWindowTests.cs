@@ -303,6 +303,24 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
+        public void PaletteTypedThenUsedInPatternEditor()
+        {
+            var tabs = Get<Crownwood.Magic.Controls.TabControl>(Open(WriteRom("game.nes")), "EditorTabs");
+            tabs.SelectedIndex = 2;
+            var display = Find<PaletteDisplay>(tabs.SelectedTab);
+            display.ViewOffset = 0x30;
+            display.SelectOffset(0x30, true);
+            // Type a palette, right-click its first cell and send it on.
+            foreach (char c in "0f162730")
+                display.GetType().GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(display, new object[] { new KeyPressEventArgs(c) });
+            display.GetType().GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(display, new object[] { new MouseEventArgs(MouseButtons.Right, 1, display.Width - 80 - SystemInformation.VerticalScrollBarWidth, 2, 0) });
+            var menu = Get<ContextMenuStrip>(((PluginTabPage)tabs.SelectedTab).Plugin, "DisplayContextMenu");
+            menu.Close();
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Use In Pattern Editor ->").PerformClick();
+            Assert.Equal(new[] { 0x0F, 0x16, 0x27, 0x30 }.Select(i => Romulus.Nes.NesPalette.NesColors[i]), ((PatternEditor)((PluginTabPage)tabs.SelectedTab).Plugin).GetCurrentPal());
+        }
+
+        [Fact]
         public void DocumentStripSwitchesDocuments()
         {
             var first = Open(WriteRom("one.nes"));

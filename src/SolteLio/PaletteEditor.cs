@@ -36,8 +36,8 @@ namespace SolteLio
         private PaletteEditorDispatch ActionEvents;
 
         /// <summary>
-        /// Only SetValue actions matter here: the changed byte's colour cell is redrawn so the
-        /// display tracks edits made elsewhere.
+        /// Only SetValue actions matter here: the changed byte's colour cell and the bookmarks
+        /// that show it are redrawn, so both track edits made elsewhere.
         /// </summary>
         internal void NotifyAction(ActionEventArgs<PaletteEditorAction> action)
         {
@@ -45,6 +45,7 @@ namespace SolteLio
             if (setValueAction != null)
             {
                 display.InvalidateOffset(setValueAction.Offset);
+                favorites.UpdateOffset(setValueAction.Offset);
             }
         }
 
@@ -63,10 +64,6 @@ namespace SolteLio
 
             ActionEvents = new PaletteEditorDispatch(this);
             ActionListener.Recipients.Add(ActionEvents);
-
-            // The designer also subscribes this handler, so each right-click runs it twice; both
-            // runs store the same offset, but a second menu Show is issued.
-            display.OffsetRightClicked += new EventType<int>(display_OffsetRightClicked);
         }
 
         void display_OffsetRightClicked(object sender, EventArgs<int> args)
@@ -183,8 +180,8 @@ namespace SolteLio
             PluginProxy pattern = Host.GetEditor("IPatternEditor", InstanceOptions.OnlyUseExistingInstance | InstanceOptions.TopLevelContainer);
             if (pattern != null)
             {
-                pattern.InvokeMethod("LoadPaletteFrom", (pHRom)rightClickedOffset);
                 Host.GiveFocus(pattern);
+                pattern.InvokeMethod("LoadPaletteFrom", (pHRom)rightClickedOffset);
             }
         }
 
