@@ -536,7 +536,7 @@ namespace SuiteNES.Tests
             ((IPluginClipboardEvents)pat).OnPaste();
             // Pasted tiles float at tile (3,3); the right arrow moves them one tile on and Enter drops them.
             Call(display, "ProcessCmdKey", new Message(), Keys.Right);
-            Key(display, Keys.Enter);
+            Call(display, "ProcessCmdKey", new Message(), Keys.Enter);
             Assert.Equal(rom.Skip(0x4000).Take(32), pat.Data.Skip(0x4000 + 4 * 16 + 3 * 256).Take(32));
         }
 
@@ -551,10 +551,12 @@ namespace SuiteNES.Tests
                 var toolbar = Field<ToolStrip>(pat, "toolbar");
                 WithDialogs(() => Click(toolbar, "Resize File"), f =>
                 {
-                    f.Controls.OfType<NumericUpDown>().Single().Value = 0x180;
+                    f.Controls.OfType<NumericUpDown>().Single().Value = 0x2000;
                     ((Button)f.AcceptButton).PerformClick();
                 });
-                Assert.Equal(0x180, pat.Data.Length);
+                Assert.Equal(0x2000, pat.Data.Length);
+                // The scroll bar reaches the new rows, one line per 256 bytes.
+                Assert.Equal(0x20, Field<ScrollBar>(pat, "scroll").Maximum);
                 WithDialogs(() => Click(Field<MenuStrip>(pat, "PluginMenu"), "Resize File..."), f =>
                 {
                     f.Controls.OfType<NumericUpDown>().Single().Value = 0x20;

@@ -850,8 +850,8 @@ namespace SolteLio
 			}
 
 			/// <summary>
-			/// While tiles float, arrow keys move them one tile at a time and are consumed. Any
-			/// other command key discards the float and passes on.
+			/// While tiles float, arrow keys move them one tile at a time and Enter pastes them, and
+			/// these keys are consumed. Any other command key discards the float and passes on.
 			/// </summary>
 			private bool ProcessArrowKeys(ref Message msg, Keys keyData)
 			{
@@ -873,6 +873,10 @@ namespace SolteLio
 					else if (keyData == Keys.Right)
 					{
 						OffsetFloaters(1, 0);
+					}
+					else if (keyData == Keys.Enter)
+					{
+						PasteFloatingTiles();
 					}
 					else
 					{
@@ -2338,8 +2342,7 @@ namespace SolteLio
 			Host.UI.AddToolbar(toolbar, false);
 			Host.UI.Menu = this.PluginMenu;
 
-			// The line count is taken from the data at initialization. Resizing a file later does
-			// not update it.
+			// The line count is taken from the data here and again when a file is resized.
 			scroll.SetLineCountForRom((byte[])Data);
 
 			// When config was loaded earlier, state is restored here, after the host UI and data
@@ -2665,6 +2668,7 @@ namespace SolteLio
 					// Resizing keeps the leading bytes and either truncates or zero-pads the data.
 					Array.Copy(this.Data, data, Math.Min(this.Data.Length, data.Length));
 					this.Data = data;
+					scroll.SetLineCountForRom(this.Data);
 					this.display.Invalidate();
 				}
 			}
