@@ -79,6 +79,9 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
         [Fact]
         public void InstalledPluginIsListedWithItsEditorAndInformation()
         {
+            // A file without editor plug-ins is refused and leaves no copy behind.
+            Assert.Equal(PluginManager.InstallPluginResult.Status.ExecutableDoesNotContainPlugins, PluginManager.InstallPlugin(typeof(IEditorComponent).Assembly.Location).Result);
+            Assert.Equal(pluginEntries, Directory.GetFileSystemEntries(Program.FileSystem.PluginModuleFolderPath));
             string name = UniqueName();
             var result = PluginManager.InstallPlugin(BuildPlugin(name));
             PluginManager.Save();
@@ -96,6 +99,15 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
                 var titles = list.Items.Cast<PluginListboxItem>().Select(i => i.Assembly.Name).ToList();
                 Assert.Equal("SuiteNES", titles[0]);
                 Assert.Contains(name, titles);
+
+                // In a list that scrolls, the version is drawn at the right inside its item.
+                form.Height = 120;
+                var item = list.GetItemRectangle(0);
+                using (var image = new System.Drawing.Bitmap(list.Width, list.Height))
+                {
+                    list.DrawToBitmap(image, new System.Drawing.Rectangle(System.Drawing.Point.Empty, image.Size));
+                    Assert.InRange(Enumerable.Range(0, image.Width).Last(x => Enumerable.Range(2, 18).Any(y => image.GetPixel(x, y).GetBrightness() < 0.3)), item.Right - 8, item.Right - 1);
+                }
 
                 list.SelectedIndex = titles.IndexOf(name);
                 string info = Find<RichTextBox>(form, "PluginInfoBox").Text;

@@ -25,7 +25,7 @@ namespace SolteLio
 
     /// <summary>
     /// Draws a text taken from each item at Location, relative to the item's bounds; with Far
-    /// alignment Location is the right edge of the text.
+    /// alignment the text is right-aligned inside the bounds, at Location's height.
     /// </summary>
     abstract class ListBoxPlusText : ListboxPlusDisplayItem
     {
@@ -42,11 +42,8 @@ namespace SolteLio
                 return;
 
             float x = itemBounds.X + Location.X;
-            if (Alignment != StringAlignment.Near)
-            {
-                float width = graphics.MeasureString(text, Font).Width;
-                x -= Alignment == StringAlignment.Far ? width : width / 2;
-            }
+            if (Alignment == StringAlignment.Far)
+                x = itemBounds.Right - graphics.MeasureString(text, Font).Width;
             graphics.DrawString(text, Font, SystemBrushes.ControlText, x, itemBounds.Y + Location.Y);
         }
 

@@ -471,7 +471,7 @@ namespace SolteLio
             // one editor plugin; otherwise it stays loaded but unlisted.
             PluginAssembly _PluginAssembly = LoadAssembly(_Plugin_Assembly);
 
-            // The copied file is not deleted on this path even when deleteOnError is true.
+            if (_PluginAssembly == null && deleteOnError) TryToDeleteBadPlugin(exePath);
             if (_PluginAssembly == null) return new InstallPluginResult(name, InstallPluginResult.Status.ExecutableDoesNotContainPlugins, null, null);
 
             if (_PluginAssembly.PluginAssemblyAttributePresent == false)
