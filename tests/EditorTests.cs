@@ -375,10 +375,13 @@ namespace SuiteNES.Tests
             var display = Find<PaletteDisplay>(pal, "display");
             var favorites = Find<SolteLio.PalEdit.PaletteFavoriteListBox>(pal, "favorites");
             display.ViewOffset = 0x1000;
-            // Right-click the last cell of the second row.
-            Mouse(display, "Up", MouseButtons.Right, display.Width - SystemInformation.VerticalScrollBarWidth - 10, 20);
             var menu = Field<ContextMenuStrip>(pal, "DisplayContextMenu");
+            int shown = 0;
+            menu.Opened += (s, e) => shown++;
+            // Right-click the last cell of the second row: the menu opens once.
+            Mouse(display, "Up", MouseButtons.Right, display.Width - SystemInformation.VerticalScrollBarWidth - 10, 20);
             menu.Close();
+            Assert.Equal(1, shown);
             WithDialogs(() => Click(menu, "Add Bookmark"), Answer("title screen"));
             Assert.Equal(0x1007, favorites.Items[0].offset);
             Assert.Equal("title screen", favorites.Items[0].name);
@@ -386,6 +389,11 @@ namespace SuiteNES.Tests
             display.ViewOffset = 0;
             favorites.SelectedIndex = 0;
             Assert.Equal(new[] { 0x1007, 0x1007 }, new[] { display.SelectedOffset, display.ViewOffset });
+            // A byte typed in the display repaints the bookmark that shows it.
+            var repainted = new List<System.Drawing.Rectangle>();
+            favorites.Invalidated += (s, e) => repainted.Add(e.InvalidRect);
+            Type(display, "2a");
+            Assert.Contains(favorites.GetItemRectangle(0), repainted);
 
             var bookmarkMenu = Field<ContextMenuStrip>(pal, "BookmarkContextMenu");
             WithDialogs(() => Click(bookmarkMenu, "Rename"), Answer("title"));
@@ -518,7 +526,7 @@ namespace SuiteNES.Tests
             ((IPluginClipboardEvents)pat).OnPaste();
             // Pasted tiles float at tile (3,3); the right arrow moves them one tile on and Enter drops them.
             Call(display, "ProcessCmdKey", new Message(), Keys.Right);
-            Key(display, Keys.Enter);
+            Call(display, "ProcessCmdKey", new Message(), Keys.Enter);
             Assert.Equal(rom.Skip(0x4000).Take(32), pat.Data.Skip(0x4000 + 4 * 16 + 3 * 256).Take(32));
         }
 
@@ -533,10 +541,12 @@ namespace SuiteNES.Tests
                 var toolbar = Field<ToolStrip>(pat, "toolbar");
                 WithDialogs(() => Click(toolbar, "Resize File"), f =>
                 {
-                    f.Controls.OfType<NumericUpDown>().Single().Value = 0x180;
+                    f.Controls.OfType<NumericUpDown>().Single().Value = 0x2000;
                     ((Button)f.AcceptButton).PerformClick();
                 });
-                Assert.Equal(0x180, pat.Data.Length);
+                Assert.Equal(0x2000, pat.Data.Length);
+                // The scroll bar reaches the new rows, one line per 256 bytes.
+                Assert.Equal(0x20, Field<ScrollBar>(pat, "scroll").Maximum);
                 WithDialogs(() => Click(Field<MenuStrip>(pat, "PluginMenu"), "Resize File..."), f =>
                 {
                     f.Controls.OfType<NumericUpDown>().Single().Value = 0x20;
