@@ -2,12 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-namespace Asm6
-{
-    public partial class Assembler
-    {
-        void adddirectives()
-        {
+namespace Asm6 {
+    public partial class Assembler {
+        void adddirectives() {
             addreserved("ORG", org, null);
             addreserved("BASE", (Label id, ref pChar s) => addr = evalnext(ref s), null);
             addreserved("PAD", pad, null);
@@ -32,8 +29,7 @@ namespace Asm6
             addreserved("ERROR", error, null);
         }
 
-        static bool comma(ref pChar s)
-        {
+        static bool comma(ref pChar s) {
             skipws(ref s);
             if (s.Value != ',') return false;
             s++;
@@ -41,40 +37,33 @@ namespace Asm6
         }
 
         /// <summary>Sets the address the first time, then pads up to it like PAD.</summary>
-        void org(Label id, ref pChar s)
-        {
+        void org(Label id, ref pChar s) {
             if (addr >= 0) pad(id, ref s);
             else addr = evalnext(ref s);
         }
 
-        void pad(Label id, ref pChar s)
-        {
+        void pad(Label id, ref pChar s) {
             int target = evalnext(ref s);
             fill(target - addr, 1, ref s);
         }
 
-        void align(Label id, ref pChar s)
-        {
+        void align(Label id, ref pChar s) {
             int n = evalnext(ref s);
             fill(n > 0 ? (n - addr % n) % n : -1, 1, ref s);
         }
 
-        void dsb(Label id, ref pChar s)
-        {
+        void dsb(Label id, ref pChar s) {
             fill(evalnext(ref s), 1, ref s);
         }
 
-        void dsw(Label id, ref pChar s)
-        {
+        void dsw(Label id, ref pChar s) {
             fill(evalnext(ref s), 2, ref s);
         }
 
         /// <summary>Writes count items of size bytes, of the value after a comma or else the FILLVALUE.</summary>
-        void fill(int count, int size, ref pChar s)
-        {
+        void fill(int count, int size, ref pChar s) {
             int value = comma(ref s) ? evalnext(ref s) : defaultfiller;
-            if (count < 0 || count > 0x10000)
-            {
+            if (count < 0 || count > 0x10000) {
                 errmsg = errmsg ?? "Value out of range.";
                 return;
             }
@@ -83,23 +72,18 @@ namespace Asm6
             output(data, 0, data.Length);
         }
 
-        void db(Label id, ref pChar s)
-        {
+        void db(Label id, ref pChar s) {
             data(ref s, 1);
         }
 
-        void dw(Label id, ref pChar s)
-        {
+        void dw(Label id, ref pChar s) {
             data(ref s, 2);
         }
 
-        void data(ref pChar s, int size)
-        {
-            do
-            {
+        void data(ref pChar s, int size) {
+            do {
                 skipws(ref s);
-                if (size == 1 && s.Value == '"')
-                {
+                if (size == 1 && s.Value == '"') {
                     for (s++; s.Value != '"' && s.Value != '\0'; s++) output(new[] { (byte)s.Value }, 0, 1);
                     if (s.Value == '"') s++;
                     else errmsg = errmsg ?? "Incomplete expression.";
@@ -111,14 +95,11 @@ namespace Asm6
             } while (comma(ref s));
         }
 
-        void hex(Label id, ref pChar s)
-        {
+        void hex(Label id, ref pChar s) {
             skipws(ref s);
             if (hexval(s.Value) < 0) errmsg = "Incomplete expression.";
-            while (hexval(s.Value) >= 0)
-            {
-                if (hexval(s[1]) < 0)
-                {
+            while (hexval(s.Value) >= 0) {
+                if (hexval(s[1]) < 0) {
                     errmsg = errmsg ?? "Odd number of hex digits.";
                     return;
                 }
@@ -129,8 +110,7 @@ namespace Asm6
         }
 
         /// <summary>Reads a file name, quoted or not, and gives its path relative to the directory: the including file's folder joined with it.</summary>
-        string getfilename(ref pChar s)
-        {
+        string getfilename(ref pChar s) {
             skipws(ref s);
             char quote = s.Value == '"' || s.Value == '\'' ? s.Value : '\0';
             if (quote != '\0') s++;
@@ -140,24 +120,20 @@ namespace Asm6
             return Path.Combine(Path.GetDirectoryName(curname) ?? "", name.ToString().Replace('\\', '/'));
         }
 
-        void incbin(Label id, ref pChar s)
-        {
+        void incbin(Label id, ref pChar s) {
             string name = getfilename(ref s);
             int offset = comma(ref s) ? evalnext(ref s) : 0;
             int size = comma(ref s) ? evalnext(ref s) : -1;
             string path = Path.Combine(directory, name);
             byte[] data;
-            if (!binaries.TryGetValue(path, out data) && File.Exists(path))
-            {
-                using (var file = new FILE(File.OpenRead(path), FileAccess.Read, false))
-                {
+            if (!binaries.TryGetValue(path, out data) && File.Exists(path)) {
+                using (var file = new FILE(File.OpenRead(path), FileAccess.Read, false)) {
                     var buffer = new MemoryStream();
                     file.stream.CopyTo(buffer);
                     binaries[path] = data = buffer.ToArray();
                 }
             }
-            if (data == null)
-            {
+            if (data == null) {
                 errmsg = "Can't open file '" + name + "'.";
                 return;
             }
@@ -166,19 +142,16 @@ namespace Asm6
             else output(data, offset, size);
         }
 
-        void include(Label id, ref pChar s)
-        {
+        void include(Label id, ref pChar s) {
             string name = getfilename(ref s);
             string path = Path.Combine(directory, name);
             string[] lines;
-            if (!sources.TryGetValue(path, out lines) && File.Exists(path))
-            {
+            if (!sources.TryGetValue(path, out lines) && File.Exists(path)) {
                 using (var file = new FILE(File.OpenRead(path), FileAccess.Read, true)) sources[path] = lines = readlines(file.reader);
             }
             if (lines == null) errmsg = "Can't open file '" + name + "'.";
             else if (includes > 16) errmsg = "Too many nested INCLUDEs.";
-            else
-            {
+            else {
                 includes++;
                 processfile(lines, name);
                 includes--;
@@ -186,31 +159,25 @@ namespace Asm6
         }
 
         /// <summary>IF, ELSEIF, ELSE, ENDIF, IFDEF, IFNDEF. ifdone marks a level where a branch was taken (or whose parent is skipped).</summary>
-        void conditional(Label id, ref pChar s)
-        {
+        void conditional(Label id, ref pChar s) {
             string word = id.name.ToString();
-            if (word.StartsWith("IF"))
-            {
-                if (iflevel == IFNESTS - 1)
-                {
+            if (word.StartsWith("IF")) {
+                if (iflevel == IFNESTS - 1) {
                     errmsg = "Too many nested IFs.";
                     return;
                 }
                 iflevel++;
                 ifdone[iflevel] = skipline[iflevel - 1];
             }
-            else if (iflevel == 0)
-            {
+            else if (iflevel == 0) {
                 errmsg = word + " without IF.";
                 return;
             }
-            if (word == "ENDIF")
-            {
+            if (word == "ENDIF") {
                 iflevel--;
                 return;
             }
-            if (word == "ELSE" || ifdone[iflevel])
-            {
+            if (word == "ELSE" || ifdone[iflevel]) {
                 skipline[iflevel] = ifdone[iflevel];
                 ifdone[iflevel] = true;
                 s = toend(s);
@@ -218,8 +185,7 @@ namespace Asm6
             }
             bool taken;
             if (word == "IF" || word == "ELSEIF") taken = evalnext(ref s) != 0 && !dependant;
-            else
-            {
+            else {
                 string name = getlabel(ref s);
                 Label p = name == null ? null : findlabel(name);
                 if (name == null) errmsg = "Illegal instruction.";
@@ -230,8 +196,7 @@ namespace Asm6
         }
 
         /// <summary>Starts a macro: its line chain holds the parameter names, a Null separator, then the body lines up to ENDM.</summary>
-        void macro(Label id, ref pChar s)
-        {
+        void macro(Label id, ref pChar s) {
             string name = getlabel(ref s);
             Label p = name == null ? null : definelabel(name, labeltypes.MACRO, false);
             if (name == null) errmsg = "Illegal instruction.";
@@ -241,40 +206,34 @@ namespace Asm6
             appendmacro(pChar.Null);
         }
 
-        void appendmacro(pChar text)
-        {
+        void appendmacro(pChar text) {
             var item = new LinkItem(text);
             if (macrotail == null) makemacro.line = item;
             else macrotail.next = item;
             macrotail = item;
         }
 
-        void collectmacro(string src)
-        {
+        void collectmacro(string src) {
             if (firstword(src) == "ENDM") makemacro = null;
             else appendmacro(pChar.FromString(src));
         }
 
         /// <summary>Runs the body in a scope of its own, each parameter an EQU of its argument.</summary>
-        void expandmacro(Label m, ref pChar s, string errsrc, int errline)
-        {
+        void expandmacro(Label m, ref pChar s, string errsrc, int errline) {
             var args = new List<string>();
-            if (insidemacro > 16)
-            {
+            if (insidemacro > 16) {
                 errmsg = "Recursive MACRO not allowed.";
                 return;
             }
             string rest = s.ToString();
             s = toend(s);
             int depth = 0, start = 0;
-            for (int i = 0; i <= rest.Length; i++)
-            {
+            for (int i = 0; i <= rest.Length; i++) {
                 char c = i < rest.Length ? rest[i] : ',';
                 if (c == '"' || c == '\'') i = rest.IndexOf(c, i + 1) < 0 ? rest.Length - 1 : rest.IndexOf(c, i + 1);
                 else if (c == '(') depth++;
                 else if (c == ')') depth--;
-                else if (c == ',' && depth == 0)
-                {
+                else if (c == ',' && depth == 0) {
                     args.Add(rest.Substring(start, i - start).Trim());
                     start = i + 1;
                 }
@@ -284,8 +243,7 @@ namespace Asm6
             scope = newscope(0);
             insidemacro++;
             LinkItem line = m.line;
-            for (int i = 0; line != null && line.buffer.IsSomething; line = line.next, i++)
-            {
+            for (int i = 0; line != null && line.buffer.IsSomething; line = line.next, i++) {
                 Label p = definelabel(line.buffer.ToString(), labeltypes.EQUATE, true);
                 if (p != null) p.line = new LinkItem(pChar.FromString(i < args.Count ? args[i] : ""));
             }
@@ -295,8 +253,7 @@ namespace Asm6
             errmsg = olderr;
         }
 
-        void rept(Label id, ref pChar s)
-        {
+        void rept(Label id, ref pChar s) {
             reptcount = evalnext(ref s);
             reptdepth = 1;
             reptlines = new List<string>();
@@ -304,20 +261,17 @@ namespace Asm6
         }
 
         /// <summary>Gathers lines up to the matching ENDR, then runs them reptcount times, each time in a new scope.</summary>
-        void collectrept(string src, string errsrc, int errline)
-        {
+        void collectrept(string src, string errsrc, int errline) {
             string word = firstword(src);
             if (word == "REPT") reptdepth++;
-            if (word != "ENDR" || --reptdepth > 0)
-            {
+            if (word != "ENDR" || --reptdepth > 0) {
                 reptlines.Add(src);
                 reptlinenos.Add(errline);
                 return;
             }
             List<string> lines = reptlines;
             List<int> linenos = reptlinenos;
-            for (int n = reptcount; n > 0; n--)
-            {
+            for (int n = reptcount; n > 0; n--) {
                 int oldscope = scope;
                 scope = newscope(scope);
                 insidemacro++;
@@ -327,17 +281,14 @@ namespace Asm6
             }
         }
 
-        void enumdir(Label id, ref pChar s)
-        {
+        void enumdir(Label id, ref pChar s) {
             if (!nooutput) enumaddr = addr;
             addr = evalnext(ref s);
             nooutput = true;
         }
 
-        void ende(Label id, ref pChar s)
-        {
-            if (!nooutput)
-            {
+        void ende(Label id, ref pChar s) {
+            if (!nooutput) {
                 errmsg = "ENDE without ENUM.";
                 return;
             }
@@ -345,8 +296,7 @@ namespace Asm6
             nooutput = false;
         }
 
-        void error(Label id, ref pChar s)
-        {
+        void error(Label id, ref pChar s) {
             skipws(ref s);
             string text = s.ToString().Trim();
             s = toend(s);

@@ -3,27 +3,22 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-namespace Asm6
-{
+namespace Asm6 {
     /// <summary>
     /// The asm6 6502 assembler. Passes run until every label's value is settled; a last pass then writes the
     /// binary and reports each error with its file and line, going on after each one.
     /// </summary>
-    public partial class Assembler
-    {
+    public partial class Assembler {
         /// <summary>The handler of a directive or mnemonic; next points after its name and is moved past its operands.</summary>
         public delegate void icfn(Label id, ref pChar next);
 
-        public struct Op
-        {
+        public struct Op {
             public byte code;
             public optypes type;
         }
 
-        public class Error
-        {
-            public Error(string file, int line, string message)
-            {
+        public class Error {
+            public Error(string file, int line, string message) {
                 File = file;
                 Line = line;
                 Message = message;
@@ -35,10 +30,8 @@ namespace Asm6
         }
 
         /// <summary>A label the source defines: its value and the output offset where it stands (-1 for a value or a label outside the output).</summary>
-        public struct Symbol
-        {
-            public Symbol(string name, int value, int offset)
-            {
+        public struct Symbol {
+            public Symbol(string name, int value, int offset) {
                 Name = name;
                 Value = value;
                 Offset = offset;
@@ -121,17 +114,14 @@ namespace Asm6
         /// <summary>
         /// Reads the source; fileName names it in errors and INCLUDE/INCBIN paths are taken relative to it inside directory.
         /// </summary>
-        public Assembler(Stream source, string fileName, string directory)
-        {
+        public Assembler(Stream source, string fileName, string directory) {
             this.directory = directory ?? "";
             mainName = fileName;
             mainLines = readlines(new StreamReader(source));
-            foreach (string row in opcodeTable)
-            {
+            foreach (string row in opcodeTable) {
                 string[] cells = row.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 var ops = new List<Op>();
-                for (int i = 1; i < cells.Length; i++)
-                {
+                for (int i = 1; i < cells.Length; i++) {
                     if (cells[i] != "-") ops.Add(new Op { code = Convert.ToByte(cells[i], 16), type = (optypes)(i - 1) });
                 }
                 addreserved(cells[0], opcode, ops.ToArray());
@@ -147,11 +137,9 @@ namespace Asm6
         public ICollection<Symbol> Labels { get { return symbols.Values; } }
 
         /// <summary>Assembles the source and, when there is no error, writes the binary to output.</summary>
-        public bool Assemble(Stream output)
-        {
+        public bool Assemble(Stream output) {
             outStream = new MemoryStream();
-            while (!lastchance)
-            {
+            while (!lastchance) {
                 pass++;
                 lastchance = pass == MAXPASSES || (pass > 1 && !needanotherpass);
                 needanotherpass = false;
@@ -175,29 +163,24 @@ namespace Asm6
             return true;
         }
 
-        void addreserved(string name, icfn func, Op[] ops)
-        {
+        void addreserved(string name, icfn func, Op[] ops) {
             reserved[name] = new Label { name = pChar.FromString(name), type = labeltypes.RESERVED, func = func, opcodes = ops };
         }
 
-        void addopcodes(string list, optypes type)
-        {
+        void addopcodes(string list, optypes type) {
             string[] cells = list.Split(' ');
-            for (int i = 0; i < cells.Length; i += 2)
-            {
+            for (int i = 0; i < cells.Length; i += 2) {
                 addreserved(cells[i], opcode, new[] { new Op { code = Convert.ToByte(cells[i + 1], 16), type = type } });
             }
         }
 
-        static string[] readlines(TextReader reader)
-        {
+        static string[] readlines(TextReader reader) {
             var lines = new List<string>();
             for (string line; (line = reader.ReadLine()) != null; ) lines.Add(line);
             return lines.ToArray();
         }
 
-        void processfile(string[] lines, string name)
-        {
+        void processfile(string[] lines, string name) {
             string olderr = errmsg, oldname = curname;
             curname = name;
             for (int i = 0; i < lines.Length; i++) processline(lines[i], name, i + 1);
@@ -205,45 +188,36 @@ namespace Asm6
             errmsg = olderr;
         }
 
-        void processline(string src, string errsrc, int errline)
-        {
+        void processline(string src, string errsrc, int errline) {
             errmsg = null;
-            if (makemacro != null)
-            {
+            if (makemacro != null) {
                 collectmacro(src);
                 return;
             }
-            if (reptdepth > 0)
-            {
+            if (reptdepth > 0) {
                 collectrept(src, errsrc, errline);
                 return;
             }
             string first = firstword(src);
             if (skipline[iflevel] && Array.IndexOf(ifwords, first) < 0) return;
             pChar s = pChar.FromString(expandline(src, first == "MACRO", 0));
-            if (errmsg == null)
-            {
+            if (errmsg == null) {
                 Label p = getreserved(ref s);
-                if (p == null)
-                {
+                if (p == null) {
                     string name = getlabel(ref s);
-                    if (name != null)
-                    {
+                    if (name != null) {
                         if (s.Value == ':') s++;
                         skipws(ref s);
                         pChar t = s;
-                        if (s.Value == '=')
-                        {
+                        if (s.Value == '=') {
                             s++;
                             equal(name, ref s);
                         }
-                        else if (string.Equals(getlabel(ref t), "EQU", StringComparison.OrdinalIgnoreCase))
-                        {
+                        else if (string.Equals(getlabel(ref t), "EQU", StringComparison.OrdinalIgnoreCase)) {
                             s = t;
                             equ(name, ref s);
                         }
-                        else
-                        {
+                        else {
                             addlabel(name);
                             p = getreserved(ref s);
                         }
@@ -258,33 +232,27 @@ namespace Asm6
         }
 
         /// <summary>Strips the comment and puts each EQU's text in place of its name.</summary>
-        string expandline(string src, bool noexpand, int depth)
-        {
-            if (depth > 16)
-            {
+        string expandline(string src, bool noexpand, int depth) {
+            if (depth > 16) {
                 errmsg = errmsg ?? "Recursive EQU not allowed.";
                 return "";
             }
             var sb = new StringBuilder();
             string prev = null;
-            for (int i = 0, j; i < src.Length; i = j)
-            {
+            for (int i = 0, j; i < src.Length; i = j) {
                 char c = src[i];
                 j = i + 1;
                 if (c == ';') break;
-                if (c == '"' || c == '\'')
-                {
+                if (c == '"' || c == '\'') {
                     while (j < src.Length && src[j] != c) j++;
                     j = Math.Min(j + 1, src.Length);
                 }
-                else if (iswordchar(c) || c == '$' || c == '%')
-                {
+                else if (iswordchar(c) || c == '$' || c == '%') {
                     while (j < src.Length && iswordchar(src[j])) j++;
                     string word = src.Substring(i, j - i);
                     Label p = noexpand || !islabelstart(c) || prev == "IFDEF" || prev == "IFNDEF" ? null : findlabel(word);
                     prev = word.TrimStart('.').ToUpperInvariant();
-                    if (p != null && p.type == labeltypes.EQUATE && firstword(src.Substring(j)) != "EQU")
-                    {
+                    if (p != null && p.type == labeltypes.EQUATE && firstword(src.Substring(j)) != "EQU") {
                         sb.Append(expandline(p.line.buffer.ToString(), false, depth + 1));
                         continue;
                     }
@@ -294,41 +262,34 @@ namespace Asm6
             return sb.ToString();
         }
 
-        static string firstword(string src)
-        {
+        static string firstword(string src) {
             int i = 0, j;
             while (i < src.Length && (src[i] == ' ' || src[i] == '\t')) i++;
             for (j = i; j < src.Length && iswordchar(src[j]); j++) { }
             return src.Substring(i, j - i).TrimStart('.').ToUpperInvariant();
         }
 
-        static bool iswordchar(char c)
-        {
+        static bool iswordchar(char c) {
             return char.IsLetterOrDigit(c) || c == '_' || c == '@' || c == '.';
         }
 
-        static bool islabelstart(char c)
-        {
+        static bool islabelstart(char c) {
             return char.IsLetter(c) || c == '_' || c == '@' || c == '.';
         }
 
-        static int hexval(char c)
-        {
+        static int hexval(char c) {
             return c >= '0' && c <= '9' ? c - '0' : (c | 0x20) >= 'a' && (c | 0x20) <= 'f' ? (c | 0x20) - 'a' + 10 : -1;
         }
 
-        static void skipws(ref pChar s)
-        {
+        static void skipws(ref pChar s) {
             while (s.Value == ' ' || s.Value == '\t') s++;
         }
 
-        static pChar toend(pChar s)
-        {
+        static pChar toend(pChar s) {
             return s + s.ToString().Length;
         }
 
-        static string getlabel(ref pChar s)
-        {
+        static string getlabel(ref pChar s) {
             skipws(ref s);
             if (!islabelstart(s.Value)) return null;
             pChar start = s;
@@ -337,13 +298,11 @@ namespace Asm6
         }
 
         /// <summary>Reads a directive, mnemonic or macro name, or leaves s where it was.</summary>
-        Label getreserved(ref pChar s)
-        {
+        Label getreserved(ref pChar s) {
             pChar start = s;
             string word = getlabel(ref s);
             Label p = null;
-            if (word != null && !reserved.TryGetValue(word.TrimStart('.').ToUpperInvariant(), out p))
-            {
+            if (word != null && !reserved.TryGetValue(word.TrimStart('.').ToUpperInvariant(), out p)) {
                 p = findlabel(word);
                 if (p != null && p.type != labeltypes.MACRO) p = null;
             }
@@ -351,21 +310,17 @@ namespace Asm6
             return p;
         }
 
-        int newscope(int parent)
-        {
+        int newscope(int parent) {
             parents.Add(parent);
             return parents.Count - 1;
         }
 
         /// <summary>Finds the label visible from the current scope: a local one of this scope or an enclosing one, else a global one.</summary>
-        Label findlabel(string name)
-        {
+        Label findlabel(string name) {
             Label head;
             if (!labels.TryGetValue(name, out head)) return null;
-            for (int sc = scope; ; sc = parents[sc])
-            {
-                for (Label p = head; p != null; p = p.link)
-                {
+            for (int sc = scope; ; sc = parents[sc]) {
+                for (Label p = head; p != null; p = p.link) {
                     if (p.scope == sc) return p;
                 }
                 if (sc == 0) return null;
@@ -373,19 +328,16 @@ namespace Asm6
         }
 
         /// <summary>Gets the label to define in this pass, or null (and an error) when it is already defined.</summary>
-        Label definelabel(string name, labeltypes type, bool local)
-        {
+        Label definelabel(string name, labeltypes type, bool local) {
             int sc = local ? scope : 0;
             Label head, p;
             labels.TryGetValue(name, out head);
             for (p = head; p != null && p.scope != sc; p = p.link) { }
-            if (p == null)
-            {
+            if (p == null) {
                 p = new Label { name = pChar.FromString(name), type = type, scope = sc, link = head };
                 labels[name] = p;
             }
-            else if (p.type != type || (p.pass == pass && type != labeltypes.VALUE))
-            {
+            else if (p.type != type || (p.pass == pass && type != labeltypes.VALUE)) {
                 errmsg = errmsg ?? "Label already defined.";
                 return null;
             }
@@ -394,16 +346,14 @@ namespace Asm6
         }
 
         /// <summary>A label read in this pass before it was set again needs another pass when its value changes.</summary>
-        void setvalue(Label p, int value, bool known)
-        {
+        void setvalue(Label p, int value, bool known) {
             if (p.used && p.value != value) needanotherpass = true;
             p.used = false;
             p.value = value;
             p.line = known ? LinkItem.MagicalPointer1 : null;
         }
 
-        void addlabel(string name)
-        {
+        void addlabel(string name) {
             bool local = name[0] == '@' || insidemacro > 0;
             Label p = definelabel(name, labeltypes.LABEL, local);
             if (!local) scope = newscope(0);
@@ -412,8 +362,7 @@ namespace Asm6
             if (lastchance && !local && addr >= 0) symbols[name] = new Symbol(name, addr, nooutput ? -1 : filepos);
         }
 
-        void equal(string name, ref pChar s)
-        {
+        void equal(string name, ref pChar s) {
             int value = evalnext(ref s);
             Label p = definelabel(name, labeltypes.VALUE, name[0] == '@');
             if (p == null) return;
@@ -421,8 +370,7 @@ namespace Asm6
             if (lastchance && name[0] != '@') symbols[name] = new Symbol(name, value, -1);
         }
 
-        void equ(string name, ref pChar s)
-        {
+        void equ(string name, ref pChar s) {
             skipws(ref s);
             string text = s.ToString().Trim();
             s = toend(s);
@@ -430,40 +378,34 @@ namespace Asm6
             if (p != null) p.line = new LinkItem(pChar.FromString(text));
         }
 
-        int evalnext(ref pChar s)
-        {
+        int evalnext(ref pChar s) {
             dependant = false;
             return eval(ref s, prectypes.WHOLEEXP);
         }
 
         /// <summary>Evaluates operators that bind tighter than precedence; dependant is set when a label is not known yet.</summary>
-        int eval(ref pChar s, prectypes precedence)
-        {
+        int eval(ref pChar s, prectypes precedence) {
             skipws(ref s);
             char unary = s.Value;
             int ret;
-            if (unary == '(')
-            {
+            if (unary == '(') {
                 s++;
                 ret = eval(ref s, prectypes.WHOLEEXP);
                 skipws(ref s);
                 if (s.Value == ')') s++;
                 else errmsg = errmsg ?? "Incomplete expression.";
             }
-            else if ("-+~!<>".IndexOf(unary) >= 0)
-            {
+            else if ("-+~!<>".IndexOf(unary) >= 0) {
                 s++;
                 ret = eval(ref s, prectypes.UNARY);
                 ret = unary == '-' ? -ret : unary == '~' ? ~ret : unary == '!' ? (ret == 0 ? 1 : 0) :
                     unary == '<' ? ret & 0xFF : unary == '>' ? (ret >> 8) & 0xFF : ret;
             }
             else ret = getvalue(ref s);
-            while (true)
-            {
+            while (true) {
                 pChar start = s;
                 operators op = getoperator(ref s);
-                if (prec[(int)op] <= precedence)
-                {
+                if (prec[(int)op] <= precedence) {
                     s = start;
                     return ret;
                 }
@@ -472,10 +414,8 @@ namespace Asm6
             }
         }
 
-        int calc(operators op, int a, int b)
-        {
-            switch (op)
-            {
+        int calc(operators op, int a, int b) {
+            switch (op) {
                 case operators.EQUAL: return a == b ? 1 : 0;
                 case operators.NOTEQUAL: return a != b ? 1 : 0;
                 case operators.GREATER: return a > b ? 1 : 0;
@@ -493,22 +433,18 @@ namespace Asm6
                 case operators.LEFTSHIFT: return a << b;
                 case operators.RIGHTSHIFT: return a >> b;
             }
-            if (b == 0)
-            {
+            if (b == 0) {
                 errmsg = errmsg ?? "Divide by zero.";
                 return 0;
             }
             return op == operators.DIV ? a / b : a % b;
         }
 
-        static operators getoperator(ref pChar s)
-        {
+        static operators getoperator(ref pChar s) {
             skipws(ref s);
-            for (int i = 0; i < opnames.Length && s.Value != '\0'; i++)
-            {
+            for (int i = 0; i < opnames.Length && s.Value != '\0'; i++) {
                 string name = opnames[i];
-                if (s.Value == name[0] && (name.Length == 1 || s[1] == name[1]))
-                {
+                if (s.Value == name[0] && (name.Length == 1 || s[1] == name[1])) {
                     s += name.Length;
                     return opvalues[i];
                 }
@@ -517,23 +453,19 @@ namespace Asm6
         }
 
         /// <summary>Reads a number ($hex, %binary, decimal, 'c'), $ for the current address, or a label.</summary>
-        int getvalue(ref pChar s)
-        {
+        int getvalue(ref pChar s) {
             skipws(ref s);
             char c = s.Value;
             int ret = 0;
-            if (c == '$' && hexval(s[1]) < 0)
-            {
+            if (c == '$' && hexval(s[1]) < 0) {
                 s++;
                 return addr;
             }
-            if (c == '$' || c == '%' || char.IsDigit(c))
-            {
+            if (c == '$' || c == '%' || char.IsDigit(c)) {
                 int radix = c == '$' ? 16 : c == '%' ? 2 : 10;
                 if (radix != 10) s++;
                 pChar start = s;
-                for (; char.IsLetterOrDigit(s.Value); s++)
-                {
+                for (; char.IsLetterOrDigit(s.Value); s++) {
                     int digit = hexval(s.Value);
                     if (digit < 0 || digit >= radix) errmsg = errmsg ?? "Illegal number.";
                     ret = ret * radix + digit;
@@ -541,8 +473,7 @@ namespace Asm6
                 if (s == start) errmsg = errmsg ?? "Illegal number.";
                 return ret;
             }
-            if (c == '\'' || c == '"')
-            {
+            if (c == '\'' || c == '"') {
                 s++;
                 ret = s.Value;
                 if (ret != 0) s++;
@@ -551,14 +482,12 @@ namespace Asm6
                 return ret;
             }
             string name = getlabel(ref s);
-            if (name == null)
-            {
+            if (name == null) {
                 errmsg = errmsg ?? "Incomplete expression.";
                 return 0;
             }
             Label p = findlabel(name);
-            if (p == null || p.line == null)
-            {
+            if (p == null || p.line == null) {
                 dependant = needanotherpass = true;
                 if (lastchance) errmsg = errmsg ?? "Unknown label '" + name + "'.";
                 return 0;
@@ -570,15 +499,13 @@ namespace Asm6
         }
 
         /// <summary>Tries the mnemonic's forms in order: the first whose syntax fits the operand, a zero-page one only when the value is known and fits.</summary>
-        void opcode(Label id, ref pChar next)
-        {
+        void opcode(Label id, ref pChar next) {
             string olderr = errmsg, fberr = null;
             Op fallback = default(Op);
             bool hasfallback = false, fbdependant = false;
             pChar fbnext = next;
             int fbval = 0;
-            for (p<Op> op = id.opcodes; op.IsValid; op++)
-            {
+            for (p<Op> op = id.opcodes; op.IsValid; op++) {
                 optypes type = op.Value.type;
                 pChar s = next;
                 int val = 0;
@@ -586,8 +513,7 @@ namespace Asm6
                 dependant = false;
                 skipws(ref s);
                 if (type == optypes.ACC && (s.Value | 0x20) == 'a' && !iswordchar(s[1])) s++;
-                if (type != optypes.ACC && type != optypes.IMP)
-                {
+                if (type != optypes.ACC && type != optypes.IMP) {
                     char head = type == optypes.IMM ? '#' : type >= optypes.IND && type <= optypes.INDY ? '(' : '\0';
                     if (head != '\0' && s.Value != head) continue;
                     if (head != '\0') s++;
@@ -596,10 +522,8 @@ namespace Asm6
                 }
                 skipws(ref s);
                 if (s.Value != '\0') continue;
-                if ((type == optypes.ZP || type == optypes.ZPX || type == optypes.ZPY) && (dependant || val < 0 || val > 255))
-                {
-                    if (!hasfallback)
-                    {
+                if ((type == optypes.ZP || type == optypes.ZPX || type == optypes.ZPY) && (dependant || val < 0 || val > 255)) {
+                    if (!hasfallback) {
                         hasfallback = true;
                         fallback = op.Value;
                         fbnext = s;
@@ -614,8 +538,7 @@ namespace Asm6
                 errmsg = olderr ?? errmsg;
                 return;
             }
-            if (!hasfallback)
-            {
+            if (!hasfallback) {
                 errmsg = olderr ?? "Illegal instruction.";
                 return;
             }
@@ -627,10 +550,8 @@ namespace Asm6
             errmsg = olderr ?? errmsg;
         }
 
-        static bool matchtail(ref pChar s, string tail)
-        {
-            foreach (char c in tail)
-            {
+        static bool matchtail(ref pChar s, string tail) {
+            foreach (char c in tail) {
                 skipws(ref s);
                 if (char.ToUpperInvariant(s.Value) != c) return false;
                 s++;
@@ -638,28 +559,23 @@ namespace Asm6
             return true;
         }
 
-        void emit(Op op, int val)
-        {
+        void emit(Op op, int val) {
             optypes type = op.type;
             int size = type == optypes.ACC || type == optypes.IMP ? 1 :
                 type == optypes.IND || type == optypes.ABSX || type == optypes.ABSY || type == optypes.ABS ? 3 : 2;
-            if (type == optypes.REL)
-            {
+            if (type == optypes.REL) {
                 val -= addr + 2;
                 if (!dependant && (val < -128 || val > 127)) errmsg = errmsg ?? "Branch out of range.";
             }
-            else if (!dependant && size > 1 && (val < (type == optypes.IMM ? -128 : 0) || val > (size == 3 ? 0xFFFF : 0xFF)))
-            {
+            else if (!dependant && size > 1 && (val < (type == optypes.IMM ? -128 : 0) || val > (size == 3 ? 0xFFFF : 0xFF))) {
                 errmsg = errmsg ?? "Value out of range.";
             }
             output(new[] { op.code, (byte)val, (byte)(val >> 8) }, 0, size);
         }
 
-        void output(byte[] data, int offset, int count)
-        {
+        void output(byte[] data, int offset, int count) {
             if (addr >= 0 && addr + count > 0x10000) errmsg = errmsg ?? "PC out of range.";
-            if (!nooutput)
-            {
+            if (!nooutput) {
                 if (lastchance) outStream.Write(data, offset, count);
                 filepos += count;
             }
