@@ -666,7 +666,6 @@ namespace SolteLio
         private System.Windows.Forms.ToolStripLabel btnLink;
         private System.Windows.Forms.ToolStripMenuItem TestingMenu;
         private System.Windows.Forms.ToolStripMenuItem mnuTestingControlbox;
-        // A menu item: Mono's ToolStripManager.RevertMerge fails on a MenuStrip that holds any other kind of item.
         private System.Windows.Forms.ToolStripMenuItem btnCloseEditor;
         private System.Windows.Forms.ToolStripMenuItem mnuLaunchProject;
         private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
