@@ -368,10 +368,7 @@ namespace SuiteNES.Tests
             Type(display, "16");
             Assert.Equal(0x16, pal.Rom.data[0x20]);
             Assert.Equal(0x21, display.SelectedOffset);
-            Type(display, "-");
-            Assert.Equal(0x3F, pal.Rom.data[0x21]);
 
-            pal.Host.Undo();
             pal.Host.Undo();
             Assert.Equal(new byte[2], pal.Rom.data.Skip(0x20).Take(2));
             pal.Host.Redo();

@@ -8,8 +8,7 @@ namespace SolteLio
     /// <summary>
     /// Shows ROM bytes as a grid of NES colours, four bytes (one palette) a row, each row headed by
     /// the offset of its first byte. Click a cell to select it; type two hex digits to set its
-    /// value, or press + or - to step it through the colours. Edits are undoable actions of the
-    /// PaletteEditor that holds this display.
+    /// value. Edits are undoable actions of the PaletteEditor that holds this display.
     /// </summary>
     class PaletteDisplay : Control
     {
@@ -124,12 +123,6 @@ namespace SolteLio
             SetScrollRange();
         }
 
-        protected override void OnMouseWheel(MouseEventArgs e)
-        {
-            base.OnMouseWheel(e);
-            ViewOffset -= e.Delta / 120 * 3 * BytesPerRow;
-        }
-
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
@@ -149,28 +142,7 @@ namespace SolteLio
 
         protected override bool IsInputChar(char charCode)
         {
-            return Uri.IsHexDigit(charCode) || charCode == '+' || charCode == '-' || base.IsInputChar(charCode);
-        }
-
-        protected override bool IsInputKey(Keys keyData)
-        {
-            Keys key = keyData & Keys.KeyCode;
-            return key == Keys.Left || key == Keys.Right || key == Keys.Up || key == Keys.Down || base.IsInputKey(keyData);
-        }
-
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            int step = e.KeyCode == Keys.Left ? -1 : e.KeyCode == Keys.Right ? 1 : e.KeyCode == Keys.Up ? -BytesPerRow : e.KeyCode == Keys.Down ? BytesPerRow : 0;
-            if (step != 0 && Data != null)
-            {
-                int offset = selectedOffset + step;
-                if (offset >= 0 && offset < Data.Length)
-                    SelectOffset(offset, false);
-                if (GetCellBounds(selectedOffset).IsEmpty)
-                    ViewOffset += step < 0 ? -BytesPerRow : BytesPerRow;
-                e.Handled = true;
-            }
+            return Uri.IsHexDigit(charCode) || base.IsInputChar(charCode);
         }
 
         protected override void OnKeyPress(KeyPressEventArgs e)
@@ -180,11 +152,7 @@ namespace SolteLio
             if (data == null || selectedOffset >= data.Length)
                 return;
             char key = e.KeyChar;
-            if (key == '+' || key == '-')
-            {
-                SetValue((data[selectedOffset] + (key == '+' ? 1 : 0x3F)) & 0x3F);
-            }
-            else if (Uri.IsHexDigit(key))
+            if (Uri.IsHexDigit(key))
             {
                 if (pendingDigit < 0)
                 {
