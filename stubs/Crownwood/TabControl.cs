@@ -18,17 +18,12 @@ namespace Crownwood.Magic.Controls
 
         public enum VisualAppearance
         {
-            MultiDocument = 0,
-            MultiForm = 1,
-            MultiBox = 2
+            MultiDocument = 0
         }
 
         public enum HideTabsModes
         {
-            ShowAlways,
-            HideAlways,
-            HideUsingLogic,
-            HideWithoutMouse
+            ShowAlways
         }
 
         public delegate void DoubleClickTabHandler(TabControl sender, TabPage page);
