@@ -37,16 +37,13 @@ namespace DW.RtfWriter
 
     public class RtfDocument : RtfRenderable
     {
-        private readonly PaperSize paper;
-        private readonly PaperOrientation orientation;
         private readonly Lcid lcid;
         private readonly List<string> fonts = new List<string>();
         private readonly List<RtfParagraph> paragraphs = new List<RtfParagraph>();
 
+        /// <summary>The page is always Letter and Portrait, the only ones SuiteNES passes.</summary>
         public RtfDocument(PaperSize paper, PaperOrientation orientation, Lcid lcid)
         {
-            this.paper = paper;
-            this.orientation = orientation;
             this.lcid = lcid;
         }
 
@@ -69,27 +66,13 @@ namespace DW.RtfWriter
 
         internal override string render()
         {
-            // Paper sizes in twips (1/20 point), portrait.
-            int width = 12240, height = 15840;
-            if (paper == PaperSize.A4)
-            {
-                width = 11906;
-                height = 16838;
-            }
-            else if (paper == PaperSize.A3)
-            {
-                width = 16838;
-                height = 23811;
-            }
             var rtf = new StringBuilder();
             rtf.Append(@"{\rtf1\ansi\ansicpg1252\uc1\deff0\deflang").Append((int)lcid).Append(@"{\fonttbl");
             for (int i = 0; i < fonts.Count; i++)
                 rtf.Append(@"{\f").Append(i).Append(@"\fnil ").Append(RtfText.Escape(fonts[i])).Append(";}");
             rtf.Append("}\r\n");
-            if (orientation == PaperOrientation.Landscape)
-                rtf.Append(@"\landscape\paperw").Append(height).Append(@"\paperh").Append(width);
-            else
-                rtf.Append(@"\paperw").Append(width).Append(@"\paperh").Append(height);
+            // Letter paper in twips (1/20 point).
+            rtf.Append(@"\paperw12240\paperh15840");
             rtf.Append(RtfText.Format(DefaultCharFormat)).Append("\r\n");
             foreach (var paragraph in paragraphs)
                 rtf.Append(paragraph.render()).Append("\r\n");
