@@ -120,13 +120,16 @@ namespace SolteLio
             get { return Math.Max(1, ClientSize.Height / lineHeight); }
         }
 
-        /// <summary>Shows the buffer itself, not a copy, so edits change it in place.</summary>
+        /// <summary>
+        /// Shows the buffer itself, not a copy, so edits change it in place. The cursor goes to the
+        /// first byte without OnSelectionChanged, as loading is not a selection by the user.
+        /// </summary>
         public void LoadData(byte[] data)
         {
             this.data = data;
-            topRow = 0;
+            cursor = anchor = topRow = 0;
+            lowNibble = false;
             UpdateScrollRange();
-            SetCursor(0, false, 0);
             Invalidate();
         }
 

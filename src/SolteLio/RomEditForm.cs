@@ -331,8 +331,7 @@ namespace SolteLio
 			//for now, just set the status text
 			PluginTabPage page = (PluginTabPage)sender;
 			// The status text of any tab is shown, not only the active one.
-			// Status text raised while LoadRom runs comes before Form1 makes this form its MDI child.
-			if (OwningForm != null) OwningForm.SetStatusText(page.PluginHost.StatusText);
+			OwningForm.SetStatusText(page.PluginHost.StatusText);
 		}
 
 		void onTabMenuSet(object sender, EventArgs e)
