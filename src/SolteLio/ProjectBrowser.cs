@@ -831,7 +831,8 @@ namespace SolteLio
                 ((ProjectFile)PropGrid.SelectedObject).EnabledForConfiguration
                     = GetProjectFileConfiguration(
                         ((ProjectFile)PropGrid.SelectedObject));
-                // The grid has read the values already; a changed one is shown by refreshing it.
+                // The grid has read the values already; a changed one is shown by refreshing it. Only a
+                // changed one: Mono's PropertyGrid.Refresh raises SelectedObjectsChanged again.
                 if (shown != ((ProjectFile)PropGrid.SelectedObject).EnabledForConfiguration)
                     PropGrid.Refresh();
             }
