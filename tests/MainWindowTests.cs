@@ -40,6 +40,8 @@ namespace SuiteNES.Tests
                 Delegate.CreateDelegate(typeof(RunWorkerCompletedEventHandler), main, "UpdateCheckThread_RunWorkerCompleted");
             // Plug-ins load once per process (StartTests); each further load would register the built-in editors again.
             Get<PluginLoader>(main, "pluginLoader").CancelLoadOperation();
+            // Opened wider than its design, as a window manager or a saved size may open it.
+            main.Width = 1000;
             main.Show();
         }
 
@@ -157,6 +159,35 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
+        public void BrokenRomInOpenIsLoggedAndShownAndTheWindowStays()
+        {
+            string log = Program.FileSystem.ErrorLogDirectory.Combine("errors.log");
+            long logLength = File.Exists(log) ? new FileInfo(log).Length : 0;
+            string empty = Path.Combine(folder, "empty.nes");
+            File.WriteAllBytes(empty, new byte[0]);
+            string message = null;
+            WhenShown<Form>(box =>
+            {
+                message = Get<string>(box, "msgbox_text");
+                box.Close();
+            }, f => f.GetType().Name == "MessageBoxForm");
+            Application.ThreadException += Program.OnThreadException;
+            try
+            {
+                // What Mono's message loop does with an exception from a clicked menu item.
+                try { Open(empty); }
+                catch (Exception ex) { Application.OnThreadException(ex); }
+            }
+            finally
+            {
+                Application.ThreadException -= Program.OnThreadException;
+            }
+            Assert.False(string.IsNullOrEmpty(message));
+            Assert.Contains(message, File.ReadAllText(log).Substring((int)logLength));
+            Assert.True(main.Visible);
+        }
+
+        [Fact]
         public void SaveProjectAsksForFolderThenOpenProject()
         {
             Open(WriteRom("game.nes"));
@@ -216,14 +247,17 @@ namespace SuiteNES.Tests
         public void CreateIpsFromOriginal()
         {
             string original = WriteRom("original.nes", 1);
-            Open(WriteRom("game.nes", 2));
+            var hex = (HexEditUI)Open(WriteRom("game.nes", 2)).ActiveEditor;
+            // A byte typed in the hex editor just before, not yet committed to the project.
+            hex.PlaceCursor(0x100);
+            foreach (char c in "77")
+                typeof(HexEdit).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(hex, new object[] { new KeyPressEventArgs(c) });
             string patch = Path.Combine(folder, "game.ips");
             FileDialog("Original ROM", original);
             FileDialog("Save IPS", patch);
             Click("toolStripMenuItem2");
-            var ips = File.ReadAllBytes(patch);
-            Assert.Equal("PATCH", Encoding.ASCII.GetString(ips, 0, 5));
-            Assert.Equal("EOF", Encoding.ASCII.GetString(ips, ips.Length - 3, 3));
+            var records = new byte[] { 0, 0, 0x30, 0, 1, 2, 0, 1, 0, 0, 1, 0x77 };
+            Assert.Equal(Encoding.ASCII.GetBytes("PATCH").Concat(records).Concat(Encoding.ASCII.GetBytes("EOF")), File.ReadAllBytes(patch));
         }
 
         [Fact]
@@ -250,10 +284,28 @@ namespace SuiteNES.Tests
             var editor = Open(WriteRom("game.nes"));
             var rom = ((IRomEditorComponent)editor.ActiveEditor).Rom;
             editor.ActiveEditorHost.Actions.Do(new SingleByteEdit(0x30, 0x77));
+            // The toolbar lies inside its panel, where a mouse click reaches it.
+            var bar = Get<ToolStrip>(main, "MainToolbar");
+            Assert.True(bar.Parent.ClientRectangle.Contains(bar.Bounds), bar.Bounds.ToString());
             Click("btnUndo");
             Assert.Equal(0, rom.data[0x30]);
             Click("btnRedo");
             Assert.Equal(0x77, rom.data[0x30]);
+        }
+
+        [Fact]
+        public void GoToShortcutInMaximizedRomWindow()
+        {
+            var editor = Open(WriteRom("game.nes"));
+            Assert.Equal(FormWindowState.Maximized, editor.WindowState);
+            var hex = (HexEditUI)editor.ActiveEditor;
+            // A key press reaches the focused hex editor's ProcessCmdKey first.
+            var keyDown = Message.Create(hex.Handle, 0x100, (IntPtr)Keys.G, IntPtr.Zero);
+            typeof(HexEditUI).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(hex, new object[] { keyDown, Keys.Control | Keys.G });
+            foreach (char c in "40")
+                typeof(HexEdit).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(hex, new object[] { new KeyPressEventArgs(c) });
+            Assert.Equal(0x40, hex.CursorPosition);
+            Assert.Equal(0, hex.Rom.data[0x40]);
         }
 
         [Fact]
@@ -327,32 +379,56 @@ namespace SuiteNES.Tests
             Open(WriteRom("two.nes"));
             var strip = Get<ToolStrip>(main, "DocumentList");
             Assert.Equal(new[] { "one", "two" }, strip.Items.Cast<ToolStripItem>().Select(i => i.Text));
+            Assert.True(strip.Parent.ClientRectangle.Contains(strip.Bounds), strip.Bounds.ToString());
             strip.Items[0].PerformClick();
             Pump(() => main.ActiveMdiChild == first);
             Assert.True(((ToolStripButton)strip.Items[0]).Checked);
         }
 
         [Fact]
-        public void SettingsShowConfiguration()
+        public void SettingsPathIncludeIsSavedAndReadBack()
         {
-            object shown = null;
+            string tools = Path.Combine(folder, "tools");
             WhenShown<ConfigForm>(dialog =>
             {
-                shown = Find<PropertyGrid>(dialog).SelectedObject;
+                ((SolteLio.Config.SuitenesConfig)Find<PropertyGrid>(dialog).SelectedObject).PathIncludes.Add(tools);
                 dialog.Close();
             });
             Click("mnuSettings");
-            Assert.Same(Program.Configuration, shown);
+            try
+            {
+                Program.SaveConfiguration();
+                Assert.Contains(tools, Program.LoadConfiguration().PathIncludes);
+            }
+            finally
+            {
+                Program.Configuration.PathIncludes.Remove(tools);
+                Program.SaveConfiguration();
+            }
         }
 
         [Fact]
-        public void EditorHelpOfferedForEditorsWithHelp()
+        public void EditorHelpShowsTheWholeTextOfEditorsWithHelp()
         {
             var tabs = Get<Crownwood.Magic.Controls.TabControl>(Open(WriteRom("game.nes")), "EditorTabs");
             var help = Get<ToolStripItem>(main, "mnuHelpEditorhelp");
-            Assert.True(help.Enabled);
+            Func<string, string> shownHelp = title =>
+            {
+                Click("mnuHelpEditorhelp");
+                var window = Application.OpenForms.Cast<Form>().Last(f => f.Text == title);
+                // Mono lays the text out while the window shows; text it cannot lay out throws here.
+                for (int i = 0; i < 10; i++) Application.DoEvents();
+                string text = Find<RichTextBox>(window).Text;
+                window.Close();
+                return text;
+            };
+            Assert.Contains("Tab or F3: While searching, moves to the next match", shownHelp("Hex Editor"));
             tabs.SelectedIndex = 2;
             Assert.False(help.Enabled);
+            tabs.SelectedIndex = 3;
+            string pattern = shownHelp("Pattern Editor");
+            Assert.Contains("Shift+right-drag makes a rectangular selection", pattern);
+            Assert.Contains("Ctrl+G: Cycles the grid through White, Light, Black and Hidden.", pattern);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -110,7 +111,12 @@ namespace SuiteNES.Tests
             files[0].PatchOffset = 0x20;
             files[1].Action = ProjectFileAction.Content;
             files[2].Action = ProjectFileAction.Command_Line;
-            files[2].Command = "/bin/cp %File% %ProjectDir%/c.out";
+            // The tool sits only in a folder of the configuration's PATH includes (SuiteNES > Settings).
+            string tools = Path.Combine(dir, "tools");
+            Directory.CreateDirectory(tools);
+            File.WriteAllText(Path.Combine(tools, "copy-tool"), "#!/bin/sh\ncp \"$1\" \"$2\"\n");
+            Process.Start("chmod", "+x " + Path.Combine(tools, "copy-tool")).WaitForExit();
+            files[2].Command = "/usr/bin/env copy-tool %File% %ProjectDir%/c.out";
             files[2].BuildOutputFile = "c.out";
             files[2].PatchOffset = 0x30;
             files[3].Action = ProjectFileAction.Native_Build;
@@ -141,8 +147,16 @@ namespace SuiteNES.Tests
                     }
                 };
                 dismiss.Start();
-                Field<ToolStripMenuItem>(main, "mnuLaunchProject").PerformClick();
-                dismiss.Dispose();
+                Program.Configuration.PathIncludes.Add(tools);
+                try
+                {
+                    Field<ToolStripMenuItem>(main, "mnuLaunchProject").PerformClick();
+                }
+                finally
+                {
+                    Program.Configuration.PathIncludes.Remove(tools);
+                    dismiss.Dispose();
+                }
                 Assert.DoesNotContain("Failed to build ROM.", messages);
                 main.Close();
             }

@@ -11,23 +11,6 @@ namespace SuiteNES.Tests
     public class StartTests
     {
         [Fact]
-        public void SavedConfigurationKeepsPathIncludes()
-        {
-            string folder = "/opt/tools-" + Guid.NewGuid().ToString("N");
-            Program.Configuration.PathIncludes.Add(folder);
-            try
-            {
-                Program.SaveConfiguration();
-                Assert.Contains(folder, Program.LoadConfiguration().PathIncludes);
-            }
-            finally
-            {
-                Program.Configuration.PathIncludes.Remove(folder);
-                Program.SaveConfiguration();
-            }
-        }
-
-        [Fact]
         public void DrainedLoaderQueueRegistersBuiltInEditors()
         {
             var loader = new PluginLoader();
