@@ -123,18 +123,8 @@ namespace SuiteNES.Tests
             foreach (var file in files) file.EnabledConfigurations.Add("Release");
             FileTypeManager.RegisterBuilder("TST", "test", typeof(LabelingBuilder));
             project.SaveProject();
-            // As Program.Main does before the window opens
-            GC.KeepAlive(Program.Configuration);
-            if (PluginManager.PluginAssemblies == null)
-                PluginManager.Load();
-            using (var main = new Form1())
+            using (var main = OpenInMainWindow(Path.Combine(dir, "Game.spj")))
             {
-                // Behind the expiry check: its handler is not run, nor are the plug-ins loaded again.
-                Field<BackgroundWorker>(main, "UpdateCheckThread").RunWorkerCompleted -= (RunWorkerCompletedEventHandler)
-                    Delegate.CreateDelegate(typeof(RunWorkerCompletedEventHandler), main, "UpdateCheckThread_RunWorkerCompleted");
-                Field<PluginLoader>(main, "pluginLoader").CancelLoadOperation();
-                main.Show();
-                Call(main, "OpenFile", Path.Combine(dir, "Game.spj"));
                 // Launch then opens the ROM with the system's program for it; a message box says when there is none.
                 var messages = new List<string>();
                 var dismiss = new Timer { Interval = 50 };
@@ -167,6 +157,25 @@ namespace SuiteNES.Tests
             Assert.Equal(new byte[] { 7 }, File.ReadAllBytes(Path.Combine(bin, "notes.txt")));
             Assert.Equal(new[] { "$0010/2#timer#frames", "$00FF##" }, File.ReadAllLines(Path.Combine(bin, "Game.NES.ram.nl")));
             Assert.Equal(new[] { "$8000#reset#entry" }, File.ReadAllLines(Path.Combine(bin, "Game.NES.A.nl")));
+        }
+
+        /// <summary>Opens the project file in a main window, behind the expiry check: its handler is not run.</summary>
+        static Form1 OpenInMainWindow(string projectFile)
+        {
+            // As Program.Main does before the window opens
+            GC.KeepAlive(Program.Configuration);
+            if (PluginManager.PluginAssemblies == null)
+                PluginManager.Load();
+            if (!PluginManager.GetLoadedEditorPlugins().Any(p => p.Type.GetReferencedType() == typeof(PatternEditor)))
+                PluginManager.LoadBuiltInPlugins();
+            var main = new Form1();
+            Field<BackgroundWorker>(main, "UpdateCheckThread").RunWorkerCompleted -= (RunWorkerCompletedEventHandler)
+                Delegate.CreateDelegate(typeof(RunWorkerCompletedEventHandler), main, "UpdateCheckThread_RunWorkerCompleted");
+            // The plug-ins are not loaded again.
+            Field<PluginLoader>(main, "pluginLoader").CancelLoadOperation();
+            main.Show();
+            Call(main, "OpenFile", projectFile);
+            return main;
         }
 
         /// <summary>Shows a project browser for the project in a form, as a ROM window does.</summary>
@@ -240,25 +249,13 @@ namespace SuiteNES.Tests
         [Fact]
         public void PatternEditorKeepsAGfxFileThroughRenameUntilTheFileIsExcludedOrDeleted()
         {
-            // As Program.Main does before the window opens
-            GC.KeepAlive(Program.Configuration);
-            if (PluginManager.PluginAssemblies == null)
-                PluginManager.Load();
-            if (!PluginManager.GetLoadedEditorPlugins().Any(p => p.Type.GetReferencedType() == typeof(PatternEditor)))
-                PluginManager.LoadBuiltInPlugins();
             string dir;
             Project project = NewProject(out dir);
             project.CreateFile("tiles.gfx", new byte[0x1000]);
             project.CreateFile("map.bin", new byte[4]);
             project.SaveProject();
-            using (var main = new Form1())
+            using (var main = OpenInMainWindow(Path.Combine(dir, "Game.spj")))
             {
-                // Behind the expiry check: its handler is not run, nor are the plug-ins loaded again.
-                Field<BackgroundWorker>(main, "UpdateCheckThread").RunWorkerCompleted -= (RunWorkerCompletedEventHandler)
-                    Delegate.CreateDelegate(typeof(RunWorkerCompletedEventHandler), main, "UpdateCheckThread_RunWorkerCompleted");
-                Field<PluginLoader>(main, "pluginLoader").CancelLoadOperation();
-                main.Show();
-                Call(main, "OpenFile", Path.Combine(dir, "Game.spj"));
                 var editor = (RomEditForm)main.ActiveMdiChild;
                 var browser = Field<ProjectBrowser>(editor, "FileView");
                 var tree = Field<TreeView>(browser, "FileTree");
