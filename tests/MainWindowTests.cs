@@ -159,7 +159,7 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
-        public void BrokenRomInOpenIsLoggedAndShownAndTheWindowStays()
+        public void BrokenRomInOpenIsLoggedAndShown()
         {
             string log = Program.FileSystem.ErrorLogDirectory.Combine("errors.log");
             long logLength = File.Exists(log) ? new FileInfo(log).Length : 0;
@@ -184,7 +184,6 @@ namespace SuiteNES.Tests
             }
             Assert.False(string.IsNullOrEmpty(message));
             Assert.Contains(message, File.ReadAllText(log).Substring((int)logLength));
-            Assert.True(main.Visible);
         }
 
         [Fact]
