@@ -415,9 +415,12 @@ namespace SuiteNES.Tests
             {
                 Click("mnuHelpEditorhelp");
                 var window = Application.OpenForms.Cast<Form>().Last(f => f.Text == title);
-                // Mono lays the text out while the window shows; text it cannot lay out throws here.
+                // Mono lays the text out while the window shows; text it cannot lay out throws here. The title is bold.
                 for (int i = 0; i < 10; i++) Application.DoEvents();
-                string text = Find<RichTextBox>(window).Text;
+                var box = Find<RichTextBox>(window);
+                box.Select(0, 1);
+                Assert.True(box.SelectionFont.Bold);
+                string text = box.Text;
                 window.Close();
                 return text;
             };
