@@ -156,6 +156,9 @@ namespace SuiteNES.Tests
             Open(WriteRom("other.nes"));
             Assert.Same(editor, Open(path));
             Assert.Equal(2, main.MdiChildren.Length);
+            // Opened again while it is the active window, it keeps the hex editor's merged Edit items.
+            Open(path);
+            Pump(() => Get<ToolStripMenuItem>(main, "editToolStripMenuItem").DropDownItems.Cast<ToolStripItem>().Any(i => i.Text == "Go To..."));
         }
 
         [Fact]

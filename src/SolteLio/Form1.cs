@@ -421,7 +421,8 @@ namespace SolteLio
             {
                 // File is already open, bring it into focus.
                 var form = GetDocumentOwner(existingFile);
-                form.Activate();
+                // Mono's MDI client reverts the menu merge of a child activated again while active.
+                if (form != ActiveMdiChild) form.Activate();
                 form.BringToFront();
             }
         }
