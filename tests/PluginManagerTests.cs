@@ -100,13 +100,13 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
                 Assert.Equal("SuiteNES", titles[0]);
                 Assert.Contains(name, titles);
 
-                // In a list that scrolls, the version is drawn at the right inside its item.
+                // In a list that scrolls, the version is drawn at the right inside its item's 3-pixel frame.
                 form.Height = 120;
                 var item = list.GetItemRectangle(0);
                 using (var image = new System.Drawing.Bitmap(list.Width, list.Height))
                 {
                     list.DrawToBitmap(image, new System.Drawing.Rectangle(System.Drawing.Point.Empty, image.Size));
-                    Assert.InRange(Enumerable.Range(0, image.Width).Last(x => Enumerable.Range(2, 18).Any(y => image.GetPixel(x, y).GetBrightness() < 0.3)), item.Right - 8, item.Right - 1);
+                    Assert.InRange(Enumerable.Range(0, image.Width).Last(x => Enumerable.Range(2, 18).Any(y => image.GetPixel(x, y).GetBrightness() < 0.3)), item.Right - 10, item.Right - 4);
                 }
 
                 list.SelectedIndex = titles.IndexOf(name);

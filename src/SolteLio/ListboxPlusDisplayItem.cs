@@ -25,10 +25,13 @@ namespace SolteLio
 
     /// <summary>
     /// Draws a text taken from each item at Location, relative to the item's bounds; with Far
-    /// alignment the text is right-aligned inside the bounds, at Location's height.
+    /// alignment the text ends FarMargin pixels inside the bounds' right edge, at Location's height.
     /// </summary>
     abstract class ListBoxPlusText : ListboxPlusDisplayItem
     {
+        /// <summary>Where PluginListBox anchors its version on Windows, inside an item as wide as the list.</summary>
+        const int FarMargin = 4;
+
         public Point Location { get; set; }
         public Font Font { get; set; }
         public StringAlignment Alignment { get; set; }
@@ -43,7 +46,7 @@ namespace SolteLio
 
             float x = itemBounds.X + Location.X;
             if (Alignment == StringAlignment.Far)
-                x = itemBounds.Right - graphics.MeasureString(text, Font).Width;
+                x = itemBounds.Right - FarMargin - graphics.MeasureString(text, Font).Width;
             graphics.DrawString(text, Font, SystemBrushes.ControlText, x, itemBounds.Y + Location.Y);
         }
 
