@@ -515,15 +515,27 @@ namespace SolteLio
 
 			// Any earlier merge is reverted first, or menus from the editor that was active before
 			// would stay in the main menu next to the new editor's items.
-			try { System.Windows.Forms.ToolStripManager.RevertMerge(MdiParent.MainMenuStrip); }
-			catch (ArgumentNullException) { } // Mono throws instead of returning false when nothing is merged.
+			// Mono throws instead of returning false when nothing is merged.
+			try
+			{
+				System.Windows.Forms.ToolStripManager.RevertMerge(MdiParent.MainMenuStrip);
+			}
+			catch (ArgumentNullException)
+			{
+			}
 
 			if (ActiveTab == null || ActiveTab.PluginHost.UI.Menu == null)
 			{
 				//no children or no active editor
 				//don't show a menu unless one belongs to the active editor
-				try { MainMenuStrip = null; }
-				catch (NullReferenceException) { } // Mono's setter stores null, then refreshes the null strip.
+				// Mono's setter stores null, then refreshes the null strip.
+				try
+				{
+					MainMenuStrip = null;
+				}
+				catch (NullReferenceException)
+				{
+				}
 			}
 			else
 			{

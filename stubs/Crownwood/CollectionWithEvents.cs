@@ -4,19 +4,19 @@ using System.Collections;
 
 namespace Crownwood.Magic.Collections
 {
-    public class CollectionWithEvents : CollectionBase
-    {
-        public event CollectionChange Inserted;
-        public event CollectionChange Removed;
+	public class CollectionWithEvents : CollectionBase
+	{
+		public event CollectionChange Inserted;
+		public event CollectionChange Removed;
 
-        protected override void OnInsertComplete(int index, object value)
-        {
-            Inserted?.Invoke(index, value);
-        }
+		protected override void OnInsertComplete(int index, object value)
+		{
+			Inserted?.Invoke(index, value);
+		}
 
-        protected override void OnRemoveComplete(int index, object value)
-        {
-            Removed?.Invoke(index, value);
-        }
-    }
+		protected override void OnRemoveComplete(int index, object value)
+		{
+			Removed?.Invoke(index, value);
+		}
+	}
 }

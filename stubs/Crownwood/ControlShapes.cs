@@ -4,11 +4,11 @@ using System.Windows.Forms;
 
 namespace Crownwood.Magic.Controls
 {
-    public class TabGroupBase
-    {
-    }
+	public class TabGroupBase
+	{
+	}
 
-    public class ResizeBar : Control
-    {
-    }
+	public class ResizeBar : Control
+	{
+	}
 }

@@ -6,61 +6,61 @@ using Crownwood.Magic.Docking;
 
 namespace Crownwood.Magic.Docking
 {
-    public class DockingManager
-    {
-    }
+	public class DockingManager
+	{
+	}
 
-    public class Zone
-    {
-    }
+	public class Zone
+	{
+	}
 
-    public class Redocker
-    {
-    }
+	public class Redocker
+	{
+	}
 
-    /// <summary>
-    /// A titled piece of content bound to a DockingManager. The control and image arguments are accepted
-    /// for the callers' overloads; nothing reads them back.
-    /// </summary>
-    public class Content
-    {
-        public Content(DockingManager manager) : this(manager, null, null)
-        {
-        }
+	/// <summary>
+	/// A titled piece of content bound to a DockingManager. The control and image arguments are accepted
+	/// for the callers' overloads; nothing reads them back.
+	/// </summary>
+	public class Content
+	{
+		public Content(DockingManager manager) : this(manager, null, null)
+		{
+		}
 
-        public Content(DockingManager manager, Control control) : this(manager, control, null)
-        {
-        }
+		public Content(DockingManager manager, Control control) : this(manager, control, null)
+		{
+		}
 
-        public Content(DockingManager manager, Control control, string title, ImageList imageList, int imageIndex)
-            : this(manager, control, title)
-        {
-        }
+		public Content(DockingManager manager, Control control, string title, ImageList imageList, int imageIndex)
+			: this(manager, control, title)
+		{
+		}
 
-        public Content(DockingManager manager, Control control, string title)
-        {
-            DockingManager = manager;
-            Title = title;
-        }
+		public Content(DockingManager manager, Control control, string title)
+		{
+			DockingManager = manager;
+			Title = title;
+		}
 
-        public DockingManager DockingManager { get; set; }
+		public DockingManager DockingManager { get; set; }
 
-        public string Title { get; }
-    }
+		public string Title { get; }
+	}
 }
 
 namespace Crownwood.Magic.Collections
 {
-    public class ContentCollection : CollectionWithEvents
-    {
-        public Content Add(Content value)
-        {
-            List.Add(value);
-            return value;
-        }
-    }
+	public class ContentCollection : CollectionWithEvents
+	{
+		public Content Add(Content value)
+		{
+			List.Add(value);
+			return value;
+		}
+	}
 
-    public class HotZoneCollection : CollectionWithEvents
-    {
-    }
+	public class HotZoneCollection : CollectionWithEvents
+	{
+	}
 }

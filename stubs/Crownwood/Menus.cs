@@ -6,12 +6,12 @@ using System.Windows.Forms;
 
 namespace Crownwood.Magic.Menus
 {
-    public class MenuCommand : Component
-    {
-    }
+	public class MenuCommand : Component
+	{
+	}
 
-    public class MenuControl : Control
-    {
-        public ArrayList MenuCommands { get; } = new ArrayList();
-    }
+	public class MenuControl : Control
+	{
+		public ArrayList MenuCommands { get; } = new ArrayList();
+	}
 }

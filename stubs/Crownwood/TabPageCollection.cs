@@ -4,22 +4,22 @@ using Crownwood.Magic.Controls;
 
 namespace Crownwood.Magic.Collections
 {
-    public class TabPageCollection : CollectionWithEvents
-    {
-        public TabPage Add(TabPage value)
-        {
-            List.Add(value);
-            return value;
-        }
+	public class TabPageCollection : CollectionWithEvents
+	{
+		public TabPage Add(TabPage value)
+		{
+			List.Add(value);
+			return value;
+		}
 
-        public void Remove(TabPage value)
-        {
-            List.Remove(value);
-        }
+		public void Remove(TabPage value)
+		{
+			List.Remove(value);
+		}
 
-        public TabPage this[int index]
-        {
-            get { return (TabPage)List[index]; }
-        }
-    }
+		public TabPage this[int index]
+		{
+			get { return (TabPage)List[index]; }
+		}
+	}
 }
