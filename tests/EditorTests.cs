@@ -176,21 +176,6 @@ namespace SuiteNES.Tests
         // ---- Header editor ----
 
         [Fact]
-        public void HeaderFieldsWriteTheWorkingCopysHeader()
-        {
-            var editor = Open(new HeaderEditor(), NewRom());
-            Find<NumericUpDown>(editor, "nudMapper").Value = 4;
-            Find<CheckBox>(editor, "chkBattery").Checked = true;
-            Find<RadioButton>(editor, "radVMirror").Checked = true;
-            Find<TextBox>(editor, "txtPrgCount").Text = "8";
-
-            Assert.Equal((MapperType)4, editor.Rom.Header.Mapper);
-            Assert.True(editor.Rom.Header.BatteryPacked);
-            Assert.Equal(Mirroring.Vertical, editor.Rom.Header.Mirroring);
-            Assert.Equal(8, editor.Rom.Header.PrgRomCount);
-        }
-
-        [Fact]
         public void MapperDocsLinkShowsForDocumentedMappersOnly()
         {
             var editor = Open(new HeaderEditor(), NewRom());

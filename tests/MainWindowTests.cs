@@ -399,7 +399,7 @@ namespace SuiteNES.Tests
             Click("mnuSettings");
             try
             {
-                Program.SaveConfiguration();
+                main.Close();
                 Assert.Contains(tools, Program.LoadConfiguration().PathIncludes);
             }
             finally
