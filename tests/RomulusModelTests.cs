@@ -148,6 +148,8 @@ namespace SuiteNES.Tests
             // A zero root object id in the stream header fails inside the formatter with another exception type.
             data[1] = 0;
             Assert.Throws<SerializationException>(() => Serialization.DeserializeBinary(data));
+            // A framework class that no editor configuration is made of is refused, not created.
+            Assert.Throws<SerializationException>(() => Serialization.DeserializeBinary(Serialization.SerializeBinary(new System.Collections.Hashtable())));
         }
     }
 }

@@ -26,7 +26,7 @@ namespace SolteLio.Cereal {
     /// <param name="projectStream">The project stream.</param>
     public ProjectFileIO(Stream projectStream) {
       Stream = projectStream;
-      Formatter = new BinaryFormatter();
+      Formatter = new BinaryFormatter { Binder = new DataBinder() };
     }
 
 

@@ -31,7 +31,7 @@ namespace SolteLio.Cereal {
         /// </summary>
         ProjectStreamer(StreamMode mode, Stream s) {
             Stream = s;
-            Formatter = new BinaryFormatter();
+            Formatter = new BinaryFormatter { Binder = new DataBinder() };
             // Starts at one byte and grows only through CheckRevisionBufferSize.
             RevisionBuffer = new byte[1];
             if(mode == StreamMode.Read) {
