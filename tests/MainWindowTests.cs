@@ -293,6 +293,10 @@ namespace SuiteNES.Tests
             Assert.Equal(0, rom.data[0x30]);
             Click("btnRedo");
             Assert.Equal(0x77, rom.data[0x30]);
+            // A host asked before anything has read its queue answers from an empty one.
+            var fresh = new EditorHost();
+            fresh.SetPlugin(editor.ActiveEditor);
+            Assert.False(fresh.CanUndo || fresh.CanRedo);
         }
 
         [Fact]

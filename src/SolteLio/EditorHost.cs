@@ -150,11 +150,10 @@ namespace SolteLio
 		public bool CanUndo
 		{
 			// The shared queue takes priority, and the plug-in's own history is asked only when
-			// the queue has nothing to undo. This reads the actions field directly, so Actions
-			// must have been read first or this throws on null.
+			// the queue has nothing to undo.
 			get
 			{
-				if(actions.CanUndo)
+				if(Actions.CanUndo)
 					return true;
 
 				if (Plugin is IPluginCustomUndo)
@@ -169,7 +168,7 @@ namespace SolteLio
 		public bool CanRedo
 		{
 			get {
-				if (actions.CanRedo)
+				if (Actions.CanRedo)
 					return true;
 
 				if (Plugin is IPluginCustomUndo)
@@ -187,9 +186,9 @@ namespace SolteLio
 		/// </summary>
 		public void Undo()
 		{
-			if (actions.CanUndo)
+			if (Actions.CanUndo)
 			{
-				actions.Undo();
+				Actions.Undo();
 			}
 			else
 			{
@@ -205,9 +204,9 @@ namespace SolteLio
 		/// </summary>
 		public void Redo()
 		{
-			if (actions.CanRedo)
+			if (Actions.CanRedo)
 			{
-				actions.Redo();
+				Actions.Redo();
 			}
 			else
 			{
