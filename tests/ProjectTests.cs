@@ -252,7 +252,7 @@ namespace SuiteNES.Tests
             string dir;
             Project project = NewProject(out dir);
             project.CreateFile("tiles.gfx", new byte[0x1000]);
-            project.CreateFile("map.bin", new byte[4]);
+            project.CreateFile("map.bin", new byte[] { 1, 2, 3, 4 });
             project.SaveProject();
             using (var main = OpenInMainWindow(Path.Combine(dir, "Game.spj")))
             {
@@ -273,6 +273,15 @@ namespace SuiteNES.Tests
 
                 Call(browser, "FileTree_AfterLabelEdit", tree, new NodeLabelEditEventArgs(tree.SelectedNode, "art.gfx"));
                 Assert.Equal(Path.Combine(dir, "art.gfx"), pattern.Filename);
+
+                // The hex editor opened on a file shows its bytes, and saving writes its edits back.
+                var hexTab = (PluginTabPage)editor.GetType().GetMethod("LoadFileEditor", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(editor, new object[] { typeof(HexEditUI), null, editor.Project.Files.Single(f => f.RelativePath == "map.bin") });
+                var hex = (HexEditUI)hexTab.Plugin;
+                Assert.Equal(new byte[] { 1, 2, 3, 4 }, hex.Rom.data);
+                hexTab.PluginHost.Actions.Do(new SingleByteEdit(1, 9));
+                ((IFileEditorComponent)hex).Save();
+                Assert.Equal(new byte[] { 1, 9, 3, 4 }, File.ReadAllBytes(Path.Combine(dir, "map.bin")));
 
                 Field<ToolStripMenuItem>(browser, "mnuExcludeFile").PerformClick();
                 Assert.Equal("map.bin", editor.Project.Files.Single().RelativePath);

@@ -1059,9 +1059,7 @@ namespace SolteLio
             byte[] rawFile = FileEx.ReadAllBytes(filename_absolute, out err);
             if (err.IsError)
             {
-                // The + binds tighter than ??, so the ?? fallback never applies and the message is
-                // shown as built.
-                MessageBox.Show("Failed to load the file \"" + filename_absolute + "\": " + err.Message ?? err.ErrorType.ToString());
+                MessageBox.Show("Failed to load the file \"" + filename_absolute + "\": " + (err.Message ?? err.ErrorType.ToString()));
                 Program.LogError(err.ErrorType + ": " + err.Message, null, Program.ErrorType.Error);
             }
             //Make sure the file isn't empty!
@@ -1071,6 +1069,8 @@ namespace SolteLio
                 // with % data.Length and would fail on zero bytes.
                 rawFile = new byte[1];
             }
+            rom = new Rom(rawFile);
+            LoadData(rom.data);
         }
 
         void IFileEditorComponent.FilenameChanged(string newFilename_absolute)
@@ -1081,6 +1081,8 @@ namespace SolteLio
 
         void IFileEditorComponent.Save()
         {
+            if (Filename != null)
+                File.WriteAllBytes(Filename, rom.data);
         }
     }
 }
