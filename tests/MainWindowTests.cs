@@ -289,6 +289,14 @@ namespace SuiteNES.Tests
             // The toolbar lies inside its panel, where a mouse click reaches it.
             var bar = Get<ToolStrip>(main, "MainToolbar");
             Assert.True(bar.Parent.ClientRectangle.Contains(bar.Bounds), bar.Bounds.ToString());
+            // A strip that a panel held before the panel joined its host is returned there when dragged away.
+            var home = new ToolStripPanel();
+            var strip = new ToolStrip();
+            home.Join(strip);
+            new ToolStripHost(true).AddPanel(home);
+            home.Controls.Remove(strip);
+            typeof(ToolStrip).GetMethod("OnEndDrag", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(strip, new object[] { EventArgs.Empty });
+            Assert.Same(home, strip.Parent);
             Click("btnUndo");
             Assert.Equal(0, rom.data[0x30]);
             Click("btnRedo");

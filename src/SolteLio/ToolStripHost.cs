@@ -40,6 +40,10 @@ namespace SolteLio
 			// Adding the same panel twice adds it twice and wires its events twice.
 			_panels.Add(panel);
 			WirePanel(panel, true);
+			// Strips already in the panel raise no ControlAdded, so they are handed to the manager here.
+			foreach (Control control in panel.Controls)
+				if (control is ToolStrip)
+					ToolStripHostManager.AddStrip((ToolStrip)control);
 		}
 
 		#endregion
@@ -77,6 +81,7 @@ namespace SolteLio
 
 			// Disposing any one panel tears down the whole host and unwires every panel.
 			ClearPanelList();
+			Disposed = true;
 		}
 
 		private void ClearPanelList()
