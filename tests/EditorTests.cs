@@ -221,6 +221,7 @@ namespace SuiteNES.Tests
             byte[] rom = NewRom();
             rom[0x200] = 0xA9; rom[0x201] = 0x05;
             rom[0x3000] = 0xA9; rom[0x3001] = 0x05;
+            rom[0x4FF] = 0xC3; rom[rom.Length - 1] = 0xE7;
             var hex = Open(new HexEditUI(), rom);
             hex.PlaceCursor(0x1000);
 
@@ -233,6 +234,22 @@ namespace SuiteNES.Tests
             ClickMenu(hex, "Find...");
             Assert.Equal(0x3000, hex.SelectionTop);
             Assert.Contains("looped around", StatusText(hex));
+
+            // A lone match just before the cursor is found, and find-next comes back to it.
+            Type(hex, "\r");
+            hex.PlaceCursor(0x500);
+            ClickMenu(hex, "Find...");
+            Type(hex, "c3");
+            Assert.Equal(0x4FF, hex.SelectionTop);
+            Press(hex, Keys.F3);
+            Assert.Equal(0x4FF, hex.SelectionTop);
+            Assert.Contains("looped around", StatusText(hex));
+            // Find-next from a match on the last byte goes on from the first byte.
+            Type(hex, "\r");
+            ClickMenu(hex, "Find...");
+            Type(hex, "e7");
+            Press(hex, Keys.F3);
+            Assert.Equal(rom.Length - 1, hex.SelectionTop);
         }
 
         [Fact]

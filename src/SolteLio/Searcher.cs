@@ -136,7 +136,7 @@ namespace SolteLio
                             return false;
                         }
                         cursr++;
-                        if (cursr >= data.Length)
+                        if (cursr >= data.Length && i + 1 < searchBytes.Count)
                         {
                             return false;
                         }
@@ -838,11 +838,11 @@ namespace SolteLio
                 {
                     if (CurrentMatchOffset == -1)
                         CurrentMatchOffset = initialOffset;
-                    // The end is the byte just before the start, so the scan covers the whole
-                    // buffer once.
-                    int searchEnd = ((CurrentMatchOffset + data.Length - 1) % data.Length);
                     if (!allowMatchAtSameLocation)
-                        CurrentMatchOffset += 1;
+                        CurrentMatchOffset = (CurrentMatchOffset + 1) % data.Length;
+                    // The scan stops when it comes back to its start, so it covers the whole
+                    // buffer once.
+                    int searchEnd = CurrentMatchOffset;
                     int nextMatchOffset = CurrentTerm.GetIndexOfSearch(data, CurrentMatchOffset, searchEnd);
 
                     if (nextMatchOffset == -1)
