@@ -454,7 +454,7 @@ namespace SolteLio
                 // Find-next starts one byte after the previous match so it does not find the same
                 // match again.
                 if (!findMatchAtCursor)
-                    offset++;
+                    offset = (offset + 1) % owner.rom.data.Length;
 
                 if (ValidTextSearch)
                 {
