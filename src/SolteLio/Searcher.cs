@@ -88,10 +88,10 @@ namespace SolteLio
                 bool CheckForMatchRelative(byte[] data, int offset)
                 {
                     int cursr = offset;
-                    // The first element sets the offset between pattern and data, with byte
-                    // wraparound. For example, pattern 41 and data 01 gives offset 0x40, so
-                    // pattern 42 43 matches data 02 03.
-                    int offs = (byte)(searchBytes[0] - data[cursr]);
+                    // The first non-wildcard element sets the offset between pattern and data,
+                    // with byte wraparound. For example, pattern 41 and data 01 gives offset 0x40,
+                    // so pattern 42 43 matches data 02 03.
+                    int offs = -1;
                     for (int i = 0; i < searchBytes.Count; i++)
                     {
                         bool relReset = searchBytes[i] == relativeReset;
@@ -114,9 +114,8 @@ namespace SolteLio
                             return false;
                         }
                         cursr++;
-                        // A pattern whose last byte is the last byte of the data fails this test,
-                        // so matches touching the very end are not found.
-                        if (cursr >= data.Length)
+                        // Only a pattern that goes on past the last byte of the data fails here.
+                        if (cursr >= data.Length && i + 1 < searchBytes.Count)
                         {
                             return false;
                         }
@@ -579,9 +578,9 @@ namespace SolteLio
                 bool hasLooped = false;
                 while (searchOffset != startOffset || !hasLooped)
                 {
-                    // A relative match cannot be screened by its first byte, so every offset is
-                    // checked in full.
-                    if ((relative || data[searchOffset] == bytepatt)
+                    // A relative match, or one that begins with a wildcard, cannot be screened
+                    // by its first byte, so every offset is checked in full.
+                    if ((relative || bytepatt == wildCard || data[searchOffset] == bytepatt)
                         && CheckForMatchAt(searchBytes, resets, searchOffset))
                     {
                         return searchOffset;
@@ -625,6 +624,13 @@ namespace SolteLio
                         {
                             resetIndex++;
                             nextReset = resets.Count > resetIndex ? resets[resetIndex] : -1;
+                            currData = newData;
+                            currTerm = newTerm;
+                            continue;
+                        }
+                        // A wildcard sets no base, so the next element becomes the base.
+                        if (currTerm == wildCard)
+                        {
                             currData = newData;
                             currTerm = newTerm;
                             continue;
