@@ -131,13 +131,13 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
         }
 
         /// <summary>Serves files from a listener on this machine and runs the web installer on the package.</summary>
-        PluginWebInstaller WebInstall(string name, Func<byte[], byte[]> packageHash, string manifest = "")
+        PluginWebInstaller WebInstall(string name, Func<byte[], byte[]> packageHash, string manifest = "", string folder = "")
         {
             byte[] dll = File.ReadAllBytes(BuildPlugin(name));
             byte[] hash = packageHash(MD5.Create().ComputeHash(dll));
-            manifest = manifest != "" ? manifest : "<PluginPackage><Files><PluginFile><RelativePath>" + name + ".dll</RelativePath><MD5_Hash>"
+            manifest = manifest != "" ? manifest : "<PluginPackage><Files><PluginFile><RelativePath>" + folder + name + ".dll</RelativePath><MD5_Hash>"
                 + BitConverter.ToString(hash).Replace("-", "") + "</MD5_Hash><IsPluginAssembly>true</IsPluginAssembly></PluginFile></Files></PluginPackage>";
-            var files = new Dictionary<string, byte[]> { { "/pkg/" + name + ".pkg", System.Text.Encoding.UTF8.GetBytes(manifest) }, { "/pkg/" + name + ".dll", dll } };
+            var files = new Dictionary<string, byte[]> { { name + ".pkg", System.Text.Encoding.UTF8.GetBytes(manifest) }, { name + ".dll", dll } };
 
             var port = new TcpListener(IPAddress.Loopback, 0);
             port.Start();
@@ -155,7 +155,7 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
                         {
                             var context = listener.GetContext();
                             byte[] body;
-                            context.Response.StatusCode = files.TryGetValue(context.Request.Url.AbsolutePath, out body) ? 200 : 404;
+                            context.Response.StatusCode = files.TryGetValue(Path.GetFileName(context.Request.Url.AbsolutePath), out body) ? 200 : 404;
                             if (body != null) context.Response.OutputStream.Write(body, 0, body.Length);
                             context.Response.Close();
                         }
@@ -179,31 +179,35 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
             }
         }
 
-        [Fact]
-        public void WebInstallerDownloadsCheckedPackageAndInstallsIt()
+        [Theory]
+        [InlineData("")]
+        [InlineData("sub/")]
+        public void WebInstallerDownloadsCheckedPackageAndInstallsIt(string folder)
         {
             string name = UniqueName();
-            var installer = WebInstall(name, hash => hash);
+            var installer = WebInstall(name, hash => hash, "", folder);
 
             Assert.Equal(PluginWebInstaller.Errors.None, installer.ErrorStatus);
             var plugin = installer.InstalledPlugins.Single();
-            Assert.Equal(Path.Combine(Program.FileSystem.PluginModuleFolderPath, name, name + ".dll"), plugin.AssemblyPath);
+            Assert.Equal(Path.Combine(Program.FileSystem.PluginModuleFolderPath, name, folder + name + ".dll"), plugin.AssemblyPath);
             PluginManager.Load();
             Assert.Contains(PluginManager.PluginAssemblies, p => p.AssemblyPath == plugin.AssemblyPath);
         }
 
         [Theory]
-        [InlineData("")]
-        [InlineData("<PluginPackage><Files>")]
-        public void WebInstallerRefusesBadHashOrManifest(string manifest)
+        [InlineData("", "", "File_MD5_does_not_match")]
+        [InlineData("<PluginPackage><Files>", "", "Could_not_parse_package_file")]
+        [InlineData("", "../", "File_download_failed")]
+        public void WebInstallerRefusesBadHashOrManifest(string manifest, string folder, string error)
         {
-            var error = manifest == "" ? PluginWebInstaller.Errors.File_MD5_does_not_match : PluginWebInstaller.Errors.Could_not_parse_package_file;
             string name = UniqueName();
-            var installer = WebInstall(name, hash => { hash[0] ^= 1; return hash; }, manifest);
+            var installer = WebInstall(name, hash => { hash[0] ^= 1; return hash; }, manifest, folder);
 
-            Assert.Equal(error, installer.ErrorStatus);
+            Assert.Equal(error, installer.ErrorStatus.ToString());
             Assert.Empty(installer.InstalledPlugins);
             Assert.False(Directory.Exists(Path.Combine(Program.FileSystem.PluginModuleFolderPath, name)));
+            // A file that the package puts outside its folder is not written.
+            Assert.False(File.Exists(Path.Combine(Program.FileSystem.TemporaryFilePath, name + ".dll")));
         }
     }
 }

@@ -222,7 +222,13 @@ namespace SolteLio.PluginDialog
 				_currentPluginFile.RelativePath.Replace('\\', '/'));
 
 			_currentPluginFile_localPath = _localTempDir.Combine(_currentPluginFile.RelativePath);
-
+			// A file whose path leads out of the temporary directory is refused.
+			if (!Path.GetFullPath(_currentPluginFile_localPath).StartsWith(Path.GetFullPath(_localTempDir) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+			{
+				AbortInstall(Errors.File_download_failed);
+				return;
+			}
+			Directory.CreateDirectory(Path.GetDirectoryName(_currentPluginFile_localPath));
 
 			StatusText = "Downloading " + _currentPluginFile.RelativePath;
 			this.ProgressPercent = 0;
