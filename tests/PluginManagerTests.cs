@@ -91,6 +91,8 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
             var editor = result.Plugin.EditorPlugins.Single();
             Assert.Equal(name + " editor", editor.Name);
             Assert.Equal(name + "Editor", PluginManager.GetEditorType(editor).Name);
+            // A built-in editor, registered without an assembly, gives its type too.
+            Assert.Equal(typeof(PaletteEditor), PluginManager.GetEditorType(new EditorPluginInfo(null, typeof(PaletteEditor))));
 
             using (var form = new PluginForm())
             {

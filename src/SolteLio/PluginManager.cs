@@ -619,14 +619,13 @@ namespace SolteLio
         /// <returns>The runtime type of the editor plugin.</returns>
         public static Type GetEditorType(EditorPluginInfo editorPlugin)
         {
-            if (!editorPlugin.Assembly.IsLoaded)
+            // Built-in editors are created with a null Assembly; their types are always loaded.
+            if (editorPlugin.Assembly != null && !editorPlugin.Assembly.IsLoaded)
             {
                 // The result of LoadFrom is not used; loading puts the assembly into the
                 // application domain, where TypeName's lookup by name then finds it.
                 Assembly.LoadFrom(editorPlugin.Assembly.AssemblyPath);
             }
-            // Built-in editors are created with a null Assembly, so this method throws
-            // NullReferenceException for them at the IsLoaded check.
             Type runtimeType = editorPlugin.Type.GetReferencedType();
 
             if (runtimeType == null) throw new PluginAssembly.PluginLoadException("The editor plugin's runtime type was not found.");
