@@ -116,6 +116,12 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
                 Assert.Contains("© 2024 Tester", info);
                 Assert.Contains("•\t" + name + " editor", info);
             }
+
+            // Loading the plug-in again finds its assembly already loaded, also once its file is gone;
+            // a plug-in neither loaded nor on disk fails.
+            File.Delete(result.Plugin.AssemblyPath);
+            result.Plugin.LoadAssembly();
+            Assert.Throws<PluginAssembly.PluginLoadException>(() => new PluginAssembly { AssemblyPath = Path.Combine(buildDir, "Gone.dll") }.LoadAssembly());
         }
 
         [Fact]

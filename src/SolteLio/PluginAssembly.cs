@@ -224,9 +224,9 @@ namespace SolteLio
             var assms = AppDomain.CurrentDomain.GetAssemblies();
             for (int i = 0; i < assms.Length; i++)
             {
-                // The comparison is between a code base URI and a local path, so the two strings
-                // do not match for files on disk.
-                if (assms[i].CodeBase == this.AssemblyPath)
+                // The code base URI is compared as a local path, the form AssemblyPath is stored in;
+                // dynamic assemblies, such as the XML serializers', have no code base.
+                if (!assms[i].IsDynamic && new Uri(assms[i].CodeBase).LocalPath == this.AssemblyPath)
                 {
                     LoadKnownAssembly(assms[i]);
                     return;
@@ -237,10 +237,12 @@ namespace SolteLio
             if (File.Exists(AssemblyPath))
             {
                 // LoadFile loads by exact path and does not use the load-from context that
-                // RegisterPlugin uses, so the same file can load twice.
+                // RegisterPlugin uses.
                 var assembly = Assembly.LoadFile(AssemblyPath);
                 LoadKnownAssembly(assembly);
             }
+            else
+                throw new PluginLoadException("The plugin file was not found: " + AssemblyPath);
         }
 
         private void LoadKnownAssembly(Assembly assembly)
