@@ -155,6 +155,14 @@ namespace SolteLio
             // enumerator.
             _Config.FilesToDelete.Clear();
             _Config.FilesToDelete.AddRange(undeletedFiles);
+
+            // Delete any plugin folders left by failed installs; one that still fails is queued again
+            var dirsToDelete = new List<string>(_Config.DirsToDelete);
+            _Config.DirsToDelete.Clear();
+            foreach (var dir in dirsToDelete)
+            {
+                if (Directory.Exists(dir)) TryToDeleteBadPluginDir(dir);
+            }
         }
 
         /// <summary>Uninstalls a plugin, removing it from the list of installed plugins.</summary>
