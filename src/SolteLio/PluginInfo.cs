@@ -56,12 +56,11 @@ namespace SolteLio
 		}
 		void ResetProperties()
 		{
-			// ClipboardEvents is not reset here, so it keeps the last value when no RomEditForm is
-			// active.
 			this.RomForm = null;
 			this.Plugin = null;
 			this.Host = null;
 			this.UI = null;
+			this.ClipboardEvents = null;
 		}
 
 		private void WireHostEvents()
