@@ -170,16 +170,16 @@ namespace SolteLio.PluginDialog
 		//Download package
 		private void OnPackageFileProgressChanged(object sender, DownloadProgressChangedEventArgs e)
 		{
+			if (this._OperationAborted)
+			{
+				_packageFileDownloader.CancelAsync();
+				return;
+			}
+
 			if (e.BytesReceived > MaxPackageFileSize || e.TotalBytesToReceive > MaxPackageFileSize)
 			{
 				_packageFileDownloader.CancelAsync();
 				AbortInstall(Errors.Package_file_too_large);
-				return;
-			}
-
-			if (this._OperationAborted)
-			{
-				_packageFileDownloader.CancelAsync();
 				return;
 			}
 
@@ -203,7 +203,10 @@ namespace SolteLio.PluginDialog
 			if (!_OperationAborted)
 			{
 				_remainingDownloads = new List<PluginFile>(_packageFileData.Files);
-				DownloadNextPluginFile();
+				if (_remainingDownloads.Count == 0)
+					AbortInstall(Errors.Could_not_parse_package_file);
+				else
+					DownloadNextPluginFile();
 			}
 		}
 
@@ -374,6 +377,14 @@ namespace SolteLio.PluginDialog
 		}
 		protected virtual void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				_packageFileDownloader.Dispose();
+				_pluginFileDownloader.Dispose();
+				// Downloaded files go with the temporary directory, unless a download still writes there.
+				if (!_pluginFileDownloader.IsBusy && Directory.Exists(_localTempDir))
+					Directory.Delete(_localTempDir, true);
+			}
 		}
 		~PluginWebInstaller()
 		{
