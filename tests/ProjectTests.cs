@@ -219,16 +219,27 @@ namespace SuiteNES.Tests
             string outside = Directory.CreateDirectory(dir + "-outside").FullName;
             Field<OpenFileDialog>(browser, "FileOpener").InitialDirectory = outside;
             File.WriteAllText(outside = Path.Combine(outside, "a.asm"), "nop");
-            WhenShown("Include file", dialog =>
+            Action include = () =>
             {
-                dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = outside;
-                WhenShown("Copy File", box => ((Button)box.AcceptButton).PerformClick());
-                ((Button)dialog.AcceptButton).PerformClick();
-            });
-            Field<ToolStripMenuItem>(browser, "includeToolStripMenuItem").PerformClick();
+                WhenShown("Include file", dialog =>
+                {
+                    dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = outside;
+                    WhenShown("Copy File", box => ((Button)box.AcceptButton).PerformClick());
+                    ((Button)dialog.AcceptButton).PerformClick();
+                });
+                Field<ToolStripMenuItem>(browser, "includeToolStripMenuItem").PerformClick();
+            };
+            include();
 
             ProjectFile included = project.Files[1];
             Assert.Equal(new object[] { Path.GetFileName(outside), ProjectFileAction.Native_Build }, new object[] { included.RelativePath, included.Action });
+            Assert.Equal("nop", File.ReadAllText(Path.Combine(dir, included.RelativePath)));
+
+            // Included again, its copy's name is taken: the include is refused and the copy kept.
+            File.WriteAllText(outside, "new");
+            WhenShown("Include File", box => ((Button)box.AcceptButton).PerformClick());
+            include();
+            Assert.Equal(2, project.Files.Count);
             Assert.Equal("nop", File.ReadAllText(Path.Combine(dir, included.RelativePath)));
 
             // Save As copies the selected file over the chosen one.

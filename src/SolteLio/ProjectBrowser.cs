@@ -970,6 +970,13 @@ namespace SolteLio
 
                     var dest = Path.Combine((string)Project.ProjectDirectory,
                         Path.GetFileName(path));
+                    // A file of that name in the project directory is kept, and the include refused.
+                    if (File.Exists(dest) == true)
+                    {
+                        MessageBox.Show("A file by the name of " + Path.GetFileName(path) +
+                            " already exists in the project directory.", "Include File");
+                        return;
+                    }
                     File.Copy(path, dest);
                     path = dest;
                     relative = Project.ProjectDirectory.GetRelativePathTo(
