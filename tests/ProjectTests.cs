@@ -390,6 +390,14 @@ namespace SuiteNES.Tests
             Assert.Null(builder.PerformBuild());
             user.Dispose();
             Assert.InRange(clock.Elapsed.TotalSeconds, 5, 60);
+
+            // A variable set twice in one file's session takes the second value and is removed on Revert.
+            var variables = new EnvVarSessionManager();
+            variables.SetValue("FileExt", "a");
+            variables.SetValue("FileExt", "b");
+            Assert.Equal("b", Environment.GetEnvironmentVariable("FileExt"));
+            variables.Revert();
+            Assert.Null(Environment.GetEnvironmentVariable("FileExt"));
         }
 
         /// <summary>Copies its source to offset 0x40 and names a RAM address twice and a bank address.</summary>

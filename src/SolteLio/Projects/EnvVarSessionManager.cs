@@ -27,9 +27,8 @@ namespace SolteLio.Projects
 
 			// Change value
 			Environment.SetEnvironmentVariable(varName, value, System.EnvironmentVariableTarget.Process);
-			// Add throws on a second set of the same name before Revert, so each name may be set
-			// once per session.
-			newValues.Add(varName, value);
+			// A name set again before Revert keeps its first backup and takes the new value.
+			newValues[varName] = value;
 		}
 
 		public void Revert()
