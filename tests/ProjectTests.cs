@@ -388,8 +388,21 @@ namespace SuiteNES.Tests
             var clock = System.Diagnostics.Stopwatch.StartNew();
             builder = new ProjectBuilder(project, "Release");
             Assert.Null(builder.PerformBuild());
-            user.Dispose();
             Assert.InRange(clock.Elapsed.TotalSeconds, 5, 60);
+
+            // The same builder builds again without the failed build's errors, running a tool whose output outgrows a pipe's buffer.
+            hang.EnabledConfigurations.Clear();
+            ProjectFile chatty = project.CreateFile("chatty.sh", System.Text.Encoding.ASCII.GetBytes("head -c 200000 /dev/zero; printf Z > \"$ProjectDir/chatty.out\"\n"));
+            chatty.Action = ProjectFileAction.Command_Line;
+            chatty.Command = "/bin/sh %File%";
+            chatty.BuildOutputFile = "chatty.out";
+            chatty.EnabledConfigurations.Add("Release");
+            string output = null;
+            builder.ShowOutput += (s, e) => output = e.OutputText;
+            Assert.NotNull(builder.PerformBuild());
+            user.Dispose();
+            Assert.Empty(builder.Errors);
+            Assert.Equal(200000, output.Length);
 
             // A variable set twice in one file's session takes the second value and is removed on Revert.
             var variables = new EnvVarSessionManager();

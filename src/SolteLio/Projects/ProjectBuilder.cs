@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Romulus;
 using Romulus.Plugin;
@@ -68,9 +69,12 @@ namespace SolteLio.Projects
 			if (Configuration == null)
 				throw new InvalidOperationException("Configuration must be set before PerformBuild is called.");
 
-			// Every build starts from a fresh working copy, so patches from a previous build never
-			// carry over.
+			// Every build starts from a fresh working copy, errors and labels, so patches, errors
+			// and labels from a previous build never carry over.
 			this.Rom = this.Project.GetNewWorkingCopy().data;
+			this.HasErrors = false;
+			this._Errors.Clear();
+			this.Labels = new AddressLabels();
 
 			// Files are processed in list order, so a later file patching the same range
 			// overwrites an earlier one.
@@ -326,10 +330,12 @@ namespace SolteLio.Projects
 			}
 
 			Process process;
+			Task<string> output;
 			try
 			{
 				// Standard output is redirected so it can be forwarded to ShowOutput once the
-				// process ends.
+				// process ends. It is read while the process runs, so a tool that writes more than
+				// the pipe holds does not block waiting for it.
 				process = Process.Start(
 					new ProcessStartInfo(
 						command,
@@ -341,6 +347,7 @@ namespace SolteLio.Projects
 							Arguments = args,
 							FileName = command
 						});
+				output = process.StandardOutput.ReadToEndAsync();
 
 				if (this.ShowBuildDialog)
 				{
@@ -367,9 +374,8 @@ namespace SolteLio.Projects
 
 			if (process != null)
 			{
-				// ReadToEnd blocks until the process closes its output stream.
-				string output = process.StandardOutput.ReadToEnd();
-				this.AddOutput(output);
+				// The result waits until the process closes its output stream.
+				this.AddOutput(output.Result);
 
 				// A process still running here means the build dialog was closed without the tool
 				// finishing.
