@@ -346,16 +346,20 @@ namespace SuiteNES.Tests
                 var create = Field<Button>(dialog, "NewRevisionButton");
                 var list = Field<ListView>(dialog, "RevisionList");
                 var proxy = Field<object>(dialog, "propGridObject");
-                foreach (var name in new[] { "v10", "v9" })
+                foreach (var name in new[] { "v10", "v20240101123000", "v9" })
                 {
                     create.PerformClick();
                     proxy.GetType().GetProperty("Name").SetValue(proxy, name);
                 }
 
-                Assert.Equal(new[] { "v10", "v9" }, project.Revisions.Select(r => r.Name));
+                Assert.Equal(new[] { "v10", "v20240101123000", "v9" }, project.Revisions.Select(r => r.Name));
                 Call(dialog, "RevisionList_ColumnClick", list, new ColumnClickEventArgs(0));
-                Assert.Equal(new[] { "v9", "v10" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "v9", "v10", "v20240101123000" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
                 Assert.Equal(project.RootRom.data, project.Revisions[1].GetRevisionData());
+
+                // In the sorted list the new revision's item goes first, and it is the one selected.
+                create.PerformClick();
+                Assert.Same(project.Revisions.Last(), list.SelectedItems.Cast<ListViewItem>().Single().Tag);
             }
         }
 

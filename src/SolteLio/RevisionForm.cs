@@ -186,15 +186,15 @@ namespace SolteLio
         }
         private void NewRevisionButton_Click(object sender, EventArgs e)
         {
-            Project.CommitRevision();
+            Revision revision = Project.CommitRevision();
             // The new revision is shown even when backups are hidden. It is taken from the end of
-            // Project.Revisions and selected as the last list item, so both positions assume the
-            // new entry was appended.
+            // Project.Revisions, where it was appended. Its list item is found by its Tag, as a
+            // sorted list inserts the item in sorted order rather than last.
             AddRevisionItemForIndex(Project.Revisions.Count - 1, true);
-            // Clearing first makes the Add below raise a selection change that loads the new
+            // Clearing first makes the selection below raise a selection change that loads the new
             // revision into the editor.
             RevisionList.SelectedIndices.Clear();
-            RevisionList.SelectedIndices.Add(RevisionList.Items.Count - 1);
+            RevisionList.Items.Cast<ListViewItem>().First(i => i.Tag == revision).Selected = true;
         }
 
         private void SaveRevisionButton_Click(object sender, EventArgs e)
@@ -340,10 +340,13 @@ namespace SolteLio
 
                         if (char.IsDigit(chunkX[0]) && char.IsDigit(chunkY[0]))
                         {
-                            int nx = int.Parse(sx);
-                            int ny = int.Parse(sy);
+                            // Compared as digits, not parsed, so a run of any length (a date-time
+                            // stamp) cannot overflow: without the chunk's unused '\0' tail and its
+                            // leading zeros, the longer run is the larger number.
+                            string nx = sx.TrimEnd('\0').TrimStart('0');
+                            string ny = sy.TrimEnd('\0').TrimStart('0');
 
-                            result = nx.CompareTo(ny);
+                            result = nx.Length != ny.Length ? nx.Length.CompareTo(ny.Length) : string.CompareOrdinal(nx, ny);
                         }
                         else
                         {
