@@ -223,7 +223,7 @@ namespace SolteLio
             Revision rev = item.Tag as Revision;
             // This only drops the revision from the in-memory project. It is permanently removed
             // when the project is saved.
-            if (MessageBox.Show("The revision will be permanently deleted once the project is saved.", "Deleting Revision", MessageBoxButtons.OK, MessageBoxIcon.Warning) != DialogResult.OK) return;
+            if (MessageBox.Show("The revision will be permanently deleted once the project is saved.", "Deleting Revision", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) != DialogResult.OK) return;
             RevisionList.BeginUpdate();
             // The selection is cleared and the editor reset before the revision leaves
             // Project.Revisions, so no edit or lookup can reach a revision that is no longer in

@@ -372,6 +372,7 @@ namespace SolteLio.Projects
 				return;
 			}
 
+			using (process)
 			if (process != null)
 			{
 				// The result waits until the process closes its output stream.
