@@ -219,16 +219,27 @@ namespace SuiteNES.Tests
             string outside = Directory.CreateDirectory(dir + "-outside").FullName;
             Field<OpenFileDialog>(browser, "FileOpener").InitialDirectory = outside;
             File.WriteAllText(outside = Path.Combine(outside, "a.asm"), "nop");
-            WhenShown("Include file", dialog =>
+            Action include = () =>
             {
-                dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = outside;
-                WhenShown("Copy File", box => ((Button)box.AcceptButton).PerformClick());
-                ((Button)dialog.AcceptButton).PerformClick();
-            });
-            Field<ToolStripMenuItem>(browser, "includeToolStripMenuItem").PerformClick();
+                WhenShown("Include file", dialog =>
+                {
+                    dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = outside;
+                    WhenShown("Copy File", box => ((Button)box.AcceptButton).PerformClick());
+                    ((Button)dialog.AcceptButton).PerformClick();
+                });
+                Field<ToolStripMenuItem>(browser, "includeToolStripMenuItem").PerformClick();
+            };
+            include();
 
             ProjectFile included = project.Files[1];
             Assert.Equal(new object[] { Path.GetFileName(outside), ProjectFileAction.Native_Build }, new object[] { included.RelativePath, included.Action });
+            Assert.Equal("nop", File.ReadAllText(Path.Combine(dir, included.RelativePath)));
+
+            // Included again, its copy's name is taken: the include is refused and the copy kept.
+            File.WriteAllText(outside, "new");
+            WhenShown("Include File", box => ((Button)box.AcceptButton).PerformClick());
+            include();
+            Assert.Equal(2, project.Files.Count);
             Assert.Equal("nop", File.ReadAllText(Path.Combine(dir, included.RelativePath)));
 
             // Save As copies the selected file over the chosen one.
@@ -344,16 +355,20 @@ namespace SuiteNES.Tests
                 var create = Field<Button>(dialog, "NewRevisionButton");
                 var list = Field<ListView>(dialog, "RevisionList");
                 var proxy = Field<object>(dialog, "propGridObject");
-                foreach (var name in new[] { "v10", "v9" })
+                foreach (var name in new[] { "v10", "v20240101123000", "v9" })
                 {
                     create.PerformClick();
                     proxy.GetType().GetProperty("Name").SetValue(proxy, name);
                 }
 
-                Assert.Equal(new[] { "v10", "v9" }, project.Revisions.Select(r => r.Name));
+                Assert.Equal(new[] { "v10", "v20240101123000", "v9" }, project.Revisions.Select(r => r.Name));
                 Call(dialog, "RevisionList_ColumnClick", list, new ColumnClickEventArgs(0));
-                Assert.Equal(new[] { "v9", "v10" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "v9", "v10", "v20240101123000" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
                 Assert.Equal(project.RootRom.data, project.Revisions[1].GetRevisionData());
+
+                // In the sorted list the new revision's item goes first, and it is the one selected.
+                create.PerformClick();
+                Assert.Same(project.Revisions.Last(), list.SelectedItems.Cast<ListViewItem>().Single().Tag);
             }
         }
 
@@ -386,8 +401,29 @@ namespace SuiteNES.Tests
             var clock = System.Diagnostics.Stopwatch.StartNew();
             builder = new ProjectBuilder(project, "Release");
             Assert.Null(builder.PerformBuild());
-            user.Dispose();
             Assert.InRange(clock.Elapsed.TotalSeconds, 5, 60);
+
+            // The same builder builds again without the failed build's errors, running a tool whose output outgrows a pipe's buffer.
+            hang.EnabledConfigurations.Clear();
+            ProjectFile chatty = project.CreateFile("chatty.sh", System.Text.Encoding.ASCII.GetBytes("head -c 200000 /dev/zero; printf Z > \"$ProjectDir/chatty.out\"\n"));
+            chatty.Action = ProjectFileAction.Command_Line;
+            chatty.Command = "/bin/sh %File%";
+            chatty.BuildOutputFile = "chatty.out";
+            chatty.EnabledConfigurations.Add("Release");
+            string output = null;
+            builder.ShowOutput += (s, e) => output = e.OutputText;
+            Assert.NotNull(builder.PerformBuild());
+            user.Dispose();
+            Assert.Empty(builder.Errors);
+            Assert.Equal(200000, output.Length);
+
+            // A variable set twice in one file's session takes the second value and is removed on Revert.
+            var variables = new EnvVarSessionManager();
+            variables.SetValue("FileExt", "a");
+            variables.SetValue("FileExt", "b");
+            Assert.Equal("b", Environment.GetEnvironmentVariable("FileExt"));
+            variables.Revert();
+            Assert.Null(Environment.GetEnvironmentVariable("FileExt"));
         }
 
         /// <summary>Copies its source to offset 0x40 and names a RAM address twice and a bank address.</summary>
