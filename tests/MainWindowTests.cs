@@ -203,10 +203,17 @@ namespace SuiteNES.Tests
             Assert.True(File.Exists(project));
             Assert.Equal("game.spj", Editor.Title);
 
-            Editor.Close();
+            var closed = Editor;
+            closed.Close();
             Pump(() => main.MdiChildren.Length == 0);
+            // The closed editor no longer hears the main window's clipboard changes.
+            Assert.Null(Get<EventHandler>(main, "eh"));
             Assert.Equal(project, Open(project).Project.ProjectFilePath);
             Assert.Equal("game.spj", Editor.Title);
+            // An editor saved from an assembly that is not loaded is passed over, and the rest load.
+            Editor.LoadEditors(new[] { new SolteLio.Proto.EditorData { Assembly_Simple_Name = "Gone", Type_Name = "Gone.Editor" },
+                new SolteLio.Proto.EditorData { Assembly_Simple_Name = "SuiteNES", Type_Name = typeof(PaletteEditor).FullName } });
+            Assert.Contains(Get<Crownwood.Magic.Controls.TabControl>(Editor, "EditorTabs").TabPages.Cast<PluginTabPage>(), t => t.Plugin is PaletteEditor);
         }
 
         [Fact]

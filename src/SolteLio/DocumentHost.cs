@@ -113,6 +113,10 @@ namespace SolteLio
             }
 
             Editors.Remove(editor);
+            // Its proxies leave with it, so they no longer lead to a removed editor.
+            foreach (Romulus.Reflect.PluginProxy proxy in new List<Romulus.Reflect.PluginProxy>(proxyOwners.Keys))
+                if (proxyOwners[proxy] == editor)
+                    proxyOwners.Remove(proxy);
         }
 
         /// <summary>

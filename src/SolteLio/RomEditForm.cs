@@ -106,7 +106,8 @@ namespace SolteLio
 			base.OnLoad(e);
 
 			// Clipboard changes in the MDI parent are passed on to every tab whose plugin
-			// implements IPluginClipboardEvents. This assumes the parent is a Form1.
+			// implements IPluginClipboardEvents, until the form closes. This assumes the parent is
+			// a Form1.
 			OwningForm.ClipboardChanged += MdiParent_ClipboardChanged;
 		}
 
@@ -234,6 +235,7 @@ namespace SolteLio
 		protected override void OnFormClosed(FormClosedEventArgs e)
 		{
 			IsClosed = true;
+			OwningForm.ClipboardChanged -= MdiParent_ClipboardChanged;
 
 			//if formClosed is the form that owns the .nes file, then cleanup the temp file
 			if (Project.IsTemporary)
@@ -770,9 +772,10 @@ namespace SolteLio
 				var configData = editordata.ConfigData;
 
 				// The saved assembly name is matched against the assemblies already loaded. If
-				// none matches, GetAssembly returns null and the GetType call below throws.
+				// none matches, GetAssembly returns null and the editor is passed over, as one
+				// whose type is not found.
 				var assmbly = GetAssembly(editordata.Assembly_Simple_Name);
-				var editType = assmbly.GetType(editordata.Type_Name);
+				var editType = assmbly?.GetType(editordata.Type_Name);
 
 				//search known editors
 				bool isComponent = typeof(IEditorComponent).IsAssignableFrom(editType);
@@ -1298,7 +1301,9 @@ namespace SolteLio
 
 			var ed = page.Plugin;
 			Project.Editors.Remove(page.PluginHost);
+			DocumentHost.RemoveEditor(page.PluginHost);
 			EditorTabs.TabPages.Remove(page);
+			page.Dispose();
 		}
 
 		void EditorTabs_TabMiddleClicked(Crownwood.Magic.Controls.TabControl sender, TabPage page)
