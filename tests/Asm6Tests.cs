@@ -120,6 +120,10 @@ namespace SuiteNES.Tests
         public void IncludeAndIncbinResolveAgainstTheIncludingFile()
         {
             Assert.Equal("02 03 04 05 60", Hex(" include \"sub/part.asm\"\n rts"));
+            // A file written in text mode holds its text once it is closed.
+            var written = new MemoryStream();
+            using (var file = new FILE(written, FileAccess.Write, true)) file.writer.Write("nop");
+            Assert.Equal("nop", Encoding.ASCII.GetString(written.ToArray()));
         }
 
         [Fact]

@@ -455,6 +455,11 @@ namespace SuiteNES.Tests
             File.WriteAllBytes(path, data.Take(data.Length - 4).ToArray());
             IList<EditorData> editors;
             Assert.Throws<ProjectLoadException>(() => Project.LoadFromFile(path, out editors));
+
+            // A chunk's section seeks within itself from each origin.
+            var chunk = new Common.SectionStream(new MemoryStream(data) { Position = 2 }, 4);
+            Assert.Equal(new long[] { 1, 2, 3 }, new[] { chunk.Seek(1, SeekOrigin.Begin), chunk.Seek(1, SeekOrigin.Current), chunk.Seek(-1, SeekOrigin.End) });
+            Assert.Equal(new[] { data[5] }, new[] { (byte)chunk.ReadByte() });
         }
 
         /// <summary>Enters the text in the property grid's row with the label through the row's SetValue, as Mono's grid does with typed text.</summary>

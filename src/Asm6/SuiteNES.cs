@@ -28,6 +28,10 @@ namespace Asm6
 
 		public void Dispose() {
 			GC.SuppressFinalize(this);
+			// The writer goes first, so the text it still buffers reaches the stream.
+			if (writer != null) {
+				writer.Dispose();
+			}
 			if (stream != null) {
 				stream.Dispose();
 			}
@@ -141,7 +145,12 @@ namespace Common
 
 		public override long Seek(long offset, SeekOrigin origin)
 		{
-			this.relativeOffset = baseStream.Seek(offset + this.baseOffset, origin);
+			if (origin == SeekOrigin.Current)
+				offset += this.relativeOffset;
+			else if (origin == SeekOrigin.End)
+				offset += this.sectionSize;
+			baseStream.Seek(offset + this.baseOffset, SeekOrigin.Begin);
+			this.relativeOffset = offset;
 			return this.relativeOffset;
 		}
 
