@@ -70,6 +70,8 @@ namespace SuiteNES.Tests
             Assert.Equal(new object[] { typeof(ConfiguredEditor).FullName, "SuiteNES.Tests", "tiles.gfx", new byte[] { 4, 5 } },
                 new object[] { editor.Type_Name, editor.Assembly_Simple_Name, editor.Filename, editor.ConfigData });
             Revision r = Assert.Single(loaded.Revisions);
+            // The revision list takes new revisions, and says so to a caller that asks.
+            Assert.False(loaded.Revisions.IsReadOnly);
             Assert.Equal(new object[] { "first", "Milestone", "2.0" }, new object[] { r.Name, r.Category, r.Version.ToString() });
             Assert.Equal(revision.RevisionFilePath.ToString(), r.RevisionFilePath.ToString());
             Assert.Equal(project.RootRom.data, r.GetRevisionData());

@@ -77,7 +77,7 @@ namespace weldeVik
 
         public virtual bool IsReadOnly
         {
-            get { return true; }
+            get { return false; }
         }
 
         public virtual bool Remove(T item)
