@@ -369,6 +369,9 @@ namespace SolteLio
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
+            // A cancelled close leaves the window open, still loading and listening.
+            if (e.Cancel)
+                return;
             // When the form closes while plugins are still loading, the loader is unhooked and
             // cancelled so no load event reaches a disposed form.
             if (pluginLoader != null)
@@ -830,10 +833,10 @@ namespace SolteLio
         public static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        public static extern long GetWindowLong(IntPtr hwnd, int nIndex);
+        public static extern int GetWindowLong(IntPtr hwnd, int nIndex);
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        public static extern long SetWindowLong(IntPtr hWnd, int nIndex, long dwNewLong);
+        public static extern int SetWindowLong(IntPtr hWnd, int nIndex, int dwNewLong);
         public MdiClient GetMDIClient()
         {
             foreach (Control ctl in this.Controls)
@@ -856,7 +859,7 @@ namespace SolteLio
 
             // The style is read, changed and written back, so that only the client-edge bit
             // changes and the other extended style bits are kept.
-            long Style = GetWindowLong(client.Handle, GWL_EXSTYLE);
+            int Style = GetWindowLong(client.Handle, GWL_EXSTYLE);
             if (showBorder)
                 Style |= WS_EX_CLIENTEDGE;
             else
@@ -1363,7 +1366,7 @@ namespace SolteLio
                 }
                 else
                 {
-                    MessageBox.Show("Could not launch the .NES file (error code " + ex.ErrorCode.ToString() + ")");
+                    MessageBox.Show("Could not launch the .NES file (error code " + ex.NativeErrorCode.ToString() + ")");
                 }
             }
 

@@ -115,7 +115,8 @@ namespace SolteLio
             // The whole clip area is filled first because Opaque suppresses the normal background
             // erase.
             Region bgRegion = new Region(e.ClipRectangle);
-            e.Graphics.FillRegion(new SolidBrush(this.BackColor), bgRegion);
+            using (SolidBrush bgBrush = new SolidBrush(this.BackColor))
+                e.Graphics.FillRegion(bgBrush, bgRegion);
 
             if (this.Items.Count > 0)
             {
@@ -141,6 +142,7 @@ namespace SolteLio
                     }
                 }
             }
+            bgRegion.Dispose();
             base.OnPaint(e);
         }
 

@@ -306,6 +306,8 @@ namespace SolteLio
 				// differs from the setting it was last built for.
 				if (currentGridPen != owner._CurrentGridSetting)
 				{
+					if (linePen != null)
+						linePen.Dispose();
 					switch (owner._CurrentGridSetting)
 					{
 						case GridSetting.White:
@@ -323,6 +325,7 @@ namespace SolteLio
 						default:
 							throw new InvalidOperationException("PatternDisplay.owner._CurrentGridSetting returned an invalid value of " + owner._CurrentGridSetting);
 					}
+					currentGridPen = owner._CurrentGridSetting;
 				}
 
 				if (linePen != null)
@@ -2207,9 +2210,9 @@ namespace SolteLio
 				// the box size from the edit area origin.
 				int dx = e.X - dragStart.X + (dragBoxSize) / 2;
 				int dy = e.Y - dragStart.Y + (dragBoxSize) / 2;
-				// The move is skipped when either axis delta is zero, so a purely horizontal or
-				// purely vertical drag does not move the box.
-				if (dx == 0 || dy == 0)
+				// The move is skipped only when neither axis changes, so a purely horizontal or
+				// purely vertical drag still moves the box.
+				if (dx == 0 && dy == 0)
 				{
 					return;
 				}

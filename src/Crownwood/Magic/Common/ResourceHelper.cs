@@ -30,10 +30,11 @@ namespace Crownwood.Magic.Common
 			Assembly assem = Assembly.GetAssembly(assemblyType);
 
 			// Extract a stream for the icon section
-			Stream iconStream = assem.GetManifestResourceStream(iconName);
-
-			// Let .NET load the icon directly from the stream
-			return new Icon(iconStream);		
+			using (Stream iconStream = assem.GetManifestResourceStream(iconName))
+			{
+				// Let .NET load the icon directly from the stream
+				return new Icon(iconStream);
+			}
 		}
 
         /// <summary>
@@ -43,10 +44,11 @@ namespace Crownwood.Magic.Common
         public static Icon LoadIcon(Type assemblyType, string iconName, Size iconSize)
         {
             // Load the icon at full size
-            Icon sourceIcon = LoadIcon(assemblyType, iconName);
-
-            // We need a new icon with the correct size, so create and return it
-            return new Icon(sourceIcon, iconSize);
+            using (Icon sourceIcon = LoadIcon(assemblyType, iconName))
+            {
+                // We need a new icon with the correct size, so create and return it
+                return new Icon(sourceIcon, iconSize);
+            }
         }
 
 		public static Bitmap LoadBitmap(Type assemblyType, string imageName)
