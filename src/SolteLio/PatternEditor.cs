@@ -348,32 +348,32 @@ namespace SolteLio
 				int tilesWide = data.GroupWidth;
 				int tiles = data.NesTileCount;
 
-				int sourceFirstTile = 0;
+				int sourceByteOffset = 0;
 				while (tiles > 0)
 				{
 					// Whole rows of the pasted block, capped at 16 per pass to match the loader's
 					// 16-row limit. The remainder of an unfinished last row is loaded after them.
 					int fullGroups = tiles / tilesWide;
 					fullGroups = fullGroups.ClampTop(bytesPerPattern);
-					int groupByteCount = 0;
+					int partialRowTiles = 0;
 					if (fullGroups < bytesPerPattern)
 					{
 						// The tiles left over after the full rows form a partial final row. For
 						// example, 20 tiles at a width of 8 gives 2 full rows and a partial row of
 						// 4.
-						groupByteCount = (tiles - (fullGroups * tilesWide));
+						partialRowTiles = (tiles - (fullGroups * tilesWide));
 					}
 
-					int sourceTilesNextRow = 0;
+					int destTileIndex = 0;
 					for (int i = 0; i < fullGroups; i++)
 					{
-						this.loader.LoadTilesFrom(data.Data, sourceFirstTile, tilesWide, sourceTilesNextRow);
-						sourceFirstTile += tilesWide * bytesPerPattern;
-						sourceTilesNextRow += bytesPerPattern;
+						this.loader.LoadTilesFrom(data.Data, sourceByteOffset, tilesWide, destTileIndex);
+						sourceByteOffset += tilesWide * bytesPerPattern;
+						destTileIndex += bytesPerPattern;
 					}
-					if (groupByteCount > 0)
+					if (partialRowTiles > 0)
 					{
-						this.loader.LoadTilesFrom(data.Data, sourceFirstTile, groupByteCount, sourceTilesNextRow);
+						this.loader.LoadTilesFrom(data.Data, sourceByteOffset, partialRowTiles, destTileIndex);
 					}
 
 					DrawPatternsOut(graphics,
@@ -381,11 +381,11 @@ namespace SolteLio
 						tilesLocation,
 						fill);
 
-					tiles -= fullGroups * tilesWide + groupByteCount;
+					tiles -= fullGroups * tilesWide + partialRowTiles;
 
-					if (groupByteCount > 0)
+					if (partialRowTiles > 0)
 					{
-						Rectangle lastGroupSource = new Rectangle(0, fullGroups, groupByteCount, 1);
+						Rectangle lastGroupSource = new Rectangle(0, fullGroups, partialRowTiles, 1);
 						Point lastGroupDest = new Point(tilesLocation.X, tilesLocation.Y + fullGroups);
 
 						DrawPatternsOut(graphics, lastGroupSource, lastGroupDest, fill);
@@ -418,7 +418,7 @@ namespace SolteLio
 				}
 			}
 
-			private void DrawPatternsOutUnwrapped(Graphics g, Brush fill, Rectangle PatternSourceRect, Point PatternDestRect)
+			private void DrawPatternsOutUnwrapped(Graphics g, Brush fill, Rectangle PatternSourceRect, Point PatternDestLocation)
 			{
 				// Source coordinates are in tile units; each tile is 8 pixels in the loader
 				// bitmap.
@@ -429,8 +429,8 @@ namespace SolteLio
 					PatternSourceRect.Height * 8);
 
 				Rectangle destRect = new Rectangle(
-					PatternDestRect.X * layout.PatternWidth,
-					PatternDestRect.Y * layout.PatternHeight,
+					PatternDestLocation.X * layout.PatternWidth,
+					PatternDestLocation.Y * layout.PatternHeight,
 					PatternSourceRect.Width * layout.PatternWidth,
 					PatternSourceRect.Height * layout.PatternHeight);
 
@@ -860,7 +860,7 @@ namespace SolteLio
 			{
 				if (this.HasFloatingTiles)
 				{
-					bool echo = true;
+					bool handled = true;
 					if (keyData == Keys.Up)
 					{
 						OffsetFloaters(0, -1);
@@ -884,10 +884,10 @@ namespace SolteLio
 					else
 					{
 						CancelFloatingTiles();
-						echo = false;
+						handled = false;
 					}
 
-					return echo;
+					return handled;
 				}
 				return false;
 			}
@@ -1223,12 +1223,12 @@ namespace SolteLio
 		private void btnSelectorZoom_Click(object sender, EventArgs e)
 		{
 			// Cycles the grid scale 1 to 4 and back to 1.
-			int RomScale = this.RomScale + 1;
-			if (RomScale == 5)
+			int romScale = this.RomScale + 1;
+			if (romScale == 5)
 			{
-				RomScale = 1;
+				romScale = 1;
 			}
-			this.SetRomScale(RomScale);
+			this.SetRomScale(romScale);
 		}
 
 		public void SetTileScale(int scale)
@@ -1317,13 +1317,13 @@ namespace SolteLio
 		private void AdjustEditorsScale(int scaleDiff, bool shrink)
 		{
 			this.SuspendLayout();
-			Point the0Point = GetPatternEditAreaBounds().Location;
+			Point origin = GetPatternEditAreaBounds().Location;
 			foreach (var p in openPatterns)
 			{
 				Point point = p.Location;
 				// Box positions are scaled relative to the edit area's origin, not the control's,
 				// so the boxes keep their arrangement next to the grid.
-				point.Offset(-the0Point.X, -the0Point.Y);
+				point.Offset(-origin.X, -origin.Y);
 
 				if (shrink)
 				{
@@ -1336,7 +1336,7 @@ namespace SolteLio
 					point.Y *= scaleDiff;
 				}
 
-				point.Offset(the0Point);
+				point.Offset(origin);
 
 				Size size = p.Size;
 
@@ -1629,15 +1629,15 @@ namespace SolteLio
 			InvalidatePattern(PatternOffset);
 		}
 
-		public void GrabColor(int pattornOffset, int patternX, int patternY, bool secondaryColor)
+		public void GrabColor(int patternOffset, int patternX, int patternY, bool secondaryColor)
 		{
 			if (secondaryColor)
 			{
-				SelectedAltColorIndex = Pattern.GetPixel(Data, pattornOffset, patternX, patternY);
+				SelectedAltColorIndex = Pattern.GetPixel(Data, patternOffset, patternX, patternY);
 			}
 			else
 			{
-				SelectedColorIndex = Pattern.GetPixel(Data, pattornOffset, patternX, patternY);
+				SelectedColorIndex = Pattern.GetPixel(Data, patternOffset, patternX, patternY);
 			}
 		}
 
@@ -2346,7 +2346,7 @@ namespace SolteLio
 			Host.UI.Menu = this.PluginMenu;
 
 			// The line count is taken from the data here and again when a file is resized.
-			scroll.SetLineCountForRom((byte[])Data);
+			scroll.SetLineCountForRom(Data);
 
 			// When config was loaded earlier, state is restored here, after the host UI and data
 			// exist, because restoring opens edit boxes that need Data.
