@@ -51,7 +51,7 @@ namespace SolteLio
 			this.RemoveButton.Anchor = AnchorStyles.Right | AnchorStyles.Bottom;
 			this.Controls.Add(this.RemoveButton);
 
-			this.RemoveButton.Click += LeBoutton_Click;
+			this.RemoveButton.Click += RemoveButton_Click;
 			this.RemoveButton.UseVisualStyleBackColor = true;
 		}
 
@@ -73,7 +73,7 @@ namespace SolteLio
 			this.PlaceSelectedItemButton();
 		}
 
-		void LeBoutton_Click(object sender, EventArgs e)
+		void RemoveButton_Click(object sender, EventArgs e)
 		{
 			Extension_EventHandler.Raise(RemoveButtonClicked, this);
 		}

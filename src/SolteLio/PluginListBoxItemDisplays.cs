@@ -9,17 +9,16 @@ namespace SolteLio
 		public override void Draw(object item, Graphics graphics, Rectangle itemBounds, DrawItemState drawItemState)
 		{
 			var img = this.GetImage(item);
-			// The names are swapped: "source" is the destination rectangle on screen, offset (7,
-			// 9) into the item, and "target" is the full image area.
-			Rectangle target = new Rectangle(0, 0, img.Width, img.Height);
-			Rectangle source = new Rectangle(7 + itemBounds.X, 9 + itemBounds.Y, img.Width, img.Height);
+			// The target is offset (7, 9) into the item; the source is the full image area.
+			Rectangle source = new Rectangle(0, 0, img.Width, img.Height);
+			Rectangle target = new Rectangle(7 + itemBounds.X, 9 + itemBounds.Y, img.Width, img.Height);
 
 			if ((drawItemState & DrawItemState.Selected) == DrawItemState.Selected)
 			{
 				graphics.DrawImage(
 							img,
-							source,
 							target,
+							source,
 							GraphicsUnit.Pixel);
 			} else
 			{
@@ -27,8 +26,8 @@ namespace SolteLio
 				ControlPaint.DrawImageDisabled(
 					graphics,
 					img,
-					source.X,
-					source.Y,
+					target.X,
+					target.Y,
 					Color.White);
 			}
 		}
