@@ -116,7 +116,7 @@ namespace SolteLio
         /// </summary>
         private void OnApplicationIdle(object sender, EventArgs e)
         {
-            bool emptyAtStart = assemblies.Count > 0;
+            bool hadItemsAtStart = assemblies.Count > 0;
             // One idle pass drains every queued item. cancelQueued is checked only between items,
             // so the current item always finishes.
             while (assemblies.Count > 0 && !cancelQueued)
@@ -145,7 +145,7 @@ namespace SolteLio
             }
 
             loadInProgress = false;
-            if (emptyAtStart)
+            if (hadItemsAtStart)
                 this.QueueEmptied.Raise(this);
 
             // Checked after every pass, so LoadComplete fires once the queue is both finalized and
