@@ -100,7 +100,7 @@ namespace SolteLio
         }
 
         /// <summary>Performs activities that are required when SuiteNES applcation initializes.</summary>
-        private static void PreformInitHousekeeping()
+        private static void PerformInitHousekeeping()
         {
             // Uninstall any plugins that have been flagged for uninstallation
             {
@@ -244,7 +244,7 @@ namespace SolteLio
             // may add to FilesToDelete.
             PluginManager.state.Loaded = true;
             // Housekeeping changes are kept in memory only; they reach disk on the next Save.
-            PreformInitHousekeeping();
+            PerformInitHousekeeping();
         }
 
         private static void CreatePluginFormatter()
@@ -347,10 +347,10 @@ namespace SolteLio
             // calls RegisterPlugin with the path to the copy of the executable.
 
             // Copy the exectuable file
-            string _DestinationPath = CopyAssemblyToPluginDir(sourceExecutablePath, suggestedDestFilename);
+            string destinationPath = CopyAssemblyToPluginDir(sourceExecutablePath, suggestedDestFilename);
 
             // Try to register and load the plugin
-            return RegisterPlugin(_DestinationPath, true);
+            return RegisterPlugin(destinationPath, true);
         }
 
         internal static IList<InstallPluginResult> InstallPluginDirectory(string sourceDir_absPath, string suggestedDirectoryName, IList<string> pluginAssemblies_relativePaths)
@@ -364,12 +364,12 @@ namespace SolteLio
 
             // Suffixes start at 1 here, for example "Tiles", then "Tiles1", "Tiles2", unlike
             // single files, whose suffixes start at 2.
-            var plusPlus = 1;
+            var suffix = 1;
             while (Directory.Exists(finalModulePath))
             {
                 // If directory exists, rename module
-                finalModulePath = Path.Combine(Program.FileSystem.PluginModuleFolderPath, suggestedDirectoryName + plusPlus.ToString());
-                plusPlus++;
+                finalModulePath = Path.Combine(Program.FileSystem.PluginModuleFolderPath, suggestedDirectoryName + suffix.ToString());
+                suffix++;
             }
 
             try
@@ -419,7 +419,7 @@ namespace SolteLio
         /// <returns>A value describing the result of tying to install the plugin.</returns>
         private static InstallPluginResult RegisterPlugin(string exePath, bool deleteOnError)
         {
-            Assembly _Plugin_Assembly = null;
+            Assembly assembly = null;
             var name = Path.GetFileNameWithoutExtension(exePath);
 
             // Try loading the file as an assembly
@@ -427,7 +427,7 @@ namespace SolteLio
             {
                 // LoadFrom loads the file into the application domain, and on this framework it
                 // cannot be unloaded, which is why a loaded plugin cannot be uninstalled later.
-                _Plugin_Assembly = Assembly.LoadFrom(exePath);
+                assembly = Assembly.LoadFrom(exePath);
 
                 // Check for a duplicate assembly. We will check to see if this assembly has already been loaded.
                 // (Each plugin module can contain multiple editor components)
@@ -439,7 +439,7 @@ namespace SolteLio
                 {
                     // The code base is compared as a local path, matching the form AssemblyPath is
                     // stored in by PluginAssembly and AddSuitenesAssembly.
-                    if (_PluginAssemblies[i].AssemblyPath == new Uri(_Plugin_Assembly.CodeBase).LocalPath)
+                    if (_PluginAssemblies[i].AssemblyPath == new Uri(assembly.CodeBase).LocalPath)
                     {
                         // On this duplicate path the assembly stays loaded after the file is
                         // deleted, so File.Delete can fail and the path is queued for later
@@ -473,20 +473,20 @@ namespace SolteLio
             }
 
             // Enumerate plugin classes in assembly and load into plugin manager
-            if (_Plugin_Assembly == null) return new InstallPluginResult(name, InstallPluginResult.Status.UnspecifiedError, null, null);
+            if (assembly == null) return new InstallPluginResult(name, InstallPluginResult.Status.UnspecifiedError, null, null);
 
             // LoadAssembly adds the assembly to the installed list only when it defines at least
             // one editor plugin; otherwise it stays loaded but unlisted.
-            PluginAssembly _PluginAssembly = LoadAssembly(_Plugin_Assembly);
+            PluginAssembly pluginAssembly = LoadAssembly(assembly);
 
-            if (_PluginAssembly == null && deleteOnError) TryToDeleteBadPlugin(exePath);
-            if (_PluginAssembly == null) return new InstallPluginResult(name, InstallPluginResult.Status.ExecutableDoesNotContainPlugins, null, null);
+            if (pluginAssembly == null && deleteOnError) TryToDeleteBadPlugin(exePath);
+            if (pluginAssembly == null) return new InstallPluginResult(name, InstallPluginResult.Status.ExecutableDoesNotContainPlugins, null, null);
 
-            if (_PluginAssembly.PluginAssemblyAttributePresent == false)
+            if (pluginAssembly.PluginAssemblyAttributePresent == false)
             {
-                return new InstallPluginResult(name, InstallPluginResult.Status.MissingPluginMetadata, null, _PluginAssembly);
+                return new InstallPluginResult(name, InstallPluginResult.Status.MissingPluginMetadata, null, pluginAssembly);
             }
-            return new InstallPluginResult(name, InstallPluginResult.Status.Installed, null, _PluginAssembly);
+            return new InstallPluginResult(name, InstallPluginResult.Status.Installed, null, pluginAssembly);
         }
 
 
@@ -535,14 +535,14 @@ namespace SolteLio
         /// <returns>The full path to the newly installed executable.</returns>
         private static string CopyAssemblyToPluginDir(string executablePath, string preferredFilename)
         {
-            string _FileName = preferredFilename;
-            string _DestinationPath = Program.FileSystem.PluginModuleFolderPath.Combine(_FileName);
+            string fileName = preferredFilename;
+            string destinationPath = Program.FileSystem.PluginModuleFolderPath.Combine(fileName);
 
             // Check to see if a file by the suggested name exists and construct an alternate name that does not already exist.
-            if (File.Exists(_DestinationPath))
+            if (File.Exists(destinationPath))
             {
-                var extension = Path.GetExtension(_DestinationPath);
-                var baseName = Path.Combine(Path.GetDirectoryName(_DestinationPath), Path.GetFileNameWithoutExtension(_DestinationPath));
+                var extension = Path.GetExtension(destinationPath);
+                var baseName = Path.Combine(Path.GetDirectoryName(destinationPath), Path.GetFileNameWithoutExtension(destinationPath));
 
                 int i = 2;
                 string newFile = null;
@@ -556,41 +556,41 @@ namespace SolteLio
                 while (File.Exists(newFile));
 
                 // Use the constructed name
-                _DestinationPath = newFile;
+                destinationPath = newFile;
             }
 
             // The name was checked just before; if another file appears at that path meanwhile,
             // File.Copy throws because overwrite is not allowed.
-            File.Copy(executablePath, _DestinationPath);
-            return _DestinationPath;
+            File.Copy(executablePath, destinationPath);
+            return destinationPath;
         }
 
         private static void AddSuitenesAssembly()
         {
-            PluginAssembly s = new PluginAssembly();
+            PluginAssembly builtIn = new PluginAssembly();
             // The 32 by 32 icon is converted to a bitmap before both icons are disposed; the
             // setter stores it as PNG bytes.
-            using (Icon Ico = Properties.Resources.SuiteNES_Icon)
-            using (Icon Small = new Icon(Ico, new Size(32, 32)))
-                s.AssemblyIcon = Small.ToBitmap();
+            using (Icon icon = Properties.Resources.SuiteNES_Icon)
+            using (Icon sizedIcon = new Icon(icon, new Size(32, 32)))
+                builtIn.AssemblyIcon = sizedIcon.ToBitmap();
             // The path is converted from a code base URI to a local path so it compares equal to
             // the paths that RegisterPlugin checks.
-            s.AssemblyPath = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
-            s.Author = "Jane Doe";
-            s.Copyright = "(c)2011 Jane Doe";
-            s.IsBuiltIn = true;
+            builtIn.AssemblyPath = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
+            builtIn.Author = "Jane Doe";
+            builtIn.Copyright = "(c)2011 Jane Doe";
+            builtIn.IsBuiltIn = true;
             // Marked loaded so UninstallPlugin refuses to remove the application's own executable.
-            s.IsLoaded = true;
-            s.ShortDescription = "SuiteNES ROM editing software";
-            s.Name = "SuiteNES";
-            s.URL = "http://janedoe.example";
-            s.Version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            builtIn.IsLoaded = true;
+            builtIn.ShortDescription = "SuiteNES ROM editing software";
+            builtIn.Name = "SuiteNES";
+            builtIn.URL = "http://janedoe.example";
+            builtIn.Version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-            s.EditorPlugins.Add(new EditorPluginInfo(s, typeof(PatternEditor)));
-            s.EditorPlugins.Add(new EditorPluginInfo(s, typeof(HexEditUI)));
-            s.EditorPlugins.Add(new EditorPluginInfo(s, typeof(PaletteEditor)));
+            builtIn.EditorPlugins.Add(new EditorPluginInfo(builtIn, typeof(PatternEditor)));
+            builtIn.EditorPlugins.Add(new EditorPluginInfo(builtIn, typeof(HexEditUI)));
+            builtIn.EditorPlugins.Add(new EditorPluginInfo(builtIn, typeof(PaletteEditor)));
 
-            _PluginAssemblies.Add(s);
+            _PluginAssemblies.Add(builtIn);
         }
 
         /// <summary>Given an assembly, creates a new PluginAssembly object, 
@@ -603,9 +603,9 @@ namespace SolteLio
             PluginAssembly pluginAssembly = new PluginAssembly(assembly);
             // The count is fixed by the PluginAssembly constructor, which scans the exported
             // types.
-            bool _AssemblyContainsPlugins = pluginAssembly.EditorPlugins.Count > 0;
+            bool containsPlugins = pluginAssembly.EditorPlugins.Count > 0;
 
-            if (_AssemblyContainsPlugins)
+            if (containsPlugins)
             {
                 _PluginAssemblies.Add(pluginAssembly);
 
