@@ -24,24 +24,24 @@ namespace SolteLio
         private Project(string absNesFilePath)
             : base(absNesFilePath)
         {
-            Name = (String)((FilePath)absNesFilePath).GetFilenameWithoutExtension();
+            Name = ((FilePath)absNesFilePath).GetFilenameWithoutExtension();
 
             PerformCommonInit();
             ProjectVersion = new Version(1, 0);
 
             // The temporary directory must exist before SaveProject runs below, because
-            // ProjectFilePath is assigned inside CreateTemproraryProjectDirectory.
-            CreateTemproraryProjectDirectory();
+            // ProjectFilePath is assigned inside CreateTemporaryProjectDirectory.
+            CreateTemporaryProjectDirectory();
 
             SetNesFilename(absNesFilePath);
 
             SaveProject();
         }
 
-        private void CreateTemproraryProjectDirectory()
+        private void CreateTemporaryProjectDirectory()
         {
             // This only logs; the directory is still replaced by a temporary one below.
-            if (!String.IsNullOrEmpty((string)ProjectDirectory))
+            if (!String.IsNullOrEmpty(ProjectDirectory))
             {
                 Program.LogError("Project was assigned to a temporary directory when another directory had been previously specified.", null, Program.ErrorType.Error);
             }
@@ -52,18 +52,18 @@ namespace SolteLio
             int i = 0;
             // Appends _1, _2, ... to the name until an unused directory is found. For example, if
             // "Game" and "Game_1" already exist, the project uses "Game_2".
-            while (Directory.Exists((string)projDir))
+            while (Directory.Exists(projDir))
             {
                 i++;
-                projDir = (FilePath)((string)projectDirBase + "_" + i);
+                projDir = (string)projectDirBase + "_" + i;
             }
 
             this.ProjectDirectory = projDir;
             // The project file is named after the project inside its own directory, e.g. Name
             // "Game" gives "<dir>/Game.spj".
-            this.ProjectFilePath = (string)ProjectDirectory.Combine(Name + ProjectExtension);
+            this.ProjectFilePath = ProjectDirectory.Combine(Name + ProjectExtension);
 
-            Directory.CreateDirectory((string)ProjectDirectory);
+            Directory.CreateDirectory(ProjectDirectory);
         }
 
         public static Project CreateTemporaryProject(String absNesFilePath)
@@ -79,7 +79,7 @@ namespace SolteLio
 
             if (temporary)
             {
-                this.CreateTemproraryProjectDirectory();
+                this.CreateTemporaryProjectDirectory();
             }
 
             ProjectVersion = ProtoConverter.VersionNumberToVersion(data.Project_Format_Version);
@@ -142,7 +142,7 @@ namespace SolteLio
         }
         public String GetCompletePath(String relativePath)
         {
-            return Path.Combine((string)ProjectDirectory, relativePath);
+            return Path.Combine(ProjectDirectory, relativePath);
         }
         internal ProjectFile CreateFile(String filename)
         {
@@ -296,7 +296,7 @@ namespace SolteLio
             // Capture old paths before changing ProjectDirectory; GetCompletePath resolves against
             // the current directory, so computing them afterwards would give the destination paths
             // instead of the sources.
-            String origDir = (string)this.ProjectDirectory;
+            String origDir = this.ProjectDirectory;
             String newDir = Path.GetDirectoryName(projectFilePath);
 
             List<String> originalFilePaths = new List<string>();
@@ -307,7 +307,7 @@ namespace SolteLio
 
             // From here on every relative path resolves under the new directory. The files are
             // moved, not copied, so if a move fails partway, some files sit in each directory.
-            this.ProjectDirectory = (FilePath)newDir;
+            this.ProjectDirectory = newDir;
             for (int i = 0; i < this.Files.Count; i++)
             {
                 string newFileName = this.GetCompletePath(this.Files[i]);
@@ -399,14 +399,14 @@ namespace SolteLio
 
                 result = new Project(header, romData, temporaryProject);
                 result.ProjectFilePath = absfilePath;
-                result.ProjectDirectory = (FilePath)Path.GetDirectoryName(absfilePath);
+                result.ProjectDirectory = Path.GetDirectoryName(absfilePath);
                 LoadProjectChunks(result, reader, out editors);
             }
 
             return result;
         }
 
-        public static Project FromByteArray(string name, byte[] data, bool temproraryProject)
+        public static Project FromByteArray(string name, byte[] data, bool temporaryProject)
         {
             ProjectData pData = new ProjectData();
             pData.Name = name;
@@ -414,7 +414,7 @@ namespace SolteLio
             pData.Project_Format_Version = new VersionNumber() { Major = 1 };
             pData.Revision_Count = 0;
 
-            return new Project(pData, data, temproraryProject);
+            return new Project(pData, data, temporaryProject);
         }
 
         private static void LoadProjectChunks(Project result, ProjectFileReader file, out IList<EditorData> editors)
@@ -518,10 +518,10 @@ namespace SolteLio
                 TypeName type = new TypeName(editor.GetType());
                 // Each editor is identified by its type and assembly version so that it can be
                 // re-created when the project is loaded.
-                Version assembly = editor.GetType().Assembly.GetName().Version;
+                Version assemblyVersion = editor.GetType().Assembly.GetName().Version;
                 editorHeader.Type_Name = type.FullTypeName;
                 editorHeader.Assembly_Simple_Name = type.AssemblyName;
-                editorHeader.Assembly_Version = ProtoConverter.VersionToVersionNumber(assembly);
+                editorHeader.Assembly_Version = ProtoConverter.VersionToVersionNumber(assemblyVersion);
 
                 if (editor is IFileEditorComponent && host.File != null)
                 {
@@ -556,8 +556,8 @@ namespace SolteLio
         }
         private bool shouldSerializeEditor(IEditorComponent editor)
         {
-            Object[] a = editor.GetType().GetCustomAttributes(typeof(StandardEditorAttribute), false);
-            if (a == null || a.Length == 0)
+            Object[] attributes = editor.GetType().GetCustomAttributes(typeof(StandardEditorAttribute), false);
+            if (attributes == null || attributes.Length == 0)
             {
                 return true;
             }
@@ -588,7 +588,7 @@ namespace SolteLio
             r.Size_In_Bytes = 0;
             // The revision file is stored relative to the project directory, so the project can be
             // moved without breaking the path.
-            string relativePath = this.ProjectDirectory.GetRelativePathTo((string)revision.RevisionFilePath);
+            string relativePath = this.ProjectDirectory.GetRelativePathTo(revision.RevisionFilePath);
             r.Revision_File_Relative_Path = relativePath;
             return r;
         }
@@ -609,14 +609,14 @@ namespace SolteLio
         {
             // ReadBytes returns fewer bytes at end of stream, so a short read is rejected before
             // the bytes are compared.
-            byte[] num = s.Reader.ReadBytes(magicNumber.Length);
-            if (num.Length != magicNumber.Length)
+            byte[] bytes = s.Reader.ReadBytes(magicNumber.Length);
+            if (bytes.Length != magicNumber.Length)
             {
                 throw new ProjectLoadException("Not a valid project file.");
             }
             for (int i = 0; i < magicNumber.Length; i++)
             {
-                if (num[i] != magicNumber[i])
+                if (bytes[i] != magicNumber[i])
                 {
                     throw new ProjectLoadException("Not a valid project file.");
                 }
@@ -645,10 +645,10 @@ namespace SolteLio
             switch (folder)
             {
                 case ProjectFolders.Project:
-                    return (string)this.ProjectDirectory;
+                    return this.ProjectDirectory;
                 case ProjectFolders.Bin:
                     {
-                        var path = Path.Combine((string)this.ProjectDirectory, @"Bin");
+                        var path = Path.Combine(this.ProjectDirectory, @"Bin");
                         // The folder is created only on request, so callers passing false may get
                         // a path that does not exist yet.
                         if (createIfNotPresent && !Directory.Exists(path))
@@ -659,7 +659,7 @@ namespace SolteLio
                     }
                 case ProjectFolders.Revisions:
                     {
-                        var path = Path.Combine((string)this.ProjectDirectory, @"Revisions");
+                        var path = Path.Combine(this.ProjectDirectory, @"Revisions");
                         if (createIfNotPresent && !Directory.Exists(path))
                         {
                             Directory.CreateDirectory(path);
@@ -680,7 +680,7 @@ namespace SolteLio
 
             // Deletes the whole directory recursively, including every project file; this only
             // happens for temporary projects.
-            Directory.Delete((string)this.ProjectDirectory, true);
+            Directory.Delete(this.ProjectDirectory, true);
         }
     }
 }
