@@ -615,7 +615,7 @@ namespace SolteLio
         /// <summary>
         /// Names are tried as name + n + "." + extension. For example, with asm0.asm already in the
         /// project and asm1.asm on disk, the result is asm2.asm. A candidate is taken if it matches
-        /// a project file case-insensitively or exists on disk; the flag means taken, not valid.
+        /// a project file case-insensitively or exists on disk.
         /// </summary>
         private string GetNewFilename(string name, string extension)
         {
@@ -623,14 +623,14 @@ namespace SolteLio
             {
                 string relPath = name + n.ToString() + "." + extension;
 
-                bool validPath = false;
+                bool taken = false;
 
                 for (int i = 0; i < Project.Files.Count; ++i)
                 {
                     if (String.Equals(relPath, Project.Files[i].RelativePath,
                         StringComparison.InvariantCultureIgnoreCase) == true)
                     {
-                        validPath = true;
+                        taken = true;
                         break;
                     }
                 }
@@ -638,10 +638,10 @@ namespace SolteLio
                 var fullPath = Project.GetCompletePath(relPath);
                 if (File.Exists(fullPath) == true)
                 {
-                    validPath = true;
+                    taken = true;
                 }
 
-                if (validPath == false)
+                if (taken == false)
                 {
                     return relPath;
                 }
@@ -956,10 +956,10 @@ namespace SolteLio
                 var path = FileOpener.FileName;
                 var relative = Project.ProjectDirectory.GetRelativePathTo(path);
 
-                var isInRoot = (relative == null || 
+                var isOutsideProject = (relative == null || 
                     relative.StartsWith(".."));
 
-                if (isInRoot == true)
+                if (isOutsideProject == true)
                 {
                     bool cancel = (MessageBox.Show("The file will be copied to the project directory.", 
                         "Copy File", MessageBoxButtons.OKCancel) == DialogResult.Cancel);
@@ -968,7 +968,7 @@ namespace SolteLio
                         return;
                     }
 
-                    var dest = Path.Combine((string)Project.ProjectDirectory,
+                    var dest = Path.Combine(Project.ProjectDirectory,
                         Path.GetFileName(path));
                     // A file of that name in the project directory is kept, and the include refused.
                     if (File.Exists(dest) == true)
