@@ -423,10 +423,10 @@ namespace SolteLio
 				// Source coordinates are in tile units; each tile is 8 pixels in the loader
 				// bitmap.
 				Rectangle PixelSourceRect = new Rectangle(
-					PatternSourceRect.X * 8,
-					PatternSourceRect.Y * 8,
-					PatternSourceRect.Width * 8,
-					PatternSourceRect.Height * 8);
+					PatternSourceRect.X * patternWidth,
+					PatternSourceRect.Y * patternHeight,
+					PatternSourceRect.Width * patternWidth,
+					PatternSourceRect.Height * patternHeight);
 
 				Rectangle destRect = new Rectangle(
 					PatternDestLocation.X * layout.PatternWidth,
@@ -2287,7 +2287,7 @@ namespace SolteLio
 		{
 			get
 			{
-				return new Size(8 * this.TileScale, 8 * this.TileScale);
+				return new Size(patternWidth * this.TileScale, patternHeight * this.TileScale);
 			}
 		}
 
