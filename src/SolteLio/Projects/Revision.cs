@@ -70,8 +70,8 @@ namespace SolteLio.Projects
         // moves the underlying revision file into the project's Revisions directory (if it isn't there already)
         public void RelocateRevisionFile()
         {
-            string src = (string)RevisionFilePath;
-            string dst = (string)GetRevisionFileFullPath();
+            string src = RevisionFilePath;
+            string dst = GetRevisionFileFullPath();
 
             string dir = Path.GetDirectoryName(dst);
             if(!Directory.Exists(dir))
@@ -80,7 +80,7 @@ namespace SolteLio.Projects
             if(src != dst)
             {
                 File.Move(src, dst);
-                RevisionFilePath = (FilePath)dst;
+                RevisionFilePath = dst;
             }
         }
 
@@ -99,25 +99,24 @@ namespace SolteLio.Projects
                 RevisionFilename = GetNewRevisionFilename();
                 RevisionFilePath = GetRevisionFileFullPath();
             }
-            while (File.Exists((string)RevisionFilePath));
+            while (File.Exists(RevisionFilePath));
 
-            using(FileStream fs = new FileStream((string)RevisionFilePath, FileMode.Create, FileAccess.Write))
+            using(FileStream fs = new FileStream(RevisionFilePath, FileMode.Create, FileAccess.Write))
                 fs.Write(data, dataOffset, dataLength);
         }
 
         private void SetRevisionFile(string relPath)
         {
-            FilePath fullPath = (FilePath)owner.ProjectDirectory.Combine(relPath);
-            FilePath dir = (FilePath)owner.GetFolderPath(Project.ProjectFolders.Revisions, false);
-            string relPath2 = dir.GetRelativePathTo((string)fullPath);
-            RevisionFilename = relPath2;
+            FilePath fullPath = owner.ProjectDirectory.Combine(relPath);
+            FilePath dir = owner.GetFolderPath(Project.ProjectFolders.Revisions, false);
+            RevisionFilename = dir.GetRelativePathTo(fullPath);
             RevisionFilePath = GetRevisionFileFullPath();
         }
 
         private FilePath GetRevisionFileFullPath()
         {
             string revFolderPath = owner.GetFolderPath(Project.ProjectFolders.Revisions, true);
-            return (FilePath)Path.Combine(revFolderPath, RevisionFilename);
+            return Path.Combine(revFolderPath, RevisionFilename);
         }
 
         #endregion
@@ -144,7 +143,7 @@ namespace SolteLio.Projects
                 return buf;
 
             // otherwise, read from disk...
-            buf = File.ReadAllBytes((string)RevisionFilePath);
+            buf = File.ReadAllBytes(RevisionFilePath);
 
             // ...and cache the data if we succeeded
             dataCache = new WeakReference<byte[]>(buf);
@@ -174,7 +173,7 @@ namespace SolteLio.Projects
                 {
                     if (!RevisionFilePath.IsEmpty)
                     {
-                        File.Delete((string)RevisionFilePath);
+                        File.Delete(RevisionFilePath);
                         RevisionFilePath = FilePath.Empty;
                     }
                 }
@@ -215,7 +214,7 @@ namespace SolteLio.Projects
             }
             else
             {
-                using(FileStream fs = new FileStream((string)RevisionFilePath, FileMode.Open, FileAccess.Read))
+                using(FileStream fs = new FileStream(RevisionFilePath, FileMode.Open, FileAccess.Read))
                 {
                     try
                     {
