@@ -15,12 +15,10 @@ namespace SolteLio.Projects
 		public void SetValue(string varName, string value)
 		{
 			string currentValue = Environment.GetEnvironmentVariable(varName);
-			// The name is misleading: true means the variable already existed and its old value
-			// must be restored.
-			bool isValueNew = currentValue != null;
+			bool existedBefore = currentValue != null;
 			bool wasBackedUp = newValues.ContainsKey(varName);
 
-			if (isValueNew && !wasBackedUp)
+			if (existedBefore && !wasBackedUp)
 			{
 				oldValues.Add(varName, currentValue);
 			}

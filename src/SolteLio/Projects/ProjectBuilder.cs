@@ -114,14 +114,14 @@ namespace SolteLio.Projects
 				throw new ArgumentNullException("bankLabels");
 
 			var nlStringWriter = new StringWriter();
-			var proWinVarsList = bankLabels.GetLabels();
+			var labels = bankLabels.GetLabels();
 
-			foreach (var kvPair in proWinVarsList)
+			foreach (var kvPair in labels)
 			{
-				BankLabels.addressData minmapInfo = kvPair.Value;
+				BankLabels.addressData labelData = kvPair.Value;
 
-				string str_size = (minmapInfo.size > 0 ? ("/" + minmapInfo.size.ToString("X")) : string.Empty);
-				string line = "$" + kvPair.Key.ToString("X4") + str_size + "#" + minmapInfo.label + "#" + minmapInfo.comment;
+				string str_size = (labelData.size > 0 ? ("/" + labelData.size.ToString("X")) : string.Empty);
+				string line = "$" + kvPair.Key.ToString("X4") + str_size + "#" + labelData.label + "#" + labelData.comment;
 				nlStringWriter.WriteLine(line);
 			}
 
@@ -451,9 +451,9 @@ namespace SolteLio.Projects
 			{
 				if (defaultOffset == -1)
 				{
-					BuildError defaultNo = BuildError.MakeFileError(file.RelativePath, "No offset specified. Defaulting to zero.");
-					defaultNo.MakeWarning();
-					AddError(defaultNo);
+					BuildError noOffsetWarning = BuildError.MakeFileError(file.RelativePath, "No offset specified. Defaulting to zero.");
+					noOffsetWarning.MakeWarning();
+					AddError(noOffsetWarning);
 				}
 				else
 				{
@@ -575,9 +575,7 @@ namespace SolteLio.Projects
 			try
 			{
 				
-				var builder = (IBuilder)Activator.CreateInstance(builderInfo.BuilderType.GetReferencedType());
-
-				return builder;
+				return (IBuilder)Activator.CreateInstance(builderInfo.BuilderType.GetReferencedType());
 			}
 
 			catch (Exception e)
