@@ -41,8 +41,7 @@ namespace SolteLio.Cereal {
         throw new ProjectFileException("Project header had an invalid chunk subtype.");
 
       Common.SectionStream s = GetChunkStream(header);
-      Proto.ProjectData result = DeserializeProto<Proto.ProjectData>(s);
-      return result;
+      return DeserializeProto<Proto.ProjectData>(s);
     }
 
     /// <summary>
@@ -200,8 +199,7 @@ namespace SolteLio.Cereal {
     /// </summary>
     /// <param name="header"></param>
     private Common.SectionStream GetChunkStream(ChunkHeader header) {
-      var dataStream = new Common.SectionStream(Stream, header.DataLength);
-      return dataStream;
+      return new Common.SectionStream(Stream, header.DataLength);
     }
 
     /// <summary>
