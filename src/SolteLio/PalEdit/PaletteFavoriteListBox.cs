@@ -88,9 +88,9 @@ namespace SolteLio.PalEdit
             /// </summary>
             public bool Remove(PaletteFavorite item)
             {
-                bool r = Contains(item);
+                bool contained = Contains(item);
                 owner.Items.Remove(item);
-                return r;
+                return contained;
             }
 
             #endregion
@@ -240,7 +240,7 @@ namespace SolteLio.PalEdit
             {
                 offset = 0;
             }
-            int palEntry = (int)owner.Rom.data[offset];
+            int palEntry = owner.Rom.data[offset];
             if (palEntry > 0x3f) palEntry = 0x3f;
             return PaletteBrushes.brushes[palEntry];
         }

@@ -246,10 +246,10 @@ namespace SolteLio.PluginDialog
             // Download the file
             using (var webClient = new WebClient())
             {
-                webClient.DownloadFile(this.DownloadUri, (string)tempFileName);
+                webClient.DownloadFile(this.DownloadUri, tempFileName);
             }
 
-            this.DownloadedFilename = (string)tempFileName;
+            this.DownloadedFilename = tempFileName;
             this.PreferredPluginFilename = this.DownloadedFilename;
             var segments = this.DownloadUri.Segments;
             if (segments != null && segments.Length > 0)

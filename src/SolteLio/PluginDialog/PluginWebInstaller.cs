@@ -69,7 +69,7 @@ namespace SolteLio.PluginDialog
 			_installedAssemblies_ReadOnly = _installedAssemblies.AsReadOnly();
 
 			//Find a directory for local temporary files
-			do { _localTempDir = (FilePath)Path.Combine(Program.FileSystem.TemporaryFilePath, Path.GetRandomFileName()); }
+			do { _localTempDir = Path.Combine(Program.FileSystem.TemporaryFilePath, Path.GetRandomFileName()); }
 			while (Directory.Exists(_localTempDir));
 			Directory.CreateDirectory(_localTempDir);
 
