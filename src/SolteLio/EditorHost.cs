@@ -14,7 +14,7 @@ namespace SolteLio
 	/// </summary>
 	class EditorHost : IEditorHost
 	{
-		private EditorHostUI toolbars;
+		private EditorHostUI ui;
 
 		public IEditorComponent Plugin { get; private set; }
 
@@ -45,9 +45,9 @@ namespace SolteLio
 		{
 			if(Plugin != null)
 			{
-				// PluginUsesRom is true when the plug-in is not a ROM editor, so that branch
-				// passes a null ROM and only ROM editors supply their Rom.
-				if(PluginUsesRom())
+				// A plug-in that is not a ROM editor gets a null ROM; only ROM editors supply their
+				// Rom.
+				if(PluginIsNotRomEditor())
 				{
 					actions = new BasicActionQueue(null);
 				}
@@ -64,7 +64,7 @@ namespace SolteLio
 			}
 		}
 
-		private bool PluginUsesRom()
+		private bool PluginIsNotRomEditor()
 		{
 			return !(Plugin is IRomEditorComponent);
 		}
@@ -73,7 +73,7 @@ namespace SolteLio
 
 		public EditorHost()
 		{
-			toolbars = new EditorHostUI(this);
+			ui = new EditorHostUI(this);
 		}
 
 		internal event EventHandler ActionDone;
@@ -92,7 +92,7 @@ namespace SolteLio
 
 		public EditorHostUI UI
 		{
-			get { return toolbars; }
+			get { return ui; }
 		}
 
 		IEditorHostUI IEditorHost.UI
