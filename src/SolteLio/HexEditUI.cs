@@ -80,7 +80,7 @@ namespace SolteLio
         /// Typed address digits, oldest first, held as char codes; GetCurrentAddressEntry reads
         /// them as hex digits.
         /// </summary>
-        System.Collections.Generic.List<int> addressKeys = new List<int>();
+        List<int> addressKeys = new List<int>();
 
         public HexEditUI() 
         {
@@ -265,14 +265,14 @@ namespace SolteLio
 
         void btnEditPal_Click(object sender, EventArgs e)
         {
-            var pedit = Host.GetEditor("IPaletteEditor", InstanceOptions.Focus);
+            var paletteEditor = Host.GetEditor("IPaletteEditor", InstanceOptions.Focus);
 
-            if (pedit != null)
+            if (paletteEditor != null)
             {
                 // The palette editor is reached through a method name string, so a rename on its
                 // side fails only at run time.
-                pedit.InvokeMethod("GoToOffset", new object[] { (pHRom)CursorPosition });
-                Host.GiveFocus(pedit);
+                paletteEditor.InvokeMethod("GoToOffset", new object[] { (pHRom)CursorPosition });
+                Host.GiveFocus(paletteEditor);
             }
         }
 
@@ -330,7 +330,7 @@ namespace SolteLio
                     break;
                 case inputModes.searchEntry:
                     _inputMode = inputModes.searchEntry;
-                    InitSeachMode(relativeSearch);
+                    InitSearchMode(relativeSearch);
                     ResetEditorColors();
                     TextColor = HexColor = Color.DarkRed;
                     break;
@@ -339,7 +339,7 @@ namespace SolteLio
             }
         }
 
-        void InitSeachMode(bool relative)
+        void InitSearchMode(bool relative)
         {
 
             // The search term tried first follows the pane in use; the other kind is kept as a
@@ -475,7 +475,7 @@ namespace SolteLio
                     // 0xFFFFFFFF asks MessageBeep for the plain default beep.
                     MessageBeep(unchecked((int)0xFFFFFFFF));
                     Host.UI.SetStatusText("Not found: " + searcher.GetSearchString());
-                    SetInputMode(SolteLio.HexEditUI.inputModes.dataEntry);
+                    SetInputMode(inputModes.dataEntry);
                     break;
 
                 case Searcher.searchResult.FoundNextMatch:
@@ -487,10 +487,10 @@ namespace SolteLio
                     // The selection spans the whole match, from its first to its last byte.
                     PlaceCursor(searcher.CurrentMatchOffset,
                             searcher.CurrentMatchOffset + searcher.CurrentMatchLength - 1);
-                    string str = searcher.SearchType.ToString();
+                    string searchType = searcher.SearchType.ToString();
                     if (wasLooped)
                     {
-                        Host.UI.SetStatusText(str
+                        Host.UI.SetStatusText(searchType
                                 + " match (looped around): "
                                 + searcher.GetSearchString()
                                 + " @ $"
@@ -498,7 +498,7 @@ namespace SolteLio
                     }
                     else
                     {
-                        Host.UI.SetStatusText(str
+                        Host.UI.SetStatusText(searchType
                             + " match: "
                             + searcher.GetSearchString()
                             + " @ $"
@@ -528,7 +528,7 @@ namespace SolteLio
             bool isAlph = key >= 'A' && key <= 'F';
             if (isNum || isAlph)
             {
-                addressKeys.Add((int)key);
+                addressKeys.Add(key);
                 int entry = GetCurrentAddressEntry();
                 // Digits that push the value past the data length drop the oldest digits, so
                 // typing moves a window over the address. For example, with 0x8000 bytes, typing
@@ -585,8 +585,7 @@ namespace SolteLio
                 // Each digit is four bits, so each key shifts the value one hex place left. For
                 // example, keys "1","A" give 0x1A = 26.
                 result <<= 4;
-                int val = GetAddressCharValue(i);
-                result |= val;
+                result |= GetAddressCharValue(i);
             }
             return result;
         }
@@ -637,12 +636,12 @@ namespace SolteLio
                 {
                     tables.Add(new TableCollection.Entry(new SingleByteTable(), "default"));
                 }
-                int sti = ConfigObject.SelectedTableIndex;
-                if (sti < 0 || sti >= tables.Count)
+                int tableIndex = ConfigObject.SelectedTableIndex;
+                if (tableIndex < 0 || tableIndex >= tables.Count)
                 {
-                    sti = 0;
+                    tableIndex = 0;
                 }
-                currentTable = tables[sti].Table;
+                currentTable = tables[tableIndex].Table;
             }
             else
             {
@@ -789,7 +788,6 @@ namespace SolteLio
         {
             byte[] raw = new byte[SelectionLength];
             Array.Copy(rom.data, SelectionTop, raw, 0, SelectionLength);
-            HexToText(raw);
             Host.Clipboard.BeginWrite();
             Host.Clipboard.SetBinary(raw);
             // The clipboard gets both the raw bytes and their hex text, so pasting into hex mode
@@ -869,12 +867,12 @@ namespace SolteLio
         {
             // This is long so the end position cannot overflow; a paste that would run past the
             // end of the data is cut off there.
-            long c = CursorPosition + byteCount;
-            if (c > rom.data.Length)
+            long pasteEnd = CursorPosition + byteCount;
+            if (pasteEnd > rom.data.Length)
             {
-                c = rom.data.Length;
+                pasteEnd = rom.data.Length;
             }
-            int maxPasteLength = (int)(c - CursorPosition);
+            int maxPasteLength = (int)(pasteEnd - CursorPosition);
 
             MultiByteEdit action = new MultiByteEdit(CursorPosition, pasteBytes, maxPasteLength);
             Host.Actions.Do(action);
@@ -1025,10 +1023,10 @@ namespace SolteLio
             // again. A result of the wrong type keeps it true with an empty config, and Initialize
             // then adds a default table.
             LoadedConfig = true;
-            object r;
+            object loaded;
             try
             {
-                r = Serialization.DeserializeBinary(config);
+                loaded = Serialization.DeserializeBinary(config);
             }
             catch (SerializationException ex)
             {
@@ -1036,9 +1034,9 @@ namespace SolteLio
                 DoCreateConfig();
                 return;
             }
-            if (r is HexEditUIConfig)
+            if (loaded is HexEditUIConfig)
             {
-                ConfigObject = (HexEditUIConfig)r;
+                ConfigObject = (HexEditUIConfig)loaded;
             }
             else
             {
