@@ -207,7 +207,7 @@ namespace SuiteNES.Tests
             closed.Close();
             Pump(() => main.MdiChildren.Length == 0);
             // The closed editor no longer hears the main window's clipboard changes.
-            Assert.Null(Get<EventHandler>(main, "eh"));
+            Assert.Null(Get<EventHandler>(main, "clipboardChanged"));
             Assert.Equal(project, Open(project).Project.ProjectFilePath);
             Assert.Equal("game.spj", Editor.Title);
             // An editor saved from an assembly that is not loaded is passed over, and the rest load.

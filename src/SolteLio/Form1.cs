@@ -72,7 +72,7 @@ namespace SolteLio
             editorMenuManager.ListItemClicked += new EventHandler<IndexEventArgs>(OnEditorMenuClicked);
             
             documentListManager = new DocumentStripManager(DocumentList);
-            documentListManager.FormNeedsFocusin += new EventHandler<EventArgs<Form>>(documentManager_DocumentClicked);
+            documentListManager.FormNeedsFocusin += new EventHandler<EventArgs<Form>>(documentListManager_FormNeedsFocusin);
 
             // Reading Handle here forces the window handle to exist, and the clipboard
             // subscription is tied to that handle.
@@ -204,8 +204,8 @@ namespace SolteLio
 
         private void UpdateMenuOptions()
         {
-            bool availableSomething = ActiveRomEditor != null;
-            EditorList.Enabled = availableSomething;
+            bool romEditorActive = ActiveRomEditor != null;
+            EditorList.Enabled = romEditorActive;
 
             mnuHelpEditorhelp.Enabled = ActiveRomEditor != null && EditorSupportsHelp(ActiveRomEditor.ActiveEditor);
         }
@@ -288,9 +288,9 @@ namespace SolteLio
             // Synchronized add and remove take a lock on the form instance, so subscribers from
             // other threads do not corrupt the delegate.
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { eh += value; }
+            add { clipboardChanged += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { eh -= value; }
+            remove { clipboardChanged -= value; }
         }
         #endregion
 
@@ -358,11 +358,11 @@ namespace SolteLio
         #endregion
         #region Ole Clipboard message hook
 
-        private EventHandler eh;
+        private EventHandler clipboardChanged;
 
         private void clipboardListener_ClipboardChanged(object sender, EventArgs e)
         {
-            eh.Raise(this);
+            clipboardChanged.Raise(this);
         }
 
         #endregion
@@ -492,7 +492,7 @@ namespace SolteLio
             string title = project.Name;
             CreateRomEditor(project, title, null);
         }
-		private RomEditForm CreateRomEditor(Project Project, string title, IList<SolteLio.Proto.EditorData> editors)
+		private RomEditForm CreateRomEditor(Project project, string title, IList<SolteLio.Proto.EditorData> editors)
         {
 
             // Determine whether to maximize the new form
@@ -507,11 +507,11 @@ namespace SolteLio
 			// projects and bare ROMs pass null.
 			child.LoadDefaultEditors = editors == null;
 			
-            child.DocumentHost = new DocumentHost(documentManager, Project);
+            child.DocumentHost = new DocumentHost(documentManager, project);
             // The document is registered with the manager before the ROM loads into the form, so
             // anything raised during loading finds it.
             documentManager.AddDocument(child.DocumentHost, false);
-            child.LoadRom(Project);
+            child.LoadRom(project);
             
             if (!child.LoadDefaultEditors) child.LoadEditors(editors);
             
@@ -711,10 +711,9 @@ namespace SolteLio
         {
             // The lookup ignores case and accepts static or instance methods of any visibility,
             // provided they take no parameters.
-            var helpMethod = editor.GetType().GetMethod("GetHelpRtf",
+            return editor.GetType().GetMethod("GetHelpRtf",
             System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.InvokeMethod,
             null, new Type[0], new System.Reflection.ParameterModifier[0]);
-            return helpMethod;
         }
 
         private void PopulatePluginList()
@@ -769,13 +768,13 @@ namespace SolteLio
             DoOpenFile();
         }
 
-        internal void SetStatusText(string p)
+        internal void SetStatusText(string text)
         {
-            PrimaryStatusLabel.Text = p;
+            PrimaryStatusLabel.Text = text;
         }
 
         #region MDI management
-        internal void MidFocusChanged(RomEditForm focusedForm)
+        internal void MdiFocusChanged(RomEditForm focusedForm)
         {
             documentListManager.ShowFocus(focusedForm);
             // The document manager's active document follows MDI focus, and the plugin UI is
@@ -783,7 +782,7 @@ namespace SolteLio
             documentManager.SetActiveDocument(focusedForm.DocumentHost);
             activePluginInfo.LoadActivePlugin();
         }
-        void documentManager_DocumentClicked(object sender, EventArgs<Form> e)
+        void documentListManager_FormNeedsFocusin(object sender, EventArgs<Form> e)
         {
             ActivateMdiChild(e.Value);
         }
@@ -889,10 +888,10 @@ namespace SolteLio
             var ClipboardOptions = activePluginInfo.UI;
 
             // When the active plugin exposes no clipboard UI, all three actions are disabled.
-            bool utterlyParanoid = ClipboardOptions != null;
-            CopyEnabled = utterlyParanoid && ClipboardOptions.CanCopy;
-            CutEnabled = utterlyParanoid && ClipboardOptions.CanCut;
-            PasteEnabled = utterlyParanoid && ClipboardOptions.CanPaste;
+            bool hasClipboardUI = ClipboardOptions != null;
+            CopyEnabled = hasClipboardUI && ClipboardOptions.CanCopy;
+            CutEnabled = hasClipboardUI && ClipboardOptions.CanCut;
+            PasteEnabled = hasClipboardUI && ClipboardOptions.CanPaste;
         }
 
         void IPluginInfoEvents.StatusTextChanged()
@@ -1034,12 +1033,12 @@ namespace SolteLio
                 if (!string.IsNullOrEmpty(ActiveRomEditor.Project.ProjectFilePath))
                 {
                     RomSaver.FileName = ActiveRomEditor.Project.ProjectFilePath;
-                    RomSaver.FilterIndex = 1;
+                    RomSaver.FilterIndex = (int)RomSaverFilterIndex.Project;
                 }
                 else if (!string.IsNullOrEmpty(ActiveRomEditor.Project.NesFilePath))
                 {
                     RomSaver.FileName = ActiveRomEditor.Project.NesFilePath;
-                    RomSaver.FilterIndex = 2;
+                    RomSaver.FilterIndex = (int)RomSaverFilterIndex.NesRom;
                 }
             }
 
@@ -1054,11 +1053,11 @@ namespace SolteLio
                 if (fileType == KnownFileTypes.Unknown)
                 {
                     // File type did not match image or project extension. Fall back on filter option or reutrn image.
-                    if (RomSaver.FilterIndex == 1)
+                    if (RomSaver.FilterIndex == (int)RomSaverFilterIndex.Project)
                     {
                         fileType = KnownFileTypes.SuiteNesProject;
                     }
-                    else if (RomSaver.FilterIndex == 2)
+                    else if (RomSaver.FilterIndex == (int)RomSaverFilterIndex.NesRom)
                     {
                         fileType = KnownFileTypes.NesRom;
                     }

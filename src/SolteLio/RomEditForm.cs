@@ -488,7 +488,7 @@ namespace SolteLio
 			//force merge
 			forceFuckingRetardedMergeInAStupidWayThatIShouldNeverHaveToDoButWhatAreYouGoingToDoWhenSomeJackassCantMakeMenuMergingControllableInAnySaneWayOhWellHeShouldBeShot = true;
 
-			OwningForm.MidFocusChanged(this);
+			OwningForm.MdiFocusChanged(this);
 		}
 
 		bool forceFuckingRetardedMergeInAStupidWayThatIShouldNeverHaveToDoButWhatAreYouGoingToDoWhenSomeJackassCantMakeMenuMergingControllableInAnySaneWayOhWellHeShouldBeShot = false;
