@@ -794,7 +794,6 @@ namespace SolteLio
             {
                 MdiClient client = GetMDIClient();
                 //if w2 is the last MdiChild form, w1 is 2nd last form
-                int len = base.MdiChildren.Length;
                 Control w1 = null, w2 = null;
                 w2 = childToActivate;
                 //get the index of the w2 form
@@ -817,11 +816,11 @@ namespace SolteLio
                 // w1 is passed so that the step lands on the target. For the child at index 0, the
                 // neighbour at index 1 is used and the step goes back. For any other index, the
                 // preceding child is used and the step goes forward.
-                IntPtr wParam = new IntPtr(indexOfW2 != 0 ? 0 : 1);
+                IntPtr lParam = new IntPtr(indexOfW2 != 0 ? 0 : 1);
                 //send the WM_MDINEXT to the client so that
                 //MdiClient sorts it's child forms i.e first form becomes
                 //the last form and second form becomes the first form
-                SendMessage(client.Handle, WM_MDINEXT, w1.Handle, wParam);
+                SendMessage(client.Handle, WM_MDINEXT, w1.Handle, lParam);
                 // Mono's MdiClient ignores WM_MDINEXT; activating the child directly has the same effect.
                 childToActivate.Activate();
             }
