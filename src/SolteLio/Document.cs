@@ -36,11 +36,11 @@ namespace SolteLio
 			// through AvailableEditors.
 			AvailableEditors = availableEditors.AsReadOnly();
 			IList<EditorPluginInfo> editorPlugins = PluginManager.GetLoadedEditorPlugins();
-			foreach(EditorPluginInfo eP in editorPlugins)
+			foreach(EditorPluginInfo plugin in editorPlugins)
 			{
 				// Only plugins that accept the ROM loaded by the base constructor are listed.
-				if(eP.CanEdit(RootRom))
-					availableEditors.Add(eP);
+				if(plugin.CanEdit(RootRom))
+					availableEditors.Add(plugin);
 			}
 		}
 
