@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using RomKit = Romulus;
+using Romulus;
 
 namespace SolteLio
 {
@@ -38,9 +38,9 @@ namespace SolteLio
 		}
 
 		///<summary>Parse a string table.</summary>
-		private static RomKit.SingleByteTable ParseTable(string table)
+		private static SingleByteTable ParseTable(string table)
 		{
-			var result = new RomKit.SingleByteTable();
+			var result = new SingleByteTable();
 			table = table ?? string.Empty;
 			// Strings shorter than 256 map only their leading bytes; characters beyond 256 are
 			// ignored.
