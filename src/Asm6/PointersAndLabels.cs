@@ -155,10 +155,9 @@ namespace Asm6 {
         }
 
         static pChar() {
-            var EmptyData = new char[1];
-            EmptyString = new pChar(EmptyData);
+            EmptyString = new pChar(new char[1]);
 
-            magicalPointerString = ("!" + "Magic values stored in pointers sounds like a bad idea to me!" + "").ToCharArray();
+            magicalPointerString = "!Magic values stored in pointers sounds like a bad idea to me!".ToCharArray();
             // Points one char into a private buffer, so it never equals a pointer built from any
             // other array.
             magicalPointer1 = new pChar(magicalPointerString, 1);
