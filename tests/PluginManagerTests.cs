@@ -147,10 +147,10 @@ public class NAMEEditor : System.Windows.Forms.UserControl, Romulus.Plugin.IEdit
                 + BitConverter.ToString(hash).Replace("-", "") + "</MD5_Hash><IsPluginAssembly>true</IsPluginAssembly></PluginFile></Files></PluginPackage>";
             var files = new Dictionary<string, byte[]> { { name + ".pkg", System.Text.Encoding.UTF8.GetBytes(manifest) }, { name + ".dll", dll } };
 
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            string root = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
-            port.Stop();
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string root = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
             using (var listener = new HttpListener())
             {
                 listener.Prefixes.Add(root);
