@@ -19,7 +19,7 @@ namespace SuiteNES.Tests
 {
     public class ProjectTests
     {
-        /// <summary>A project saved as Game/Game.spj in a new folder, holding a 32 KiB PRG, 8 KiB CHR image.</summary>
+        /// <summary>A project named Game, saved as Game.spj in a new folder, holding a 32 KiB PRG, 8 KiB CHR image.</summary>
         static Project NewProject(out string dir)
         {
             dir = Path.Combine(Path.GetTempPath(), "spj-" + Guid.NewGuid().ToString("N"));
