@@ -139,7 +139,7 @@ namespace SolteLio
 			// refuses to close it.
 			var headerHost = CreateEditorTab(headerPlugin, null, null);
 
-			var host = (EditorHost)headerHost.PluginHost;
+			var host = headerHost.PluginHost;
 			if (LoadDefaultEditors)
 			{
 				var tilePlugin = new HexEditUI();
@@ -154,7 +154,7 @@ namespace SolteLio
 
 				// When the default editors are loaded, the hex editor becomes the active editor
 				// instead of the header editor.
-				host = (EditorHost)hexEditHost.PluginHost;
+				host = hexEditHost.PluginHost;
 			}
 
 			// Index 1 exists only when the default editors were loaded. With the header tab alone,
@@ -568,7 +568,6 @@ namespace SolteLio
 				var item = menu.Items[i] as ToolStripMenuItem;
 				if (item != null && item.Tag is String)
 				{
-					bool allMatch = false;
 					var tags = new List<string>(item.Tag.ToString().Split('|'));
 
 					// Walks backwards so RemoveAt(j) leaves the indices still to be visited
@@ -578,7 +577,6 @@ namespace SolteLio
 						if (ProcessTag(item, tags[j]))
 						{
 							tags.RemoveAt(j);
-							allMatch = true;
 						}
 					}
 				}
@@ -774,8 +772,8 @@ namespace SolteLio
 				// The saved assembly name is matched against the assemblies already loaded. If
 				// none matches, GetAssembly returns null and the editor is passed over, as one
 				// whose type is not found.
-				var assmbly = GetAssembly(editordata.Assembly_Simple_Name);
-				var editType = assmbly?.GetType(editordata.Type_Name);
+				var assembly = GetAssembly(editordata.Assembly_Simple_Name);
+				var editType = assembly?.GetType(editordata.Type_Name);
 
 				//search known editors
 				bool isComponent = typeof(IEditorComponent).IsAssignableFrom(editType);
@@ -1255,16 +1253,16 @@ namespace SolteLio
 				}
 
 				//append extra error data
-				int j2 = 0;
-				for (; j2 < fields.Count; j2++)
+				int k = 0;
+				for (; k < fields.Count; k++)
 				{
 					errorLineBuilder.Append("  ");
-					if (fields[j2].Name != null)
+					if (fields[k].Name != null)
 					{
-						errorLineBuilder.Append(fields[j2].Name);
+						errorLineBuilder.Append(fields[k].Name);
 						errorLineBuilder.Append(": ");
 					}
-					errorLineBuilder.Append((fields[j2].Value ?? String.Empty).ToString());
+					errorLineBuilder.Append((fields[k].Value ?? String.Empty).ToString());
 				}
 				errorLineBuilder.AppendLine();
 
@@ -1299,7 +1297,6 @@ namespace SolteLio
 				return;
 			}
 
-			var ed = page.Plugin;
 			Project.Editors.Remove(page.PluginHost);
 			DocumentHost.RemoveEditor(page.PluginHost);
 			EditorTabs.TabPages.Remove(page);
