@@ -145,7 +145,7 @@ namespace SolteLio
 
                 protected void AddSearchByte(byte value)
                 {
-                    searchBytes.Add((short)value);
+                    searchBytes.Add(value);
 
                 }
 
@@ -219,15 +219,15 @@ namespace SolteLio
                             return InputCharResult.None;
 
                         case inputMode.WaitingForSecondDigit:
-                            int hexVal1 = c.GetHexVal();
-                            if (hexVal1 == -1)
+                            int value = c.GetHexVal();
+                            if (value == -1)
                             {
                                 MarkSearchTermInvalid();
                                 return InputCharResult.SearchTermInvalid;
                             }
-                            hexVal1 = (firstDigit << 4) | hexVal1;
-                            AddSearchByte((byte)hexVal1);
-                            searchStringBuilder.Append(hexVal1.ToString("x2"));
+                            value = (firstDigit << 4) | value;
+                            AddSearchByte((byte)value);
+                            searchStringBuilder.Append(value.ToString("x2"));
                             searchStringBuilder.Append(' ');
                             currentInputMode = HexSearchTerm.inputMode.WaitingForFirstDigit;
                             return InputCharResult.SearchTermChanged;
@@ -708,8 +708,7 @@ namespace SolteLio
                 }
                 else if (MatchedSearch == SearchMode.Text)
                 {
-                    string partial_result = new string(searchString.ToArray());
-                    return partial_result;
+                    return new string(searchString.ToArray());
                 }
                 return string.Empty;
             }

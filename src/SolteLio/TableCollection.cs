@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
 
-using RomKit = Romulus;
-
 namespace SolteLio
 {
 	/// <summary>A bindable collection of string tables.</summary>
 	class TableCollection : List<TableCollection.Entry>
 	{
 		/// <summary>Find the table and return its index.</summary>
-		internal int IndexOf(RomKit.SingleByteTable table)
+		internal int IndexOf(Romulus.SingleByteTable table)
 		{
 			for (int i = 0; i < Count; i++)
 				if (this[i].Table == table)
@@ -21,14 +19,14 @@ namespace SolteLio
 		/// <summary>String table entry.</summary>
 		public class Entry
 		{
-			public Entry(RomKit.SingleByteTable table, string name)
+			public Entry(Romulus.SingleByteTable table, string name)
 			{
 				Table = table;
 				Name = name;
 			}
 
 			public string Name { get; set; }
-			public RomKit.SingleByteTable Table { get; private set; }
+			public Romulus.SingleByteTable Table { get; private set; }
 		}
 	}
 }

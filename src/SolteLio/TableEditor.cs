@@ -492,7 +492,7 @@ public class TableEditor : Form {
       this.SetEntry_NoUnmapping(i, (char)i);
     }
 
-    for (int i = 128; i < 256; i++) {
+    for (int i = 128; i < TableEditor.EntryCount; i++) {
       this.SetEntry_NoUnmapping(i, '\0');
     }
 
@@ -542,13 +542,13 @@ public class TableEditor : Form {
     int lastIndex = Math.Min(selectedIndex + charCount, this.TableEntryList.Items.Count);
 
     this.TableEntryList.BeginUpdate();
-    char digitChar = firstChar;
+    char nextChar = firstChar;
 
     for (int i = selectedIndex; i < lastIndex; i++) {
       // SetEntry removes each letter from any other byte, so applying a range again moves it
       // rather than copying it.
-      SetEntry(i, digitChar);
-      digitChar = (char)(digitChar + 1);
+      SetEntry(i, nextChar);
+      nextChar = (char)(nextChar + 1);
     }
 
     this.TableEntryList.EndUpdate();
