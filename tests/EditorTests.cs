@@ -458,6 +458,27 @@ namespace SuiteNES.Tests
         }
 
         [Fact]
+        public void TwoPatternEditorsEachDrawTheirOwnGridColour()
+        {
+            // Red channel of a pixel on the first column's grid line, as the display paints it now.
+            Func<PatternEditor, int> gridRed = pat =>
+            {
+                var display = Field<Control>(pat, "display");
+                using (var bitmap = new System.Drawing.Bitmap(display.Width, display.Height))
+                {
+                    display.DrawToBitmap(bitmap, display.ClientRectangle);
+                    return bitmap.GetPixel(0, 3).R;
+                }
+            };
+            var black = Open(new PatternEditor(), NewRom());
+            Click(Field<MenuStrip>(black, "PluginMenu"), "Black");
+            Assert.True(gridRed(black) < 0x40);
+            var white = Open(new PatternEditor(), NewRom());
+            Assert.True(gridRed(white) > 0x80);
+            Assert.True(gridRed(black) < 0x40);
+        }
+
+        [Fact]
         public void PixelsAndFlipsLandInTheTileBytesAndBoxesCloseAndCorral()
         {
             var pat = Open(new PatternEditor(), NewRom());

@@ -298,11 +298,11 @@ namespace SolteLio
 				this.PaintGrid(firstRow, rowCount, e.Graphics, e.ClipRectangle);
 			}
 
-			private static Pen linePen;
+			private Pen linePen;
 			private GridSetting currentGridPen;
 			private void PaintGrid(int firstRow, int rowCount, Graphics graphics, Rectangle clip)
 			{
-				// The pen is cached in a static field and rebuilt only when the grid setting
+				// Each display caches its own pen, rebuilt only when the display's grid setting
 				// differs from the setting it was last built for.
 				if (currentGridPen != owner._CurrentGridSetting)
 				{
